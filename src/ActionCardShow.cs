@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class ActionCardShow : ActionCardBase
+{
+	bool	m_Show;
+
+	public ActionCardShow(MthCardBase _Card, bool _Show)
+	{
+		SetCard(_Card);
+		m_Show = _Show;
+	}
+	
+	void Update()
+	{
+	}
+	
+    public override bool DoAction ()
+	{
+		m_Card.m_ShowCard = m_Show;
+		// Always returns true, so this action never ends by itself.
+		return true;
+	}
+}

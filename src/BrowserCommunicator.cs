@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[NotRenamed]
+[NotConverted]
+public class BrowserCommunicator 
+{
+	[NotRenamed]
+	public static void InitCommunication() {
+	}
+}

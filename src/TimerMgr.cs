@@ -1,0 +1,10 @@
+/// <summary>
+/// Holds no state or behaviour.
+/// </summary>
+public class TimerMgr
+{
+    public TimerMgr()
+    {
+
+    }
+}
