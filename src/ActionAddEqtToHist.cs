@@ -38,7 +38,7 @@ public class ActionAddEqtToHist : ActionBase
 		
 		
 		VfVerifMg vfm = new VfVerifMg();
-		if ((vfm.ProcessVerif(_hist.m_EqtList.m_LEqtLine[0].Clone() as MthCardLine,m_Eqt))==	VerifResult.eEqual) 
+		if ((vfm.ProcessVerif(_hist.m_EqtList.m_LEqtLine[0].Clone() as MthCardLine,m_Eqt))==	MthCardBase.ComparedAbsoluteValue.SameSign) 
 		{
 			m_EqtIsGood = true;	
 		}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using PrefMgr = Scoring.PreferenceMgr;
 
 /// <summary>
 /// End-of-level animation: the card moves to the centre, then found, missing and wrong cards are

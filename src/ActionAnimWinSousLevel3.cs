@@ -1,5 +1,4 @@
 using UnityEngine;
-using PrefMgr = Scoring.PreferenceMgr;
 
 /// <summary>
 /// Variant where correct cards are pulled to the centre card and wrong ones are marked and
@@ -82,7 +81,7 @@ public class ActionAnimWinSousLevel3 : ActionAnimWinSousLevel
 		}
 		
 		// fait disparaitre la carte
-		if (_Card.m_CardType == MthCardBase.CardType.Door)
+		if (_Card.m_CardType == MthCardPto.CardType.Pokemon)
 		{
 			// on fait disparaitre la carte
 			ActionCardDelegate ActDel = new ActionCardDelegate(_Card);
@@ -99,7 +98,7 @@ public class ActionAnimWinSousLevel3 : ActionAnimWinSousLevel
 		pos.x += 5;
 		pos.y -= 25;
 		
-		if (_Card.m_CardType == MthCardBase.CardType.Door)
+		if (_Card.m_CardType == MthCardPto.CardType.Pokemon)
 		{
 			ActionShowTexture actDisp = new ActionShowTexture(pos, Vector2.one, m_TexCardOpen, 1.5f - 1);
 		    actDisp.m_DoPosCenteredZoom = true;
@@ -145,7 +144,7 @@ public class ActionAnimWinSousLevel3 : ActionAnimWinSousLevel
 					// Only one eat effect is queued, on the first correct card.
 					if (display == false)
 					{
-						if (_Card.m_CardType == MthCardBase.CardType.Door)
+						if (_Card.m_CardType == MthCardPto.CardType.Pokemon)
 							resTimedEat.AddAction(CreateActionBlurp(_Card, m_TexCardOpen));
 						else
 							resTimedEat.AddAction(CreateActionBlurp(_Card));
@@ -168,7 +167,7 @@ public class ActionAnimWinSousLevel3 : ActionAnimWinSousLevel
 		CanshowMenu.AddAction(ADTheEnd);
 		actEndParal.AddAction(CanshowMenu);
 		
-		if (_Card.m_CardType == MthCardBase.CardType.Door)
+		if (_Card.m_CardType == MthCardPto.CardType.Pokemon)
 		{
 			ActionShowTexture actDisp = new ActionShowTexture(pos, Vector2.one, m_TexCardOpen, 1.2f);
 			actDisp.m_DoPosCenteredZoom = true;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using PrefMgr = Scoring.PreferenceMgr;
 
 /// <summary>
 /// Variant where the card grows into a box, wrong answers are removed, then the box opens with the

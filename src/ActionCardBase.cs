@@ -641,7 +641,7 @@ public class ActionAnimWinSousLevel : ActionCardBase
         ActionSerie returnSerie = new ActionSerie();
 
         // The eating sound plays only in the Dragon game. The wobble runs in every game.
-        if (PrefMgr.m_Game == PrefMgr.Game.Dragon)
+        if (PrefMgr.m_Game == PrefMgr.Game.DB)
         {
             ActionPlaySound playSound = ActionPlaySound.CreatePlaySoundDefault("Sons/SndEff_A_DragonEats");
 

@@ -260,7 +260,7 @@ public class ActionEndLvlNoHelp : ActionBase
         MthCardLine _HistEq = MthCardLineHist.m_LEqtTile[_EqtIndex].m_Eqt.Clone() as MthCardLine;
 
         VfVerifMg _VfMan = new VfVerifMg();
-        if (_VfMan.ProcessVerif(_CurEq, _HistEq) == VfVerifMg.VfRetCode.ALLVERIF)
+        if (_VfMan.ProcessVerif(_CurEq, _HistEq) == MthCardBase.ComparedAbsoluteValue.SameSign)
         {
             MthCardLineHist.m_LEqtTile[_EqtIndex].m_TxtResult = Resources.Load("Images/Fx/Tick64") as Texture2D;
             GOMusicMgr.PlayClip2D("Sons/SndEff_A_3rd_star_sound");

@@ -131,7 +131,7 @@ public class GOMusicMgr : MonoBehaviour
 	}
 
 	//------------------------------------------------------
-	public static AudioSource PlayClip2D(string _SoundName, float _volume)
+	public static AudioSource PlayClip2D(string _SoundName, float _volume = 1f)
 	{
 		string l_Path = string.Empty;
 		AudioClip l_Source = null;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 //------------------------------------------------------
-public class GeometryUtil
+public static class GeometryUtil
 {
 	//------------------------------------------------------
 	public static bool RectContainsPnt(Rect _R, Vector2 _Pos, float _Dist)
@@ -46,7 +46,7 @@ public class GeometryUtil
 	}
 
 	//------------------------------------------------------
-	public static Rect ZoomRect(Rect _Src, float _Fact)
+	public static Rect ZoomRect(this Rect _Src, float _Fact)
 	{
 		Rect R = _Src;
 		R.width *= _Fact;
@@ -69,7 +69,7 @@ public class GeometryUtil
 	}
 
 	//------------------------------------------------------
-	public static Rect ExpandRect(Rect _Src, float _Dist)
+	public static Rect ExpandRect(this Rect _Src, float _Dist)
 	{
 		Rect R = _Src;
 		R.width += 2f * _Dist;

@@ -86,7 +86,7 @@ using UnityEngine;
 		//----------------------------------------------------
 		public void Warn(string _Format, params object[] _Args)
 		{
-			if (m_Level <= Level.Warn)
+			if (m_Level <= Level.Warning)
 			{
 				Log("WARN", _Format, _Args);
 			}

@@ -141,7 +141,7 @@ public class MouseUtil
 	/// </summary>
 	public void AdaptToScreen()
 	{
-		if(PrefMgr.m_Screen == PrefMgr.Screen.SQ)
+		if(PrefMgr.m_Screen == PrefMgr.Screen.Small)
 			m_ThresholdMovement = 12 * GUIUtil.AdaptScreenWidthFactor();
 		else			// Tabblet
 			m_ThresholdMovement = 32 * GUIUtil.AdaptScreenWidthFactor();

@@ -3,7 +3,6 @@ using System;
 using System.Text;
 
 using UnityEngine;
-using SimpleJSON;
 
 
 /// <summary>

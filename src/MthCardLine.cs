@@ -1,20 +1,19 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using quanera;
 
 // ===============
 public class MthCardLine : MthCardBase
 {
 	//variable to separe left and right eqt
-	public MthCardBase m_LeftSide =		new MthCardBase() ;
-	public MthCardBase m_RightSide =	new MthCardBase() ;
+	public MthCardGroupBase m_LeftSide =		new MthCardGroupBase() ;
+	public MthCardGroupBase m_RightSide =	new MthCardGroupBase() ;
 	public string m_EqualSign = " = " ;
 	public bool m_IsInLine = true ;
 	public Rect m_REqualSign = new Rect();
 
 	/// <summary>
-	/// Both sides start as plain MthCardBase objects. Almost every method below casts them to
+	/// Both sides start as plain MthCardGroupBase objects. Almost every method below casts them to
 	/// MthCardGroupAdd or MthCardGroupBase, so real sides have to be assigned before those methods
 	/// are used, or they throw or get a null.
 	/// </summary>
@@ -81,6 +80,7 @@ public class MthCardLine : MthCardBase
 		LeftSideGroupAdd().ApplyMult ( _Card ) ;
 		RightSideGroupAdd().ApplyMult ( _Card ) ;
 	}
+	public void DoAllSimplificationRecursiv () { MthCardFunc.DoAllSimplificationRecursiv ( this ) ; }
 
 	public bool AllXAreDeno()
 	{
@@ -111,9 +111,9 @@ public class MthCardLine : MthCardBase
 		MthCardLine mel = new MthCardLine() ;
 		// Each cloned side is given the new line as its parent; otherwise the sides would still
 		// point to the line they were copied from.
-		mel.m_LeftSide = this.m_LeftSide.Clone() ;
+		mel.m_LeftSide = (MthCardGroupBase)this.m_LeftSide.Clone() ;
 		mel.m_LeftSide.m_Parent = mel ;
-		mel.m_RightSide = this.m_RightSide.Clone() ;
+		mel.m_RightSide = (MthCardGroupBase)this.m_RightSide.Clone() ;
 		mel.m_RightSide.m_Parent = mel ;
 		return mel ;
 	}

@@ -323,7 +323,7 @@ public class MthCardLineHist {
                         MthCardLine _NewEq = (m_EqtList.GetEqtLine().Clone() as MthCardLine);
 
                         // Verification
-                        if (_VfMg.ProcessVerif(_OldEq, _NewEq) == VfVerifMg.VerifState.VALID_NORMAL)
+                        if (_VfMg.ProcessVerif(_OldEq, _NewEq) == MthCardBase.ComparedAbsoluteValue.SameSign)
                         {
                             _IsValdable = true;
                         }

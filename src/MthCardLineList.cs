@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic ;
-using quanera;
 
 // ================================ there are the multi EQT on the main screen
 public class MthCardLineList {

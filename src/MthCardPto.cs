@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Framework.Log;
 
 /// <summary>
 /// Represent a physic card
@@ -12,7 +11,7 @@ public class MthCardPto
     /// Numeric values of the card kinds; Pokemon is also the fallback kind for any simplified name
     /// not ending in 'T' or 'L'.
     /// </summary>
-    public enum CardType { Pokemon = 0, Letter, Transparent };
+    public enum CardType { Pokemon = 0, Letter, Transparent, Number };
 
     // Logger
     private static Logger m_Logger = LogManager.getLogger(typeof(MthCardPto), Level.Error);

@@ -84,7 +84,7 @@ public class MthDecor
         // depend on it.
         m_CurrentLevelIdx = _CurrentLevelIdx;
 
-        if (PrefMgr.m_Game == PrefMgr.Game.Campaign)
+        if (PrefMgr.m_Game == PrefMgr.Game.DB)
         {
             LoadCurrentBottomDragon(MthLevelBk.GetInstance().FindLevelId(_CurrentLevelIdx));
         }

@@ -62,7 +62,7 @@ public class MthLevelBk
 
         // The ids must be reformatted before CreateLevelInfo runs, because that parses the digit
         // characters of each id.
-        if (PrefMgr.m_Game == E_Game.Story)
+        if (PrefMgr.m_Game == PrefMgr.Game.DB)
             ChangeLevelIDFormat();
 
         CreateLevelInfo();

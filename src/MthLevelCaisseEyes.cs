@@ -22,12 +22,12 @@ public class MthLevelCaisseEyes
 		
 		if(AllX.Count > 0 )
 		{
-			// Picks a random unknown card. Only Unityfied string cards animate, but the timer
+			// Picks a random unknown card. Only Pokemon-type string cards animate, but the timer
 			// resets either way.
 			int rnd = Random.Range(0, AllX.Count);
 			
 			MthCardEltStr cardString = AllX[rnd] as MthCardEltStr;
-			if (cardString != null && cardString.m_Pto.m_CardType == MthCardPto.CardType.Unityfied)
+			if (cardString != null && cardString.m_Pto.m_CardType == MthCardPto.CardType.Pokemon)
 			{
 				m_ACE.m_IsCardNegative = cardString.m_StrValue == "-x";
 				m_ACE.ComputeNameTex();

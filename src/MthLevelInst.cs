@@ -63,7 +63,7 @@ public class MthLevelInst
   {
     m_EqtDplMgr = new DplMgr(this);
 
-    if ((ScInfoMgr.LevelType)ScInfoMgr.m_LevelType == ScInfoMgr.LevelType.Edited)
+    if ((ScInfoMgr.LevelType)ScInfoMgr.m_LevelType == ScInfoMgr.LevelType.Editor)
     {
       m_Pto = ScPlayEditor2.m_LvlPtoEdition;
     }
@@ -117,13 +117,13 @@ public class MthLevelInst
     RlSnapMgr.StopSnap();
     RlSnapMgr.m_SnapFx.ShowFx(false);
     RlRuleMgr.m_Inst.CleanStateDrag();
-    RlRuleMgr.m_Inst.SetNonAutoMode();
+    RlRuleMgr.m_Inst.SetNonAutoMode(null);
     RlRuleMgr.m_Inst.CleanCardDrag();
 
     // The full-deck flag is reset first so a value left over from an earlier level does not carry
     // over.
     MthCardGroupDeck.setFullDeckValue(false);
-    if ((MthLevelPto.DeckMode)m_Pto.m_DeckMode == MthLevelPto.DeckMode.Full)
+    if ((MthLevelPto.DeckMode)m_Pto.m_DeckMode == MthLevelPto.DeckMode.All)
     {
       MthCardGroupDeck.setFullDeckValue(true);
     }
@@ -149,7 +149,7 @@ public class MthLevelInst
 
     CreateDeckPosition();
 
-    if ((MthLevelPto.DeckMode)m_Pto.m_DeckMode == MthLevelPto.DeckMode.Full)
+    if ((MthLevelPto.DeckMode)m_Pto.m_DeckMode == MthLevelPto.DeckMode.All)
     {
       MthCardGroupDeck.m_BtDeckNext.SimulClicked();
     }
@@ -157,7 +157,7 @@ public class MthLevelInst
     m_CardGroupDeck.CountCard(ref count, typeof(MthCardEltBubble));
     // When the DeckToBubble rule is in use but the deck holds no bubble card, one bubble is added
     // so the rule has a card to act on. A full deck is left unchanged.
-    if ((MthLevelPto.DeckMode)m_Pto.m_DeckMode != MthLevelPto.DeckMode.Full
+    if ((MthLevelPto.DeckMode)m_Pto.m_DeckMode != MthLevelPto.DeckMode.All
         && count == 0
        )
     {
@@ -230,7 +230,7 @@ public class MthLevelInst
     MthCardFunc_Bracket.GetInstance().Start();
 
 
-    if (PrefMgr.m_Game == PrefMgr.Game.Standard)
+    if (PrefMgr.m_Game == PrefMgr.Game.DB)
     {
       MthLevelCaisseEyes.StartEyes();
     }
@@ -310,7 +310,7 @@ if(m_ScRoot is ScPlayHelp && !ScPlayHelp.m_IsShowingSolution || m_ScRoot is ScPl
     float wtot = (PrefMgr.m_CardSize + 20) * nbElt;
 
     float w = 0;
-    if ((ScPlayBase.m_CurrentScene is ScPlayEditor2) && ((ScPlayEditor2.EditorMode)ScPlayEditor2.m_EditorMode == ScPlayEditor2.EditorMode.Pedagogy))
+    if ((ScPlayBase.m_CurrentScene is ScPlayEditor2) && ((ScPlayEditor2.EditorMode)ScPlayEditor2.m_EditorMode == ScPlayEditor2.EditorMode.Edition))
       m_Board.m_RectDeck.width = (GUIUtil.IpadScreen.x * 35) / 100f;
     else
       m_Board.m_RectDeck.width = (GUIUtil.IpadScreen.x * 65) / 100f;
@@ -454,7 +454,7 @@ if(m_ScRoot is ScPlayHelp && !ScPlayHelp.m_IsShowingSolution || m_ScRoot is ScPl
     {
       m_EqtLineList.FixedUpdate();
     }
-    if (PrefMgr.m_Game == PrefMgr.Game.Standard)
+    if (PrefMgr.m_Game == PrefMgr.Game.DB)
     {
       MthLevelCaisseEyes.FixedUpdate();
     }
@@ -715,7 +715,7 @@ if(m_ScRoot is ScPlayHelp && !ScPlayHelp.m_IsShowingSolution || m_ScRoot is ScPl
     m_RuleMgr.m_ToolMgr.UpdateWaiting();
 
     // When the cinematic is idle, any input block is cleared before events are handled.
-    if (ScPlayBase.m_CurrentScene.m_MthDecor.m_CineState == MthDecorOac.CineState.Idle)
+    if (ScPlayBase.m_CurrentScene.m_MthDecor.m_CineState == MthDecor.CinemaScreenState.Invisible)
       ActionBlockInput.ForceUnblockInput();
 
 
@@ -878,7 +878,7 @@ if(m_ScRoot is ScPlayHelp && !ScPlayHelp.m_IsShowingSolution || m_ScRoot is ScPl
     GUI.DrawTexture(r, t);
 
     r.y += r.height * 0.15f;
-    FontMgr.GUILabelCenteredInRect(r, GetNbMove().ToString() + "/" + m_Pto.m_BestCountPossible, FontMgr.Type.Tuto);
+    FontMgr.GUILabelCenteredInRect(r, GetNbMove().ToString() + "/" + m_Pto.m_BestCountPossible, FontMgr.Type.Tuto, 3, false);
   }
 
   public MthCardLine GetEqtLine()

@@ -156,7 +156,7 @@ public class MthMenuWin3 : MthMenuWinBase
 				m_ResultEqt = new MthCardLine();
 				// A cloned right side is used so that reparenting it into this line leaves the
 				// level's stored best solution untouched.
-				m_ResultEqt.m_RightSide = lvlPto.m_BestSolution.Clone();
+				m_ResultEqt.m_RightSide = (MthCardGroupBase)lvlPto.m_BestSolution.Clone();
 				m_ResultEqt.m_RightSide.m_Parent = m_ResultEqt;
 				
 				m_ResultEqt.m_LeftSide = new MthCardGroupAdd();
@@ -452,7 +452,7 @@ public class MthMenuWin3 : MthMenuWinBase
 					ActionSerie actionSerie = new ActionSerie();
 					ActionShowTexture actionButtonPlay = new ActionShowTexture(finalRect.center, 
 					                                                           Vector2.one, 
-					                                                           m_BetterThanBest.GetComponent<GUITexture>().texture as Texture2D);
+					                                                           m_BetterThanBest.GetComponent<GUITexture>().texture as Texture2D, float.PositiveInfinity);
 					
 					actionButtonPlay.m_DoAdaptToScreen = false;
 					actionButtonPlay.m_LPosTarget.Clear();

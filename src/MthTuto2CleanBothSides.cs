@@ -57,7 +57,7 @@ public class MthTuto2CleanBothSides : MthTutoTextArrow
     if(m_ZeroKilled)
       return true;
 
-    MthEqtLine xEqtLine = MthLevelInst.m_Instance.GetEqtLine();
+    MthCardLine xEqtLine = MthLevelInst.m_Instance.GetEqtLine();
 
     MthCardGroupAdd xCardGpRight = (MthCardGroupAdd)xEqtLine.m_RightSide;
     int i_Nb=0;

@@ -206,7 +206,7 @@ public class MthTutoTextArrow : MthTutoBase
 		m_LTexture.Add(item);
 	}
 
-	internal void AddTexture(Rect _Where, Texture2D _Tex, float Delay)
+	internal void AddTexture(Rect _Where, Texture2D _Tex, float Delay = 0f)
 	{
 		ShowTexture item = new ShowTexture(_Where, _Tex, Delay);
 		m_LTexture.Add(item);

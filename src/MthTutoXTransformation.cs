@@ -21,7 +21,7 @@ public class MthTutoXTransformation : MthTutoBase {
 		m_Type = Type.InGameInfo;
 		m_ActCineAppear = new ActionCineStartAppear(true);
 		m_ActCineDisappear = new ActionCineStartDisappear(true);
-		m_ActSpeak = new ActionAvatarSpeak("Tuto2.TransformX", 4.0f, 0, Screen.height - 180, AvatarMgr.AvatarObj.cine, false);
+		m_ActSpeak = new ActionAvatarSpeak("Tuto2.TransformX", 4.0f, 0, Screen.height - 180, 4, false);
 		m_ActSerie = new ActionSerie();
 		m_ActParaXT = new ActionParallel();
 

@@ -393,7 +393,7 @@ public class RlRuleCreateCard : RlRuleBase {
         {
             GpParent = (MthCardGroupBase)_card.m_Parent;
         }
-        MthCardGroupBase BoardParent = _card.GetBoardParent();
+        MthCardGroupBase BoardParent = (MthCardGroupBase)_card.GetBoardParent();
         
         if (GpParent != BoardParent)
         {

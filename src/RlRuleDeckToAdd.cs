@@ -240,10 +240,10 @@ public class RlRuleDeckToAdd : RlRuleBase {
       return false;
     }
 
-    // Without guidance, or while an edited level is played, nothing is asked on the other side.
+    // Without guidance, or while a level is being edited, nothing is asked on the other side.
     if( !MthLevelInst.m_Instance.m_Pto.m_Guidance
       || (ScPlayBase.m_CurrentScene is ScPlayEditor2
-        && ScPlayEditor2.m_EditorMode == ScPlayEditor2.Editor2Mode.Play) ) {
+        && ScPlayEditor2.m_EditorMode == ScPlayEditor2.EditorMode.Edition) ) {
       /* still execute ActionDragEnd_LL above, but no solution needed */
       /* or in edited mode, no solution */
       return true;

@@ -190,7 +190,7 @@ public class RlRuleDeckToBubble : RlRuleBase {
       }
 
       if( (CardParent != null) ) {
-        MthCardBase CardParentOfParent = CardParent.GetParent();
+        MthCardBase CardParentOfParent = CardParent.GetParent(1);
 
         // The group takes a clone of the parent, keeps the parent's local position and size, and
         // replaces it inside the grandparent.

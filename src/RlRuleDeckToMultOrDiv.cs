@@ -425,9 +425,9 @@ public class RlRuleDeckToMultOrDiv : RlRuleSnapTargetBase
         
         // Add the card to the board
         MthCardBase mcgmNew = AddTheCardToBoard();
-        // Without guidance, or while editing a file, the card is added only and no follow-up
+        // Without guidance, or while a level is being edited, the card is added only and no follow-up
         // targets are offered.
-        if (!MthLevelInst.m_Instance.m_Pto.m_Guidance || ScPlayBase.m_CurrentScene is ScPlayEditor2 && ScPlayEditor2.m_EditorMode == ScPlayEditor2.EditorMode._File_)
+        if (!MthLevelInst.m_Instance.m_Pto.m_Guidance || ScPlayBase.m_CurrentScene is ScPlayEditor2 && ScPlayEditor2.m_EditorMode == ScPlayEditor2.EditorMode.Edition)
         {
             return true;
         }

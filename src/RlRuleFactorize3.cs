@@ -351,7 +351,7 @@ public class RlRuleFactorize3 : RlRuleSnapTargetBase {
             apa.AddAction(sound);
         }
         
-        m_ActionShowSlot = new ActionShowTexture(new Vector2(m_SlotRect.center.x, m_SlotRect.center.y), Vector2.zero, m_TexSlot);
+        m_ActionShowSlot = new ActionShowTexture(new Vector2(m_SlotRect.center.x, m_SlotRect.center.y), Vector2.zero, m_TexSlot, float.PositiveInfinity);
 
         List<PosTarget> PsT = new List<PosTarget>();
 
@@ -387,7 +387,7 @@ public class RlRuleFactorize3 : RlRuleSnapTargetBase {
         m_HasStartedFading = false;
 
         if (_PlaySound) {
-            StartAction(new ActionPlaySound("Sons/SndEff_Factorization_door_shut"));
+            StartAction(ActionPlaySound.CreatePlaySoundDefault("Sons/SndEff_Factorization_door_shut"));
         }
         HideFactorsHighlight();
     }

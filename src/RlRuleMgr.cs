@@ -119,7 +119,7 @@ public class RlRuleMgr
         return (rule != null && rule.m_IsActive);
     }
 
-    public void SetRuleAttribute(string _RuleName, bool _IsActive, bool _IsAutomatic)
+    public void SetRuleAttribute(string _RuleName, bool _IsActive, bool _IsAutomatic = false)
     {
         CorrectOldNames(ref _RuleName);
 

@@ -8,7 +8,8 @@ public class ScInfoMgr
     {
         Editor,
         Game,
-        GameNoHelp
+        GameNoHelp,
+        None
     }
 
     public static string m_LevelToLoad;

@@ -81,7 +81,7 @@ public class ScIntro : ScBase
     {
         // Debug logging is switched on before base.Awake so that anything the base logs during
         // start-up is captured too.
-        m_Logger.SetLevel(Logger.Level.Debug);
+        m_Logger.SetLevel(Level.Debug);
         base.Awake();
         ScIntro.m_Inst = this;
         PrefMgr.EnsureLoaded();

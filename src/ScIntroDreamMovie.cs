@@ -102,7 +102,7 @@ public class ScIntroDreamMovie : ScBase
 
         ActionFirstPage.DrawButtonText(m_ButSkip, "Skip",
                        ActionFirstPage.TextAlignment.Centered, 0.0f,
-                       true, GuiColor.kBlack, false);
+                       true, 3, false);
     }
 
     void LoadFirstLevel()

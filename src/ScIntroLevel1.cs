@@ -308,12 +308,12 @@ public class ScIntroLevel1 : ScBase
                     if (m_ActionShowText == null)
                     {
                         string whyNeed = TextMgr.Get("Goal.YouMust");
-                        GUI.skin.font = FontMgr.GetFontTitle(FontMgr.TSize.TITLE3).font;
+                        GUI.skin.font = FontMgr.GetFontTitle(3).font;
                         Vector2 size = GUIUtil.AdaptScreenToIpad(GUIUtil.MeasureString(whyNeed));
                         // Centred horizontally at a quarter of the height, in iPad coordinates.
                         Rect rectangle = new Rect(GUIUtil.IpadScreen.x / 2 - size.x / 2, GUIUtil.IpadScreen.y / 4 - size.y / 2, size.x, size.y);
 
-                        m_ActionShowText = new ActionShowText(rectangle, FontMgr.Type.Title, FontMgr.TSize.TITLE3, "Goal.YouMust", m_DisplayTextDuration, Color.black, true);
+                        m_ActionShowText = new ActionShowText(rectangle, FontMgr.Type.Title, 3, "Goal.YouMust", m_DisplayTextDuration, Color.black, true);
                         m_ActionShowText.m_NbLetterPerSec = 20;
                         m_ActionShowText.m_CenterInRect = false;
                         m_ActionShowText.StartAction();

@@ -275,7 +275,7 @@ public class ScMenuChap : ScMenuChapBase
 
         GUISkin tempSkin = GUI.skin;
 
-        GUI.skin.font = FontMgr.GetFontTitle(FontMgr.TSize.TITLE2).font;
+        GUI.skin.font = FontMgr.GetFontTitle(2).font;
 
 		// affichage des titre dans les iles
 		for (int i = 0; i < m_ADragon.Length; i++) 

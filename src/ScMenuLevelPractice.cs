@@ -459,7 +459,7 @@ public class ScMenuLevelPractice : ScBase
                 if (!m_LLevelPtoDone[i])
                 {
                     m_LLevelPto[i].m_EqtLine.ComputeEqtPosZoom(Vector2.one, new Vector2(0, 0));
-                    DplMgr.m_Inst.InlineProcess(m_LLevelPto[i].m_EqtLine);
+                    DplMgr.m_Inst.InlineProcess(m_LLevelPto[i].m_EqtLine, true);
                     m_LLevelPtoDone[i] = true;
                 }
 

@@ -566,7 +566,7 @@ public class ScMenuProfile2 : ScBase
 		case ScMenuProfile2.State.EditImage:
                 // The image picker is drawn by OnGUI only for LightGame; its FixedUpdate and
                 // Update still run in this state for any game.
-                if (PrefMgr.m_Game == GameEnum.LightGame)
+                if (PrefMgr.m_Game == PrefMgr.Game.DB)
                 {
 				    m_MenuSlot.OnGUI();
                 }

@@ -1,4 +1,3 @@
-using TextLoaderSpace;
 using UnityEngine;
 
 using System;

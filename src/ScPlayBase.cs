@@ -262,7 +262,7 @@ public class ScPlayBase : ScBase {
     ScBase.PlayClickButtonSound();
   }
 
-  public virtual void SetAvatarState(MthDecorAvatar.State _state, MthCardBase _Card) {
+  public virtual void SetAvatarState(MthDecorAvatar.State _state, MthCardBase _Card = null) {
   }
 
   public static int TouchCount;

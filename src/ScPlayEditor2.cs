@@ -583,7 +583,7 @@ public class ScPlayEditor2 : ScPlayBase
 	{
 		// Starts recording only while the recorder is free, so a running or finished recording is
 		// never restarted.
-		if (m_AutoRecordLvl && m_RecordDone == false && m_EditorMode == EditorMode.PlayTest && m_LvlInstance.m_Recoder.m_State == MthLevelRecorder.RecordState.FREE)
+		if (m_AutoRecordLvl && m_RecordDone == false && m_EditorMode == EditorMode.PlayTest && m_LvlInstance.m_Recoder.m_State == MthLevelRecorder.RecordState.STOP)
 		{
 			m_LvlInstance.m_Recoder.StartRecord();
 		}
@@ -1086,13 +1086,13 @@ public class ScPlayEditor2 : ScPlayBase
 
 		RlRuleMgr.PreferedCardType = m_LvlPtoEdition.GetPreferedCardType();
 
-		this.m_BtRules.m_LBtToggleRules.Clear();
-		this.m_BtRules.m_LBtToggleRules = new List<BtToggleRules>();
-		this.m_BtRules.Init();
+		m_BtRules.m_LBtToggleRules.Clear();
+		m_BtRules.m_LBtToggleRules = new List<BtToggleRules>();
+		m_BtRules.Init();
 
-		this.m_BtParams.m_LBtParam.Clear();
-		this.m_BtParams.m_LBtParam = new List<Button>();
-		this.m_BtParams.InitParam();
+		m_BtParams.m_LBtParam.Clear();
+		m_BtParams.m_LBtParam = new List<Button>();
+		m_BtParams.InitParam();
 
 		m_RestartScene = true;
 		m_StartScreen = false;
@@ -1110,13 +1110,13 @@ public class ScPlayEditor2 : ScPlayBase
 		MthLevelInst.m_Instance.m_Pto = m_LvlPtoEdition;
 		MthLevelInst.m_Instance.Start(string.Empty);
 
-		this.m_BtRules.m_LBtToggleRules.Clear();
-		this.m_BtRules.m_LBtToggleRules = new List<BtToggleRules>();
-		this.m_BtRules.Init();
+		m_BtRules.m_LBtToggleRules.Clear();
+		m_BtRules.m_LBtToggleRules = new List<BtToggleRules>();
+		m_BtRules.Init();
 
-		this.m_BtParams.m_LBtParam.Clear();
-		this.m_BtParams.m_LBtParam = new List<Button>();
-		this.m_BtParams.InitParam();
+		m_BtParams.m_LBtParam.Clear();
+		m_BtParams.m_LBtParam = new List<Button>();
+		m_BtParams.InitParam();
 
 		m_RestartScene = true;
 		m_StartScreen = false;
@@ -1145,13 +1145,13 @@ public class ScPlayEditor2 : ScPlayBase
 
 		MthLevelInst.m_Instance.Start(string.Empty);
 
-		this.m_BtRules.m_LBtToggleRules.Clear();
-		this.m_BtRules.m_LBtToggleRules = new List<BtToggleRules>();
-		this.m_BtRules.Init();
+		m_BtRules.m_LBtToggleRules.Clear();
+		m_BtRules.m_LBtToggleRules = new List<BtToggleRules>();
+		m_BtRules.Init();
 
-		this.m_BtParams.m_LBtParam.Clear();
-		this.m_BtParams.m_LBtParam = new List<Button>();
-		this.m_BtParams.InitParam();
+		m_BtParams.m_LBtParam.Clear();
+		m_BtParams.m_LBtParam = new List<Button>();
+		m_BtParams.InitParam();
 
 		m_RestartScene = true;
 		m_ReloadPto = true;

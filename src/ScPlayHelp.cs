@@ -115,7 +115,7 @@ public class ScPlayHelp : ScPlayBase
 
 	public override void ScAwake()
 	{
-		m_Logger.SetLevel(NLog.Level.Error);
+		m_Logger.SetLevel(Level.Error);
 		if (PrefMgr.m_Game == PrefMgr.Game.Dream)
 		{
 			m_MthDecorAvatar = MthDecorAvatar.GetInstance();
@@ -737,7 +737,7 @@ public class ScPlayHelp : ScPlayBase
 					{
 						DisableRulesToShoot();
 					}
-					if (m_LvlInstance.m_State == MthLevelInst.State.Idle && isWon == true && ScInfoMgr.m_LevelType == ScInfoMgr.LevelType.Game)
+					if (m_LvlInstance.m_State == MthLevelInst.State.Waiting && isWon == true && ScInfoMgr.m_LevelType == ScInfoMgr.LevelType.Game)
 					{
 						int nbCpx = 0;
 						m_LvlInstance.GetEqtLine().CountCard(ref nbCpx, typeof(MthCardEltCpx));
@@ -770,7 +770,7 @@ public class ScPlayHelp : ScPlayBase
 					}
 					// In GameNoHelp levels, the win counts only after the history marks the level
 					// ended and its panel is closed.
-					if (m_LvlInstance.m_State == MthLevelInst.State.Idle && isWon == true && ScInfoMgr.m_LevelType == ScInfoMgr.LevelType.GameNoHelp && m_MyHistMgr.m_LevelEnded && MthCardLineHist.m_HistState == MthCardLineHist.State.CLOSE)
+					if (m_LvlInstance.m_State == MthLevelInst.State.Waiting && isWon == true && ScInfoMgr.m_LevelType == ScInfoMgr.LevelType.GameNoHelp && m_MyHistMgr.m_LevelEnded && MthCardLineHist.m_HistState == MthCardLineHist.State.CLOSE)
 					{
 						m_State = State.WinDetected;
 						m_TutoMgr.EndTuto();
@@ -863,7 +863,7 @@ public class ScPlayHelp : ScPlayBase
 		}
 	}
 
-	public override void SetAvatarState(MthDecorAvatar.State _state, MthCardBase _Card)
+	public override void SetAvatarState(MthDecorAvatar.State _state, MthCardBase _Card = null)
 	{
 		if (PrefMgr.m_Game == PrefMgr.Game.Dream)
 		{

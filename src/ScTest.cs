@@ -77,7 +77,7 @@ public class ScTest : MonoBehaviour
 
         if (_LvlPto.m_BestSolution != null)
         {
-            BestSolution.m_RightSide = _LvlPto.m_BestSolution.Clone();
+            BestSolution.m_RightSide = (MthCardGroupBase)_LvlPto.m_BestSolution.Clone();
         }
         // Parent links are set by hand because the sides were assigned directly rather than built
         // through the line.
@@ -340,7 +340,7 @@ public class ScTest : MonoBehaviour
         int SidCountRight = 0;
         Eqt.m_RightSide.CountCard(ref SidCountRight, MthCardBk.m_CardKey, false);
         // The solution is taken from the side with fewer x cards; a tie picks the right side.
-        MthCardDrawable ResultCard = ((SidCountLeft > SidCountRight) ? Eqt.m_RightSide : Eqt.m_LeftSide);
+        MthCardBase ResultCard = ((SidCountLeft > SidCountRight) ? Eqt.m_RightSide : Eqt.m_LeftSide);
 
         if (IteratEqtCount >= 100)
         {
@@ -352,9 +352,8 @@ public class ScTest : MonoBehaviour
         }
         if (_LvlPto.m_BestSolution != null)
         {
-            // Compared by absolute value, so a result differing only in sign from the expected
-            // answer still counts as TRUE.
-            if (ResultCard.CompareAbsoluteValue(BestSolution.m_RightSide) == MthComparaisonResult.EQUAL)
+            // Only a result equal to the expected answer, sign included, counts as TRUE.
+            if (ResultCard.CompareAbsoluteValue(BestSolution.m_RightSide) == MthCardBase.ComparedAbsoluteValue.SameSign)
             {
                 Result += "TRUE;";
             }

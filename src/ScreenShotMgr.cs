@@ -305,8 +305,8 @@ public class ScreenShotMgr : MonoBehaviour
                     {
                         PrefMgr.NextLanguage();
                         // NextLanguage wraps to value 0 after the last language; that value is
-                        // taken as Min, which ends the run.
-                        if(PrefMgr.GetCurrentLanguage() == TextMgr.Language.Min)
+                        // English, which ends the run.
+                        if(PrefMgr.GetCurrentLanguage() == TextMgr.Language.English)
                             m_State = State.Max;
                         else StartLanguage(PrefMgr.GetCurrentLanguage());
                     }

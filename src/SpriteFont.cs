@@ -1,4 +1,3 @@
-using LifeStealer;
 using System;
 using UnityEngine;
 

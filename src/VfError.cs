@@ -95,7 +95,7 @@ public class VfErrorWrongSign : VfCommonErrorBase
             {
                 if (aIsFound[a] == false)
                 {
-                    if (_SidetoCompare.m_LEqtGroupElt[b].m_Value.CompareAbsoluteValue(_SideSource.m_LEqtGroupElt[a].m_Value) == MthCardBase.ComparedAbsoluteValue.Equal)
+                    if (_SidetoCompare.m_LEqtGroupElt[b].m_Value.CompareAbsoluteValue(_SideSource.m_LEqtGroupElt[a].m_Value) == MthCardBase.ComparedAbsoluteValue.SameSign)
                     {
                         // On opposite sides a term moved across must flip its sign, so a plain
                         // equal value is the mistake and an opposite sign is the correct match.
@@ -161,7 +161,7 @@ public class VfErrorWrongSign : VfCommonErrorBase
             MissingElement = ErrorMissingElement.GetMissingCards(a, c);
             foreach (MthCardBase missingcard in MissingElement)
             {
-                if (card.CompareAbsoluteValue(missingcard) == MthCardBase.ComparedAbsoluteValue.Equal)
+                if (card.CompareAbsoluteValue(missingcard) == MthCardBase.ComparedAbsoluteValue.SameSign)
                 {
                     ElementIsHere = true;
                 }
@@ -191,7 +191,7 @@ public class VfErrorWrongSign : VfCommonErrorBase
             MissingElement = ErrorMissingElement.GetMissingCards(b, d);
             foreach (MthCardBase missingcard in MissingElement)
             {
-                if (card.CompareAbsoluteValue(missingcard) == MthCardBase.ComparedAbsoluteValue.Equal)
+                if (card.CompareAbsoluteValue(missingcard) == MthCardBase.ComparedAbsoluteValue.SameSign)
                 {
                     ElementIsHere = true;
                 }
@@ -296,7 +296,7 @@ public class VfErrorElAdd : VfCommonErrorBase
             {
                 if (aIsFound[a] == false)
                 {
-                    if (_SidetoCompare.m_LEqtGroupElt[b].m_Value.CompareAbsoluteValue(_SideSource.m_LEqtGroupElt[a].m_Value) == MthCardBase.ComparedAbsoluteValue.Equal ||
+                    if (_SidetoCompare.m_LEqtGroupElt[b].m_Value.CompareAbsoluteValue(_SideSource.m_LEqtGroupElt[a].m_Value) == MthCardBase.ComparedAbsoluteValue.SameSign ||
                         _SidetoCompare.m_LEqtGroupElt[b].m_Value.CompareAbsoluteValue(_SideSource.m_LEqtGroupElt[a].m_Value) == MthCardBase.ComparedAbsoluteValue.OppositeSign)
                     {
                         aIsFound[a] = true;
@@ -409,7 +409,7 @@ public class VfErrorMissedEl : VfCommonErrorBase
             {
                 if (aIsFound[a] == false)
                 {
-                    if (_SidetoCompare.m_LEqtGroupElt[b].m_Value.CompareAbsoluteValue(_SideSource.m_LEqtGroupElt[a].m_Value) == MthCardBase.ComparedAbsoluteValue.Equal ||
+                    if (_SidetoCompare.m_LEqtGroupElt[b].m_Value.CompareAbsoluteValue(_SideSource.m_LEqtGroupElt[a].m_Value) == MthCardBase.ComparedAbsoluteValue.SameSign ||
                         _SidetoCompare.m_LEqtGroupElt[b].m_Value.CompareAbsoluteValue(_SideSource.m_LEqtGroupElt[a].m_Value) == MthCardBase.ComparedAbsoluteValue.OppositeSign)
                     {
                         aIsFound[a] = true;

@@ -81,7 +81,7 @@ public class VfVerifMg
 
 		MthCardBase.ComparedAbsoluteValue ret = solvedEquation1.CompareAbsoluteValue(solvedEquation2);
 
-		if (ret != MthCardBase.ComparedAbsoluteValue.Equal)
+		if (ret != MthCardBase.ComparedAbsoluteValue.SameSign)
 		{
 			// The clones were rewritten by the solver, so new clones of the unsolved equations are
 			// taken for error detection.
@@ -110,23 +110,23 @@ public class VfVerifMg
 		// Each side is compared on its own; exactly one of the four outcomes applies, and
 		// BothEqual is also the starting value.
 		SideResult sr = SideResult.BothEqual;
-		if (CAV_LeftSide == MthCardBase.ComparedAbsoluteValue.Equal
-			&& CAV_RightSide == MthCardBase.ComparedAbsoluteValue.Equal)
+		if (CAV_LeftSide == MthCardBase.ComparedAbsoluteValue.SameSign
+			&& CAV_RightSide == MthCardBase.ComparedAbsoluteValue.SameSign)
 		{
 			sr = SideResult.BothEqual;
 		}
-		else if (CAV_LeftSide != MthCardBase.ComparedAbsoluteValue.Equal
-				 && CAV_RightSide != MthCardBase.ComparedAbsoluteValue.Equal)
+		else if (CAV_LeftSide != MthCardBase.ComparedAbsoluteValue.SameSign
+				 && CAV_RightSide != MthCardBase.ComparedAbsoluteValue.SameSign)
 		{
 			sr = SideResult.BothWrong;
 		}
-		else if (CAV_LeftSide == MthCardBase.ComparedAbsoluteValue.Equal
-				 && CAV_RightSide != MthCardBase.ComparedAbsoluteValue.Equal)
+		else if (CAV_LeftSide == MthCardBase.ComparedAbsoluteValue.SameSign
+				 && CAV_RightSide != MthCardBase.ComparedAbsoluteValue.SameSign)
 		{
 			sr = SideResult.RightIsWrong;
 		}
-		else if (CAV_LeftSide != MthCardBase.ComparedAbsoluteValue.Equal
-				 && CAV_RightSide == MthCardBase.ComparedAbsoluteValue.Equal)
+		else if (CAV_LeftSide != MthCardBase.ComparedAbsoluteValue.SameSign
+				 && CAV_RightSide == MthCardBase.ComparedAbsoluteValue.SameSign)
 		{
 			sr = SideResult.LeftIsWrong;
 		}
