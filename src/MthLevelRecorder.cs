@@ -213,9 +213,9 @@ public class MthLevelRecorder {
 			string lvlFile = "Ch" + lvlId + "-Lvl" + ((ScPlayHelp)m_LvlInst.m_ScRoot).m_CurrentLevelIntIdx;
 
 			string lvlDB = GameDataMgr.Instance.SelectedLevelDesignLoaderKey();
-			// Keys with no entry here are used unchanged as the resource folder name.
 			switch (lvlDB) 
 			{
+				case "AppStore": lvlDB = "LevelAppStore"; break;
 				case "AppDB2": lvlDB = "LevelDB2"; break;
 				case "Practice": lvlDB = "LevelPractice"; break;
 			}

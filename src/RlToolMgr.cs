@@ -25,6 +25,9 @@ public class RlToolMgr
         m_LTool.Add(m_ToolNormal);
 
         m_LTool.Add(new RlToolCreateCard());
+        m_LTool.Add(new RlToolKillBubble());
+        m_LTool.Add(new RlToolNinja());
+        m_LTool.Add(new RlToolPower());
         
         m_CurrentTool = m_ToolNormal;
 
