@@ -7,7 +7,7 @@
 // Later scenes are added the same way: a Build method here and one line in RegisterAll.
 using UnityEngine;
 
-public static class Scenes
+public static partial class Scenes
 {
 	// The first scene of the build. Its name is not in the code.
 	public const string c_BootScene = "Boot";
@@ -18,8 +18,17 @@ public static class Scenes
 		EngineHost.RegisterScene(c_BootScene, BuildBoot);
 		EngineHost.RegisterScene("Intro", BuildIntro);
 		EngineHost.RegisterScene("ScOption", BuildOption);
+		EngineHost.RegisterScene("ScProfile3", BuildProfile3);
+		EngineHost.RegisterScene("IntroLevel1", BuildIntroLevel1);
+		EngineHost.RegisterScene("ScMenuChap", BuildMenuChap);
+		EngineHost.RegisterScene("ScMenuLevel", BuildMenuLevel);
+		EngineHost.RegisterScene("MathPlay", BuildMathPlay);
 
 		EngineHost.RegisterPrefab("Prefab/GOAllMgrPref", BuildGOAllMgrPref);
+		EngineHost.RegisterPrefab("Anims/FxSnap/FxSnap", BuildFxSnap);
+		EngineHost.RegisterPrefab("Prefab/MenuWin", BuildMenuWin);
+
+		RegisterVariants();
 	}
 
 	//------------------------------------------------------------------------------------------------
@@ -41,6 +50,40 @@ public static class Scenes
 		fontMgr.m_SkinKorean = SkinSet("Korean", new int[] { 16, 20, 24, 32, 40 });
 		fontMgr.m_SkinCBOGreen = Skin("CBOGreen", 24);
 		fontMgr.m_SkinCBOBlue = Skin("CBOBlue", 24);
+	}
+
+	// The beam between a dragged card and the card it can snap to (RlSnapMgr instantiates it for each
+	// level; FxSnap keeps itself across scenes). Its materials hold the beam strip (4x2 frames) and
+	// the dot drawn at both ends.
+	static void BuildFxSnap(GameObject _Go)
+	{
+		FxSnap fx = _Go.AddComponent<FxSnap>();
+		fx.m_BeamTexMat = BlankMaterial("SnapBeam", 128, 128);
+		fx.m_SnapOriginTexMat = BlankMaterial("SnapOrigin", 32, 32);
+	}
+
+	// The score menu of a won level (MthMenuWin3 instantiates it and finds its parts by name): the
+	// halo over the opened box, the medal for 1, 2 or 3 stars and the stars on it, the "better than
+	// the best solution" badge and the play-next button. The code shows each part when its time comes.
+	static void BuildMenuWin(GameObject _Go)
+	{
+		string[] names = { "VictoryHaloOpen", "Medal1", "Medal2", "Medal3",
+			"EtoileM1_1", "EtoileM2_1", "EtoileM2_2", "EtoileM3_1", "EtoileM3_2", "EtoileM3_3",
+			"BetterThanBest", "ButPlay" };
+		float[] rects = {
+			312, 234, 400, 400,
+			387, 309, 250, 250,   387, 309, 250, 250,   387, 309, 250, 250,
+			462, 400, 100, 100,
+			402, 400, 100, 100,   522, 400, 100, 100,
+			352, 390, 100, 100,   462, 420, 100, 100,   572, 390, 100, 100,
+			700, 330, 160, 160,
+			448, 120, 128, 128 };
+		for (int i = 0; i < names.Length; i++)
+		{
+			GameObject part = AddGUITexture(names[i], rects[4 * i], rects[4 * i + 1], rects[4 * i + 2], rects[4 * i + 3], 6 + i / 4);
+			part.transform.parent = _Go.transform;
+			part.guiTexture.enabled = false;
+		}
 	}
 
 	//------------------------------------------------------------------------------------------------
@@ -125,6 +168,93 @@ public static class Scenes
 		AddGUIText("EditorModeVal", 360, 620, string.Empty);
 	}
 
+	// Profile editor (ScMenuEditProfile): avatar carousel in the top 35% of the screen, name, on-screen
+	// keyboard in the lower half, OK and delete buttons; all drawn by the code.
+	static void BuildProfile3()
+	{
+		AddMainCamera();
+
+		new GameObject("ScMenuEditProfile").AddComponent<ScMenuEditProfile>();
+
+		AddGUITexture("Fond", 0, 0, 1024, 768, 0);
+		// Halo behind the centred avatar: the carousel moves its rect onto the middle slot and draws
+		// its texture itself (the component is switched off by the code).
+		AddGUITexture("Av_Halo", 0, 0, 120, 120, 1);
+	}
+
+	// Cut-scene before the first level: the forest edge (drawn by the code from the "Forest" texture,
+	// once upright at the top and once turned over), the box with its eyes and halo, and the fade to
+	// black; its next button goes to MathPlay.
+	static void BuildIntroLevel1()
+	{
+		AddMainCamera();
+
+		new GameObject("ScIntroLevel1").AddComponent<ScIntroLevel1>();
+
+		AddGUITexture("Background", 0, 0, 1024, 768, 0);
+		AddGUITexture("Forest", 0, 0, 1024, 200, 1).guiTexture.enabled = false;
+		AddGUITexture("Halo", 384, 256, 256, 256, 2);
+		AddGUITexture("Box", 448, 320, 128, 128, 3);
+		AddGUITexture("BoxEyes", 472, 368, 80, 32, 4);
+		AddGUITexture("FadeToBlack", 0, 0, 1024, 768, 9).guiTexture.color = new Color(0, 0, 0, 0);
+	}
+
+	// Chapter menu (ScMenuChap): the sky and ten islands, placed and moved by the code (half a screen
+	// apart, centred on the current chapter); the code adds a dragon on each.
+	static void BuildMenuChap()
+	{
+		AddMainCamera();
+
+		new GameObject("ScMenuChap").AddComponent<ScMenuChap>();
+
+		AddGUITexture("Fondall", -50, 0, 2048, 768, 0);
+		for (int i = 0; i < ScMenuChapBase.NB_ISLANDS; i++)
+		{
+			AddGUITexture("ile" + (i + 1), 0, 0, 240, 180, 1);
+		}
+	}
+
+	// Level menu of a chapter (ScMenuLevel2): the chapter's background, centred by the code; the grid
+	// of dragons is drawn by the code.
+	static void BuildMenuLevel()
+	{
+		AddMainCamera();
+
+		new GameObject("ScMenuLevel2").AddComponent<ScMenuLevel2>();
+
+		AddGUITexture("Fond", -512, -384, 1024, 768, 0);
+	}
+
+	// The level (ScPlayableSelection adds ScPlayHelp): the background and its fading copy (centred:
+	// the code sets their insets around the screen centre), the front camera, the tutorial buttons,
+	// and the holder of the boxes' effects.
+	static void BuildMathPlay()
+	{
+		AddMainCamera();
+
+		new GameObject("ScPlayableSelection").AddComponent<ScPlayableSelection>();
+
+		// Switched off by FrontCameraMgr and rendered by hand after the GUI.
+		new GameObject("CameraFront").AddComponent<Camera>();
+
+		AddGUITexture("Fond", -512, -384, 1024, 768, 0).transform.localPosition = new Vector3(0.5f, 0.5f, 0);
+		AddGUITexture("FondFade", -512, -384, 1024, 768, 0).transform.localPosition = new Vector3(0.5f, 0.5f, 0.1f);
+
+		// Tutorial buttons (OK / Skip and Replay), drawn by MthTutoMgr from these rects and textures,
+		// on the right between the board and the level's emblem.
+		AddGUITexture("ButOK", 860, 110, 120, 64, 8);
+		AddGUITexture("ButReplay", 860, 190, 120, 64, 8);
+
+		// Parent of the boxes' effects (MthDrawX), and the sparks emitter it copies for each box card
+		// (the copies emit; the model does not).
+		new GameObject("ParticleCaisseAll");
+		GameObject sparks = new GameObject("ParticleCaisseSeule");
+		sparks.AddComponent<ParticleEmitter>().emit = false;
+		sparks.AddComponent<ParticleAnimator>();
+		// The emitter ActionAnimX moves around the freed box at the win.
+		new GameObject("ParticleCaisse").AddComponent<ParticleEmitter>().emit = false;
+	}
+
 	//------------------------------------------------------------------------------------------------
 	// Helpers
 
@@ -172,6 +302,15 @@ public static class Scenes
 		Texture2D tex = new Texture2D(_W, _H);
 		tex.name = _Name;
 		return tex;
+	}
+
+	// A material (no shader here) whose main texture is a blank one of its name.
+	static Material BlankMaterial(string _Name, int _W, int _H)
+	{
+		Material mat = new Material((Shader)null);
+		mat.name = _Name;
+		mat.mainTexture = BlankTexture(_Name, _W, _H);
+		return mat;
 	}
 
 	static GUISkin[] SkinSet(string _Name, int[] _Sizes)

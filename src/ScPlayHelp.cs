@@ -94,7 +94,7 @@ public class ScPlayHelp : ScPlayBase
 		}
 		else
 		{
-			m_MenuWin = new MthMenuWin2(this);
+			m_MenuWin = new MthMenuWin3(this);
 		}
 	}
 

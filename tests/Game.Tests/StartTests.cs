@@ -1,21 +1,36 @@
-using UnityEngine;
+using System.IO;
 using Xunit;
 
+// The jobs, run through the start as a user runs them.
 public class StartTests
 {
 	[Fact]
 	public void BootReachesIntroWhichDrawsItsButtonsAndOpensOptions()
 	{
-		GameSession.Boot();
+		string data;
+		string output = PlayerRun.Run("frames 60; show; click 40 720; frames 30", out data);
 
-		Assert.Equal("Intro", Application.loadedLevelName);
-		GameSession.Drawn("GUITexture ButCreateProfile");
-		GameSession.Drawn("GUITexture ButSide");
-		Rect options = GameSession.Drawn("Texture btnOptions").Rect;
-		Assert.Empty(GameSession.m_Exceptions);
+		Assert.Contains("[scene] Intro\nscene Intro\n", output);
+		Assert.Contains("GUITexture \"ButCreateProfile\"", output);
+		Assert.Contains("GUITexture \"ButSide\"", output);
+		Assert.Contains("Texture tex=btnOptions @ 15,689,64,64", output);
+		Assert.Contains("[scene] ScOption", output);
+		Assert.DoesNotContain("[exception]", output);
+	}
 
-		GameSession.Click(options.center.x, options.center.y);
-		GameSession.Frames(30);
-		Assert.Equal("ScOption", Application.loadedLevelName);
+	[Fact]
+	public void NewPlayerWinsTheFirstLevelAndItsStarsAreSaved()
+	{
+		string data;
+		string output = PlayerRun.Run("frames 60; click 800 540; frames 60; type Ann; frames 2; click 924 688; frames 60; "
+			+ "click 512 540; frames 320; click 870 614; frames 150; "
+			+ "drag 508 705 427 330 15; frames 60; click 427 316; frames 240; show", out data);
+
+		Assert.Contains("[scene] IntroLevel1", output);
+		Assert.Contains("Level:AppDB2/Chapter01/00:End", output);
+		Assert.Contains("GUITexture \"EtoileM3_3\"", output);
+		Assert.DoesNotContain("[exception]", output);
+		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
+		Assert.Contains("{\"NumLevel\":\"00\",\"LockState\":0,\"NbStar\":3}", prefs.Replace("\\", ""));
 	}
 }

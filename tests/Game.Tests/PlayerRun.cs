@@ -1,0 +1,30 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.CompilerServices;
+
+// Runs the start (player/) as a user does, in a process of its own with a fresh data folder: the
+// commands go to its standard input, its output comes back.
+public static class PlayerRun
+{
+	public static string Run(string _Commands, out string _DataDir, [CallerFilePath] string _ThisFile = "")
+	{
+		_DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		ProcessStartInfo psi = new ProcessStartInfo("dotnet");
+		psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
+		psi.ArgumentList.Add("--data");
+		psi.ArgumentList.Add(_DataDir);
+		psi.WorkingDirectory = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(_ThisFile), "../.."));
+		psi.RedirectStandardInput = true;
+		psi.RedirectStandardOutput = true;
+		psi.UseShellExecute = false;
+		using (Process p = Process.Start(psi))
+		{
+			p.StandardInput.Write(_Commands.Replace("; ", "\n") + "\nquit\n");
+			p.StandardInput.Close();
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			return output;
+		}
+	}
+}
