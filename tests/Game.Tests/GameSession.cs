@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -7,12 +6,12 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// One game per test run, started as the player starts it: the engine and the game keep static state, so
-// tests go on from the scene the last one left, as a user would.
+// The game started once in this process, as the player starts it (the engine and the game keep static
+// state), for the tests that call the game's classes directly. Tests of whole jobs run the player
+// itself (PlayerRun).
 public static class GameSession
 {
 	static bool m_Started = false;
-	public static List<string> m_Exceptions = new List<string>();
 
 	public static void Boot([CallerFilePath] string _ThisFile = "")
 	{
@@ -21,33 +20,8 @@ public static class GameSession
 		EngineHost.Reset();
 		EngineHost.RootPath = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(_ThisFile), "../.."));
 		EngineHost.PersistentPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-		EngineHost.LogMessage += delegate(string _Condition, string _Stack, LogType _Type)
-		{
-			if (_Type == LogType.Exception) m_Exceptions.Add(_Condition + "\n" + _Stack);
-		};
 		Scenes.RegisterAll();
 		EngineHost.LoadFirstScene(Scenes.c_BootScene);
-		Frames(60);
-	}
-
-	public static void Frames(int _N)
-	{
-		for (int i = 0; i < _N; i++) EngineHost.Frame();
-	}
-
-	// Top-left screen coordinates, as the player's click command.
-	public static void Click(float _X, float _Y)
-	{
-		EngineHost.SetMouse(_X, Screen.height - _Y, true);
-		EngineHost.Frame();
-		EngineHost.SetMouse(_X, Screen.height - _Y, false);
-		EngineHost.Frame();
-	}
-
-	public static DrawRecord Drawn(string _KindAndText)
-	{
-		foreach (DrawRecord d in EngineHost.LastFrameDraws)
-			if (d.Kind + " " + (d.Text ?? d.Texture) == _KindAndText) return d;
-		throw new Xunit.Sdk.XunitException("not drawn: " + _KindAndText + " in " + Application.loadedLevelName + "; " + string.Join(" | ", EngineHost.LastFrameDraws.ConvertAll(d => d.Kind + " " + (d.Text ?? d.Texture))) + string.Join("\n", m_Exceptions));
+		for (int i = 0; i < 60; i++) EngineHost.Frame();
 	}
 }
