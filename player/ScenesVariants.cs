@@ -26,6 +26,11 @@ public static partial class Scenes
 
 		EngineHost.RegisterPrefab("Prefab/ChapRowPractice", BuildChapRowPractice);
 		EngineHost.RegisterPrefab("Prefab/LevelLinePractice", BuildLevelLinePractice);
+
+		// The boxes' effects of the levels not laid out in line (the AppStore design): MthDrawX copies
+		// one FxBox per box, each FxBox copies trails now and then.
+		EngineHost.RegisterPrefab("Anims/FxBox/FxBoxPrefab", BuildFxBox);
+		EngineHost.RegisterPrefab("Anims/FxBoxTrail/FxBoxTrailPrefab", BuildFxBoxTrail);
 	}
 
 	//------------------------------------------------------------------------------------------------
@@ -47,6 +52,26 @@ public static partial class Scenes
 		GameObject stars = new GameObject("Stars");
 		stars.transform.parent = _Go.transform;
 		PutGUITexture(stars, 0, 0, 120, 40, 2);
+	}
+
+	// The glow around a box: its frames, turned each by its own angle, drawn through a copy of the
+	// material.
+	static void BuildFxBox(GameObject _Go)
+	{
+		FxBox fx = _Go.AddComponent<FxBox>();
+		fx.m_LTex = new List<Texture2D>();
+		for (int i = 1; i <= 3; i++)
+		{
+			fx.m_LTex.Add(BlankTexture("FxBox" + i, 128, 128));
+		}
+		fx.m_TexMatRef = BlankMaterial("FxBox", 128, 128);
+	}
+
+	// A trail from a card of the other side to the box (a mesh the code builds).
+	static void BuildFxBoxTrail(GameObject _Go)
+	{
+		_Go.AddComponent<MeshFilter>();
+		_Go.AddComponent<FxBoxTrail>();
 	}
 
 	//------------------------------------------------------------------------------------------------
