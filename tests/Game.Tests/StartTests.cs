@@ -33,4 +33,19 @@ public class StartTests
 		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
 		Assert.Contains("{\"NumLevel\":\"00\",\"LockState\":0,\"NbStar\":3}", prefs.Replace("\\", ""));
 	}
+
+	[Fact]
+	public void PracticeLevelReplaysItsRecordedSolutionToTheEnd()
+	{
+		string data;
+		string output = PlayerRun.Run("frames 60; click 800 540; frames 60; type Ann; frames 2; click 924 688; frames 60; "
+			+ "click 940 708; frames 10; click 512 640; frames 60; click 250 200; frames 60; click 400 270; frames 150; "
+			+ "click 992 32; frames 100; click 820 20; frames 30; click 512 394; frames 320; show", out data);
+
+		Assert.Contains("[scene] ScMenuChapPractice\n[scene] ScMenuLevelPractice", output);
+		Assert.Contains("Level:Practice/Chapter01/00:Help", output);
+		Assert.Contains("Label \"3/3\"", output);
+		Assert.Contains("Label \"Watch it again?\"", output);
+		Assert.DoesNotContain("[exception]", output);
+	}
 }
