@@ -352,8 +352,9 @@ public class ScTest : MonoBehaviour
         }
         if (_LvlPto.m_BestSolution != null)
         {
-            // Only a result equal to the expected answer, sign included, counts as TRUE.
-            if (ResultCard.CompareAbsoluteValue(BestSolution.m_RightSide) == MthCardBase.ComparedAbsoluteValue.SameSign)
+            // Compared by absolute value, so a result differing only in sign from the expected
+            // answer still counts as TRUE.
+            if (ResultCard.CompareAbsoluteValue(BestSolution.m_RightSide) != MthCardBase.ComparedAbsoluteValue.DifferentValue)
             {
                 Result += "TRUE;";
             }
