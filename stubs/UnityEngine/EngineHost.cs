@@ -667,22 +667,30 @@ namespace UnityEngine
 							l_Field.SetValue(_Copy, l_Mapped);
 						continue;
 					}
+					// arrays and lists are the copy's own, as the engine's serialised copy makes them
 					Array l_Array = l_Value as Array;
-					if (l_Array != null && l_Array.Rank == 1 && typeof(Object).IsAssignableFrom(l_Field.FieldType.GetElementType()))
+					if (l_Array != null && l_Array.Rank == 1)
 					{
-						Array l_NewArray = null;
+						Array l_NewArray = (Array)l_Array.Clone();
 						for (int i = 0; i < l_Array.Length; i++)
 						{
 							Object l_Item = l_Array.GetValue(i) as Object;
 							if (!ReferenceEquals(l_Item, null) && _Map.TryGetValue(l_Item, out l_Mapped))
-							{
-								if (l_NewArray == null)
-									l_NewArray = (Array)l_Array.Clone();
 								l_NewArray.SetValue(l_Mapped, i);
-							}
 						}
-						if (l_NewArray != null)
-							l_Field.SetValue(_Copy, l_NewArray);
+						l_Field.SetValue(_Copy, l_NewArray);
+						continue;
+					}
+					IList l_List = l_Value as IList;
+					if (l_List != null && l_Field.FieldType.IsGenericType && l_Field.FieldType.GetGenericTypeDefinition() == typeof(List<>))
+					{
+						IList l_NewList = (IList)Activator.CreateInstance(l_Field.FieldType);
+						foreach (object l_Item in l_List)
+						{
+							Object l_ItemObj = l_Item as Object;
+							l_NewList.Add(!ReferenceEquals(l_ItemObj, null) && _Map.TryGetValue(l_ItemObj, out l_Mapped) ? l_Mapped : l_Item);
+						}
+						l_Field.SetValue(_Copy, l_NewList);
 					}
 				}
 			}
