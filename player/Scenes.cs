@@ -27,6 +27,8 @@ public static partial class Scenes
 		EngineHost.RegisterPrefab("Prefab/GOAllMgrPref", BuildGOAllMgrPref);
 		EngineHost.RegisterPrefab("Anims/FxSnap/FxSnap", BuildFxSnap);
 		EngineHost.RegisterPrefab("Prefab/MenuWin", BuildMenuWin);
+		// The trail a tutorial's hand leaves (MthTuto2MoveHandAnim moves and destroys it; it draws nothing here).
+		EngineHost.RegisterPrefab("Anims/FxTrail/FxSwipeTrail", delegate(GameObject _Go) { });
 
 		RegisterVariants();
 	}
@@ -253,6 +255,16 @@ public static partial class Scenes
 		sparks.AddComponent<ParticleAnimator>();
 		// The emitter ActionAnimX moves around the freed box at the win.
 		new GameObject("ParticleCaisse").AddComponent<ParticleEmitter>().emit = false;
+
+		// The bursts a popped bubble plays (RlRuleKillBubble, RlRuleKillBubble2).
+		Transform bursts = new GameObject("PartKillBubble").transform;
+		string[] burstNames = { "CercleExplose", "Cercle0", "Cercle1", "Cercle2", "Cercle3" };
+		foreach (string name in burstNames)
+		{
+			GameObject burst = new GameObject(name);
+			burst.transform.parent = bursts;
+			burst.AddComponent<ParticleSystem>();
+		}
 	}
 
 	//------------------------------------------------------------------------------------------------
