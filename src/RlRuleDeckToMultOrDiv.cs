@@ -300,6 +300,7 @@ public class RlRuleDeckToMultOrDiv : RlRuleSnapTargetBase
                     cgmToBeReturned.Add(_CardToAdd, m_IsPositiv);
                         
                 geltConcrete.m_Value = cgmToBeReturned;
+                cgmToBeReturned.m_Parent = parentGrandParent;
             }
         }
 
