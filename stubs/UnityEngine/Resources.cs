@@ -5,7 +5,7 @@
 //  - an image file (.png, .jpg, ...): a Texture2D of the size in its header, named after the file;
 //  - a sound file (.wav, .ogg, .mp3, ...): an AudioClip (a WAV's length is read from its header);
 //  - any other file: when a ScriptableObject type is asked (Load("AppConfig", typeof(AppConfig))), an
-//    instance whose fields (public and private, by name) are filled from the file's JSON object; else a
+//    instance whose public fields (by name) are filled from the file's JSON object; else a
 //    TextAsset (text and bytes) named after the file.
 // Art is missing from the repo. When no file fits, the type asked (Load<T>, Load(path, type)) decides, or,
 // for the untyped Load(path), the path (see gaps/resources_literal.txt for what the code expects there):
@@ -25,6 +25,7 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -194,16 +195,20 @@ namespace UnityEngine
 			}
 			if (_Type != null && typeof(ScriptableObject).IsAssignableFrom(_Type) && !_Type.IsAbstract)
 			{
-				Object l_Obj = (Object)Activator.CreateInstance(_Type, true);
-				l_Obj.name = _Name;
-				string l_Text = new TextAsset(_Name, l_Bytes).text;
-				Dictionary<string, object> l_Json = new JsonReader(l_Text).ReadDocument() as Dictionary<string, object>;
-				if (l_Json == null)
+				Object l_Obj = null;
+				try
+				{
+					l_Obj = (Object)JsonSerializer.Deserialize(new TextAsset(_Name, l_Bytes).text, _Type, s_JsonFields);
+				}
+				catch (Exception)
+				{
+				}
+				if (l_Obj == null)
 				{
 					Debug.LogError("Resources: " + _File + " does not hold a JSON object for " + _Type.Name);
 					return null;
 				}
-				FillFields(l_Obj, l_Json);
+				l_Obj.name = _Name;
 				return l_Obj;
 			}
 			if (_Type == null || _Type.IsAssignableFrom(typeof(TextAsset)))
@@ -356,269 +361,7 @@ namespace UnityEngine
 
 		// ---------------------------------------------------------------- JSON into fields
 
-		private static void FillFields(Object _Obj, Dictionary<string, object> _Json)
-		{
-			for (Type l_Type = _Obj.GetType(); l_Type != null && l_Type != typeof(ScriptableObject); l_Type = l_Type.BaseType)
-			{
-				FieldInfo[] l_Fields = l_Type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic
-					| BindingFlags.DeclaredOnly);
-				foreach (FieldInfo l_Field in l_Fields)
-				{
-					object l_Value;
-					if (!_Json.TryGetValue(l_Field.Name, out l_Value))
-						continue;
-					object l_Converted;
-					if (Convert(l_Value, l_Field.FieldType, out l_Converted))
-						l_Field.SetValue(_Obj, l_Converted);
-					else
-						Debug.LogWarning("Resources: the value of '" + l_Field.Name + "' does not fit a " + l_Field.FieldType.Name
-							+ " (" + _Obj.name + ")");
-				}
-			}
-		}
-
-		private static bool Convert(object _Value, Type _Type, out object _Result)
-		{
-			_Result = null;
-			if (_Value == null)
-				return !_Type.IsValueType;
-			try
-			{
-				if (_Type == typeof(string))
-				{
-					_Result = _Value as string;
-					return _Result != null;
-				}
-				if (_Type == typeof(bool))
-				{
-					if (!(_Value is bool))
-						return false;
-					_Result = _Value;
-					return true;
-				}
-				if (_Type.IsEnum)
-				{
-					if (_Value is string)
-						_Result = Enum.Parse(_Type, (string)_Value, true);
-					else
-						_Result = Enum.ToObject(_Type, System.Convert.ToInt64(_Value, CultureInfo.InvariantCulture));
-					return true;
-				}
-				if (_Type.IsPrimitive || _Type == typeof(decimal))
-				{
-					if (!(_Value is double) && !(_Value is long))
-						return false;
-					_Result = System.Convert.ChangeType(_Value, _Type, CultureInfo.InvariantCulture);
-					return true;
-				}
-				List<object> l_List = _Value as List<object>;
-				if (l_List != null)
-				{
-					Type l_Item = _Type.IsArray ? _Type.GetElementType()
-						: (_Type.IsGenericType && _Type.GetGenericTypeDefinition() == typeof(List<>) ? _Type.GetGenericArguments()[0] : null);
-					if (l_Item == null)
-						return false;
-					Array l_Array = Array.CreateInstance(l_Item, l_List.Count);
-					for (int i = 0; i < l_List.Count; i++)
-					{
-						object l_One;
-						if (!Convert(l_List[i], l_Item, out l_One))
-							return false;
-						l_Array.SetValue(l_One, i);
-					}
-					if (_Type.IsArray)
-						_Result = l_Array;
-					else
-					{
-						IList l_New = (IList)Activator.CreateInstance(_Type);
-						foreach (object l_One in l_Array)
-							l_New.Add(l_One);
-						_Result = l_New;
-					}
-					return true;
-				}
-			}
-			catch (Exception)
-			{
-				return false;
-			}
-			return false;
-		}
-
-		// a small JSON reader: objects (Dictionary<string, object>), arrays (List<object>), strings, numbers
-		// (long when whole, else double), true/false and null; null for text that is not JSON
-		private sealed class JsonReader
-		{
-			private readonly string m_Text;
-			private int m_At;
-
-			public JsonReader(string _Text)
-			{
-				m_Text = _Text ?? string.Empty;
-			}
-
-			public object ReadDocument()
-			{
-				try
-				{
-					object l_Value = ReadValue();
-					SkipSpace();
-					return m_At == m_Text.Length ? l_Value : null;
-				}
-				catch (FormatException)
-				{
-					return null;
-				}
-			}
-
-			private void SkipSpace()
-			{
-				while (m_At < m_Text.Length && char.IsWhiteSpace(m_Text[m_At]))
-					m_At++;
-			}
-
-			private char Peek()
-			{
-				SkipSpace();
-				if (m_At >= m_Text.Length)
-					throw new FormatException("end of JSON text");
-				return m_Text[m_At];
-			}
-
-			private void Expect(char _C)
-			{
-				if (Peek() != _C)
-					throw new FormatException("'" + _C + "' expected at " + m_At);
-				m_At++;
-			}
-
-			private object ReadValue()
-			{
-				char l_C = Peek();
-				if (l_C == '{')
-					return ReadObject();
-				if (l_C == '[')
-					return ReadArray();
-				if (l_C == '"')
-					return ReadString();
-				if (l_C == '-' || char.IsDigit(l_C))
-					return ReadNumber();
-				if (ReadWord("true"))
-					return true;
-				if (ReadWord("false"))
-					return false;
-				if (ReadWord("null"))
-					return null;
-				throw new FormatException("unexpected character at " + m_At);
-			}
-
-			private bool ReadWord(string _Word)
-			{
-				if (string.CompareOrdinal(m_Text, m_At, _Word, 0, _Word.Length) != 0)
-					return false;
-				m_At += _Word.Length;
-				return true;
-			}
-
-			private Dictionary<string, object> ReadObject()
-			{
-				Dictionary<string, object> l_Dict = new Dictionary<string, object>();
-				Expect('{');
-				if (Peek() == '}')
-				{
-					m_At++;
-					return l_Dict;
-				}
-				while (true)
-				{
-					if (Peek() != '"')
-						throw new FormatException("name expected at " + m_At);
-					string l_Key = ReadString();
-					Expect(':');
-					l_Dict[l_Key] = ReadValue();
-					if (Peek() == ',')
-					{
-						m_At++;
-						continue;
-					}
-					Expect('}');
-					return l_Dict;
-				}
-			}
-
-			private List<object> ReadArray()
-			{
-				List<object> l_List = new List<object>();
-				Expect('[');
-				if (Peek() == ']')
-				{
-					m_At++;
-					return l_List;
-				}
-				while (true)
-				{
-					l_List.Add(ReadValue());
-					if (Peek() == ',')
-					{
-						m_At++;
-						continue;
-					}
-					Expect(']');
-					return l_List;
-				}
-			}
-
-			private string ReadString()
-			{
-				Expect('"');
-				StringBuilder l_Sb = new StringBuilder();
-				while (true)
-				{
-					if (m_At >= m_Text.Length)
-						throw new FormatException("unterminated string");
-					char l_C = m_Text[m_At++];
-					if (l_C == '"')
-						return l_Sb.ToString();
-					if (l_C != '\\')
-					{
-						l_Sb.Append(l_C);
-						continue;
-					}
-					if (m_At >= m_Text.Length)
-						throw new FormatException("unterminated string");
-					char l_E = m_Text[m_At++];
-					switch (l_E)
-					{
-						case 'b': l_Sb.Append('\b'); break;
-						case 'f': l_Sb.Append('\f'); break;
-						case 'n': l_Sb.Append('\n'); break;
-						case 'r': l_Sb.Append('\r'); break;
-						case 't': l_Sb.Append('\t'); break;
-						case 'u':
-							if (m_At + 4 > m_Text.Length)
-								throw new FormatException("bad \\u escape");
-							l_Sb.Append((char)int.Parse(m_Text.Substring(m_At, 4), NumberStyles.HexNumber, CultureInfo.InvariantCulture));
-							m_At += 4;
-							break;
-						default: l_Sb.Append(l_E); break;
-					}
-				}
-			}
-
-			private object ReadNumber()
-			{
-				int l_Start = m_At;
-				while (m_At < m_Text.Length && "+-0123456789.eE".IndexOf(m_Text[m_At]) >= 0)
-					m_At++;
-				string l_Number = m_Text.Substring(l_Start, m_At - l_Start);
-				long l_Long;
-				if (long.TryParse(l_Number, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out l_Long))
-					return l_Long;
-				double l_Double;
-				if (double.TryParse(l_Number, NumberStyles.Float, CultureInfo.InvariantCulture, out l_Double))
-					return l_Double;
-				throw new FormatException("bad number at " + l_Start);
-			}
-		}
+		// a ScriptableObject's public fields, by name, from the file's JSON object
+		private static readonly JsonSerializerOptions s_JsonFields = new JsonSerializerOptions { IncludeFields = true };
 	}
 }
