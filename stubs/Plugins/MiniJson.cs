@@ -1,13 +1,15 @@
 // Stands in for MiniJSON (the small JSON reader/writer for Unity): MiniJSON.Json.Deserialize and
-// Json.Serialize, written here as a small recursive-descent parser and writer.
+// Json.Serialize, handed on to the framework's System.Text.Json.
 // Deserialize gives Dictionary<string, object> for objects, List<object> for arrays, string, bool, null,
 // a boxed int for whole numbers that fit in an int (long, then double, past that) and double for the rest;
 // text that is not JSON gives null. Numbers are read and written in the invariant culture.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Globalization;
+using System.IO;
 using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
 
 namespace MiniJSON
 {
@@ -19,14 +21,10 @@ namespace MiniJSON
 				return null;
 			try
 			{
-				Parser l_Parser = new Parser(_Json);
-				object l_Value = l_Parser.ParseValue();
-				l_Parser.SkipWhite();
-				if (!l_Parser.AtEnd)
-					return null;
-				return l_Value;
+				using (JsonDocument l_Doc = JsonDocument.Parse(_Json))
+					return ToObject(l_Doc.RootElement);
 			}
-			catch (FormatException)
+			catch (JsonException)
 			{
 				return null;
 			}
@@ -40,291 +38,86 @@ namespace MiniJSON
 		// _Pretty: one member a line, indented by two spaces a level
 		public static string Serialize(object _Obj, bool _Pretty)
 		{
-			StringBuilder l_Sb = new StringBuilder();
-			WriteValue(l_Sb, _Obj, _Pretty, 0);
-			return l_Sb.ToString();
+			JsonWriterOptions l_Options = new JsonWriterOptions();
+			l_Options.Indented = _Pretty;
+			l_Options.Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping;
+			MemoryStream l_Stream = new MemoryStream();
+			using (Utf8JsonWriter l_Writer = new Utf8JsonWriter(l_Stream, l_Options))
+				WriteValue(l_Writer, _Obj);
+			return Encoding.UTF8.GetString(l_Stream.ToArray());
 		}
 
-		private sealed class Parser
+		private static object ToObject(JsonElement _Element)
 		{
-			private readonly string m_Text;
-			private int m_Pos;
-
-			public Parser(string _Text)
+			switch (_Element.ValueKind)
 			{
-				m_Text = _Text;
-				m_Pos = 0;
-			}
-
-			public bool AtEnd
-			{
-				get { return m_Pos >= m_Text.Length; }
-			}
-
-			private static FormatException Bad()
-			{
-				return new FormatException("not JSON");
-			}
-
-			public void SkipWhite()
-			{
-				while (m_Pos < m_Text.Length && char.IsWhiteSpace(m_Text[m_Pos]))
-					m_Pos++;
-			}
-
-			private char Peek()
-			{
-				if (m_Pos >= m_Text.Length)
-					throw Bad();
-				return m_Text[m_Pos];
-			}
-
-			private void Expect(string _Word)
-			{
-				if (string.CompareOrdinal(m_Text, m_Pos, _Word, 0, _Word.Length) != 0)
-					throw Bad();
-				m_Pos += _Word.Length;
-			}
-
-			public object ParseValue()
-			{
-				SkipWhite();
-				char l_C = Peek();
-				switch (l_C)
-				{
-					case '{': return ParseObject();
-					case '[': return ParseArray();
-					case '"': return ParseString();
-					case 't': Expect("true"); return true;
-					case 'f': Expect("false"); return false;
-					case 'n': Expect("null"); return null;
-				}
-				if (l_C == '-' || (l_C >= '0' && l_C <= '9'))
-					return ParseNumber();
-				throw Bad();
-			}
-
-			private Dictionary<string, object> ParseObject()
-			{
-				Dictionary<string, object> l_Dict = new Dictionary<string, object>();
-				m_Pos++; // {
-				SkipWhite();
-				if (Peek() == '}')
-				{
-					m_Pos++;
+				case JsonValueKind.Object:
+					Dictionary<string, object> l_Dict = new Dictionary<string, object>();
+					foreach (JsonProperty l_Member in _Element.EnumerateObject())
+						l_Dict[l_Member.Name] = ToObject(l_Member.Value);
 					return l_Dict;
-				}
-				while (true)
-				{
-					SkipWhite();
-					if (Peek() != '"')
-						throw Bad();
-					string l_Key = ParseString();
-					SkipWhite();
-					if (Peek() != ':')
-						throw Bad();
-					m_Pos++;
-					l_Dict[l_Key] = ParseValue();
-					SkipWhite();
-					char l_C = Peek();
-					m_Pos++;
-					if (l_C == '}')
-						return l_Dict;
-					if (l_C != ',')
-						throw Bad();
-				}
-			}
-
-			private List<object> ParseArray()
-			{
-				List<object> l_List = new List<object>();
-				m_Pos++; // [
-				SkipWhite();
-				if (Peek() == ']')
-				{
-					m_Pos++;
+				case JsonValueKind.Array:
+					List<object> l_List = new List<object>();
+					foreach (JsonElement l_Item in _Element.EnumerateArray())
+						l_List.Add(ToObject(l_Item));
 					return l_List;
-				}
-				while (true)
-				{
-					l_List.Add(ParseValue());
-					SkipWhite();
-					char l_C = Peek();
-					m_Pos++;
-					if (l_C == ']')
-						return l_List;
-					if (l_C != ',')
-						throw Bad();
-				}
-			}
-
-			private string ParseString()
-			{
-				StringBuilder l_Sb = new StringBuilder();
-				m_Pos++; // opening quote
-				while (true)
-				{
-					char l_C = Peek();
-					m_Pos++;
-					if (l_C == '"')
-						return l_Sb.ToString();
-					if (l_C != '\\')
-					{
-						l_Sb.Append(l_C);
-						continue;
-					}
-					char l_Esc = Peek();
-					m_Pos++;
-					switch (l_Esc)
-					{
-						case '"': l_Sb.Append('"'); break;
-						case '\\': l_Sb.Append('\\'); break;
-						case '/': l_Sb.Append('/'); break;
-						case 'b': l_Sb.Append('\b'); break;
-						case 'f': l_Sb.Append('\f'); break;
-						case 'n': l_Sb.Append('\n'); break;
-						case 'r': l_Sb.Append('\r'); break;
-						case 't': l_Sb.Append('\t'); break;
-						case 'u':
-							if (m_Pos + 4 > m_Text.Length)
-								throw Bad();
-							int l_Code;
-							if (!int.TryParse(m_Text.Substring(m_Pos, 4), NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture, out l_Code))
-								throw Bad();
-							l_Sb.Append((char)l_Code);
-							m_Pos += 4;
-							break;
-						default:
-							throw Bad();
-					}
-				}
-			}
-
-			private object ParseNumber()
-			{
-				int l_Start = m_Pos;
-				bool l_Whole = true;
-				while (m_Pos < m_Text.Length)
-				{
-					char l_C = m_Text[m_Pos];
-					if (l_C == '.' || l_C == 'e' || l_C == 'E')
-						l_Whole = false;
-					else if (!(l_C == '-' || l_C == '+' || (l_C >= '0' && l_C <= '9')))
-						break;
-					m_Pos++;
-				}
-				string l_Num = m_Text.Substring(l_Start, m_Pos - l_Start);
-				if (l_Whole)
-				{
+				case JsonValueKind.String:
+					return _Element.GetString();
+				case JsonValueKind.True:
+					return true;
+				case JsonValueKind.False:
+					return false;
+				case JsonValueKind.Number:
+					int l_Int;
 					long l_Long;
-					if (long.TryParse(l_Num, NumberStyles.AllowLeadingSign, CultureInfo.InvariantCulture, out l_Long))
-					{
-						if (l_Long >= int.MinValue && l_Long <= int.MaxValue)
-							return (int)l_Long;
+					if (_Element.TryGetInt32(out l_Int))
+						return l_Int;
+					if (_Element.TryGetInt64(out l_Long))
 						return l_Long;
-					}
-				}
-				double l_Double;
-				if (!double.TryParse(l_Num, NumberStyles.Float, CultureInfo.InvariantCulture, out l_Double))
-					throw Bad();
-				return l_Double;
+					return _Element.GetDouble();
+				default:
+					return null;
 			}
 		}
 
-		private static void NewLine(StringBuilder _Sb, bool _Pretty, int _Indent)
-		{
-			if (!_Pretty)
-				return;
-			_Sb.Append('\n');
-			_Sb.Append(' ', _Indent * 2);
-		}
-
-		private static void WriteValue(StringBuilder _Sb, object _Value, bool _Pretty, int _Indent)
+		private static void WriteValue(Utf8JsonWriter _Writer, object _Value)
 		{
 			if (_Value == null)
-				_Sb.Append("null");
-			else if (_Value is string)
-				WriteString(_Sb, (string)_Value);
-			else if (_Value is char)
-				WriteString(_Sb, _Value.ToString());
+				_Writer.WriteNullValue();
+			else if (_Value is string || _Value is char)
+				_Writer.WriteStringValue(_Value.ToString());
 			else if (_Value is bool)
-				_Sb.Append((bool)_Value ? "true" : "false");
+				_Writer.WriteBooleanValue((bool)_Value);
 			else if (_Value is IDictionary)
-				WriteObject(_Sb, (IDictionary)_Value, _Pretty, _Indent);
-			else if (_Value is IList)
-				WriteArray(_Sb, (IList)_Value, _Pretty, _Indent);
-			else if (_Value is float)
-				_Sb.Append(((float)_Value).ToString("R", CultureInfo.InvariantCulture));
-			else if (_Value is double)
-				_Sb.Append(((double)_Value).ToString("R", CultureInfo.InvariantCulture));
-			else if (_Value is decimal)
-				_Sb.Append(((decimal)_Value).ToString(CultureInfo.InvariantCulture));
-			else if (_Value is int || _Value is uint || _Value is long || _Value is ulong
-				|| _Value is short || _Value is ushort || _Value is byte || _Value is sbyte)
-				_Sb.Append(((IFormattable)_Value).ToString(null, CultureInfo.InvariantCulture));
-			else
-				WriteString(_Sb, _Value.ToString());
-		}
-
-		private static void WriteObject(StringBuilder _Sb, IDictionary _Dict, bool _Pretty, int _Indent)
-		{
-			_Sb.Append('{');
-			bool l_First = true;
-			foreach (DictionaryEntry l_Entry in _Dict)
 			{
-				if (!l_First)
-					_Sb.Append(',');
-				l_First = false;
-				NewLine(_Sb, _Pretty, _Indent + 1);
-				WriteString(_Sb, l_Entry.Key.ToString());
-				_Sb.Append(_Pretty ? ": " : ":");
-				WriteValue(_Sb, l_Entry.Value, _Pretty, _Indent + 1);
-			}
-			if (!l_First)
-				NewLine(_Sb, _Pretty, _Indent);
-			_Sb.Append('}');
-		}
-
-		private static void WriteArray(StringBuilder _Sb, IList _List, bool _Pretty, int _Indent)
-		{
-			_Sb.Append('[');
-			bool l_First = true;
-			foreach (object l_Item in _List)
-			{
-				if (!l_First)
-					_Sb.Append(',');
-				l_First = false;
-				NewLine(_Sb, _Pretty, _Indent + 1);
-				WriteValue(_Sb, l_Item, _Pretty, _Indent + 1);
-			}
-			if (!l_First)
-				NewLine(_Sb, _Pretty, _Indent);
-			_Sb.Append(']');
-		}
-
-		private static void WriteString(StringBuilder _Sb, string _Text)
-		{
-			_Sb.Append('"');
-			foreach (char l_C in _Text)
-			{
-				switch (l_C)
+				_Writer.WriteStartObject();
+				foreach (DictionaryEntry l_Entry in (IDictionary)_Value)
 				{
-					case '"': _Sb.Append("\\\""); break;
-					case '\\': _Sb.Append("\\\\"); break;
-					case '\b': _Sb.Append("\\b"); break;
-					case '\f': _Sb.Append("\\f"); break;
-					case '\n': _Sb.Append("\\n"); break;
-					case '\r': _Sb.Append("\\r"); break;
-					case '\t': _Sb.Append("\\t"); break;
-					default:
-						if (l_C < ' ')
-							_Sb.Append("\\u").Append(((int)l_C).ToString("x4", CultureInfo.InvariantCulture));
-						else
-							_Sb.Append(l_C);
-						break;
+					_Writer.WritePropertyName(l_Entry.Key.ToString());
+					WriteValue(_Writer, l_Entry.Value);
 				}
+				_Writer.WriteEndObject();
 			}
-			_Sb.Append('"');
+			else if (_Value is IList)
+			{
+				_Writer.WriteStartArray();
+				foreach (object l_Item in (IList)_Value)
+					WriteValue(_Writer, l_Item);
+				_Writer.WriteEndArray();
+			}
+			else if (_Value is float)
+				_Writer.WriteNumberValue((float)_Value);
+			else if (_Value is double)
+				_Writer.WriteNumberValue((double)_Value);
+			else if (_Value is decimal)
+				_Writer.WriteNumberValue((decimal)_Value);
+			else if (_Value is ulong)
+				_Writer.WriteNumberValue((ulong)_Value);
+			else if (_Value is int || _Value is uint || _Value is long || _Value is short || _Value is ushort
+				|| _Value is byte || _Value is sbyte)
+				_Writer.WriteNumberValue(Convert.ToInt64(_Value));
+			else
+				_Writer.WriteStringValue(_Value.ToString());
 		}
 	}
 }
