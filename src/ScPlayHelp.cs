@@ -88,14 +88,7 @@ public class ScPlayHelp : ScPlayBase
 
 	void CreateMenuWin()
 	{
-		if (PrefMgr.m_Game == PrefMgr.Game.Dream)
-		{
-			m_MenuWin = new MthMenuWin3(this);
-		}
-		else
-		{
-			m_MenuWin = new MthMenuWin3(this);
-		}
+		m_MenuWin = new MthMenuWin3(this);
 	}
 
 	void OpenMenuWin(int _level1, bool _WasThresholdLevel)
