@@ -1,6 +1,6 @@
 // Part of the stand-in for the Unity engine (stubs/UnityEngine): Input (mouse, keys and typed text fed one
-// frame at a time by the start or a test through EngineHost.SetMouse/PressKey/TypeText; no touch screen
-// here) and Screen (the game's own 1024x768 layout size).
+// frame at a time by the start or a test through EngineHost.SetMouse/PressKey/TypeText; on a touch platform,
+// iOS or Android, the left button is also the one finger on the screen) and Screen (the game's own 1024x768 layout size).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -19,7 +19,22 @@ namespace UnityEngine
 		internal static Vector2 s_PrevMousePos;
 		internal static bool s_PrevLeftDown;
 
-		public static Touch[] touches { get { return s_NoTouches; } }
+		public static Touch[] touches
+		{
+			get
+			{
+				RuntimePlatform l_P = Application.platform;
+				if ((l_P != RuntimePlatform.IPhonePlayer && l_P != RuntimePlatform.Android) || (!s_LeftDown && !s_PrevLeftDown))
+					return s_NoTouches;
+				Touch l_Touch = new Touch();
+				l_Touch.position = s_MousePos;
+				l_Touch.deltaPosition = s_MousePos - s_PrevMousePos;
+				l_Touch.tapCount = 1;
+				l_Touch.phase = LeftPressed ? TouchPhase.Began : LeftReleased ? TouchPhase.Ended
+					: l_Touch.deltaPosition == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
+				return new Touch[] { l_Touch };
+			}
+		}
 
 		public static Vector3 mousePosition { get { return new Vector3(s_MousePos.x, s_MousePos.y, 0f); } }
 

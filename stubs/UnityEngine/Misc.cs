@@ -1,6 +1,6 @@
 // Part of the stand-in for the Unity engine (stubs/UnityEngine): Touch, the engine's attributes, SystemInfo
 // (this machine's plain values; no graphics device here) and the Android Java bridge (no Android here:
-// calls do nothing and give default values).
+// a Java object stands for how it was made, and calling a method on it prints the call).
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -117,28 +117,47 @@ namespace UnityEngine
 		public static bool supportsVibration { get { return false; } }
 	}
 
-	// a Java object of the Android runtime; there is none here, so calls do nothing
+	// a Java object of the Android runtime; there is none here: an object stands for the Java value it was
+	// made as (a constructor call, a static field, a static method's result), and Call prints the call
 	public class AndroidJavaObject : IDisposable
 	{
 		protected string m_ClassName;
+		private string m_Made;
 
 		public AndroidJavaObject(string _ClassName, params object[] _Args)
 		{
 			m_ClassName = _ClassName;
+			m_Made = "new " + _ClassName + "(" + string.Join(", ", _Args) + ")";
 		}
 
 		public void Call(string _MethodName, params object[] _Args)
 		{
+			Console.WriteLine("[AndroidJavaObject] " + m_Made + "." + _MethodName + "(" + string.Join(", ", _Args) + ")");
 		}
 
 		public ReturnType CallStatic<ReturnType>(string _MethodName, params object[] _Args)
 		{
-			return default(ReturnType);
+			return MadeAs<ReturnType>(m_ClassName + "." + _MethodName + "(" + string.Join(", ", _Args) + ")");
 		}
 
 		public FieldType GetStatic<FieldType>(string _FieldName)
 		{
-			return default(FieldType);
+			return MadeAs<FieldType>(m_ClassName + "." + _FieldName);
+		}
+
+		// a Java object of the type asked for standing for _Made (other types: their default)
+		private static T MadeAs<T>(string _Made)
+		{
+			if (!typeof(AndroidJavaObject).IsAssignableFrom(typeof(T)))
+				return default(T);
+			AndroidJavaObject l_Obj = new AndroidJavaObject(typeof(T).Name);
+			l_Obj.m_Made = _Made;
+			return (T)(object)l_Obj;
+		}
+
+		public override string ToString()
+		{
+			return m_Made;
 		}
 
 		public void Dispose()
