@@ -31,6 +31,7 @@ public static partial class Scenes
 		EngineHost.RegisterPrefab("Anims/FxTrail/FxSwipeTrail", delegate(GameObject _Go) { });
 
 		RegisterVariants();
+		RegisterTools();
 	}
 
 	//------------------------------------------------------------------------------------------------
@@ -139,6 +140,9 @@ public static partial class Scenes
 		AddGUITexture("ButPractice", 412, 88, 200, 80, 5);
 		// Its texture is set by ActionFirstPage (Images/IntroDB2/btnSideA/B).
 		AddGUITexture("ButSide", 880, 20, 120, 80, 5);
+
+		// The fireflies wandering over the title screen.
+		new GameObject("Lucioles").AddComponent<ScIntroLuciole>();
 	}
 
 	// Options: languages (flags drawn by the code), music and sound volumes, and the work-build settings.

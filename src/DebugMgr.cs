@@ -65,7 +65,10 @@ public class DebugMgr
 	 */
 	private static void RecordClick(MouseUtil.Evt _Evt)
 	{
-		if (_Evt.m_State == MouseUtil.State.AfterFirstUp)
+		// Once per click: the state stays AfterFirstUp, with the same time, for the double-click delay.
+		int _Count = m_LastMouseAfterFirstUpEvents.Count;
+		if (_Evt.m_State == MouseUtil.State.AfterFirstUp
+			&& (_Count == 0 || ((MouseUtil.Evt)m_LastMouseAfterFirstUpEvents[_Count - 1]).m_Time != _Evt.m_Time))
 		{
 			DebugMgr.QueueWithMax<MouseUtil.Evt>(DebugMgr.m_LastMouseAfterFirstUpEvents, _Evt, 4);
 		}

@@ -77,7 +77,8 @@ public class ScIntroDream : ScBase
 
     void LoadFirstLevel()
     {
-        // Starts the chapter data before picking sublevel 0 of level 0 to load.
+        // Starts the settings and the chapter data before picking sublevel 0 of level 0 to load.
+        PrefMgr.EnsureLoaded();
         MthChapterBk.GetInstance().Start();
         ScMenuChap_DB2.StartChapter_LL(0);
 

@@ -1,7 +1,8 @@
 // Part of the stand-in for the Unity engine (stubs/UnityEngine): Application. The platform is LinuxPlayer
 // unless the environment variable UNITY_PLATFORM names another RuntimePlatform (the start sets it for
 // --platform). dataPath is the repo's Assets folder, persistentDataPath EngineHost.PersistentPath.
-// LoadLevel loads at the end of the frame (EngineHost), Quit asks the start to stop, OpenURL and
+// LoadLevel loads at the end of the frame (EngineHost; a name not in the build logs the engine's error and
+// stays on the scene), Quit asks the start to stop, OpenURL and
 // ExternalEval print what they were asked, CaptureScreenshot writes a blank PNG of the screen's size (there
 // is no picture), RegisterLogCallback gets every log and reported exception.
 using System;

@@ -269,9 +269,13 @@ namespace UnityEngine
 			}
 		}
 
+		// a scene that is not in the build is not loaded: the engine logs its error and stays on the scene
 		internal static void RequestLoad(string _Name)
 		{
-			s_PendingLoad = _Name;
+			if (HasScene(_Name))
+				s_PendingLoad = _Name;
+			else
+				Debug.LogError("Level '" + _Name + "' (-1) couldn't be loaded because it has not been added to the build settings.\nTo add a level to the build settings use the menu File->Build Settings...");
 		}
 
 		internal static void RequestQuit()

@@ -7,13 +7,18 @@ using System.Runtime.CompilerServices;
 // commands go to its standard input, its output comes back.
 public static class PlayerRun
 {
-	public static string Run(string _Commands, out string _DataDir, [CallerFilePath] string _ThisFile = "")
+	public static string Run(string _Commands, out string _DataDir, string _Scene = null, [CallerFilePath] string _ThisFile = "")
 	{
 		_DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet");
 		psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
 		psi.ArgumentList.Add("--data");
 		psi.ArgumentList.Add(_DataDir);
+		if (_Scene != null)
+		{
+			psi.ArgumentList.Add("--scene");
+			psi.ArgumentList.Add(_Scene);
+		}
 		psi.WorkingDirectory = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(_ThisFile), "../.."));
 		psi.RedirectStandardInput = true;
 		psi.RedirectStandardOutput = true;
