@@ -49,6 +49,15 @@ public static class Program
 			Console.Error.WriteLine("unknown scene: " + scene);
 			return 2;
 		}
+		// The expiry check holds for a start on any scene, as ScIntro holds it after the boot scene.
+		if (scene != Scenes.c_BootScene)
+		{
+			PrefMgr.EnsureLoaded();
+			if (!PrefMgr.GameCanRunNow())
+			{
+				scene = "ScGameExpired";
+			}
+		}
 		EngineHost.LoadFirstScene(scene);
 
 		string line;

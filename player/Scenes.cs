@@ -32,6 +32,7 @@ public static partial class Scenes
 
 		RegisterVariants();
 		RegisterAbout();
+		RegisterTools();
 	}
 
 	//------------------------------------------------------------------------------------------------
@@ -140,6 +141,9 @@ public static partial class Scenes
 		AddGUITexture("ButPractice", 412, 88, 200, 80, 5);
 		// Its texture is set by ActionFirstPage (Images/IntroDB2/btnSideA/B).
 		AddGUITexture("ButSide", 880, 20, 120, 80, 5);
+
+		// The fireflies wandering over the title screen.
+		new GameObject("Lucioles").AddComponent<ScIntroLuciole>();
 	}
 
 	// Options: languages (flags drawn by the code), music and sound volumes, and the work-build settings.

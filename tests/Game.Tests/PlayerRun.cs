@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 // commands go to its standard input, its output comes back.
 public static class PlayerRun
 {
-	public static string Run(string _Commands, out string _DataDir, string _Platform = null, [CallerFilePath] string _ThisFile = "")
+	public static string Run(string _Commands, out string _DataDir, string _Platform = null, string _Scene = null, [CallerFilePath] string _ThisFile = "")
 	{
 		_DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet");
@@ -18,6 +18,11 @@ public static class PlayerRun
 		{
 			psi.ArgumentList.Add("--platform");
 			psi.ArgumentList.Add(_Platform);
+		}
+		if (_Scene != null)
+		{
+			psi.ArgumentList.Add("--scene");
+			psi.ArgumentList.Add(_Scene);
 		}
 		psi.WorkingDirectory = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(_ThisFile), "../.."));
 		psi.RedirectStandardInput = true;
