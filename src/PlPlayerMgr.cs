@@ -141,6 +141,7 @@ public class PlPlayerMgr {
 		// A fresh status starts with chapter 0 open and the rest locked; saving it also adds the
 		// player to the "Players" list.
 		m_CurrentPlayer = new PlPlayerStatus(); 
+		SetCurrentLevelDesign();
 		
 		SaveCurrentPlayer();
 
@@ -153,6 +154,8 @@ public class PlPlayerMgr {
 		// Moves the stored status before the avatar changes, because the old file name is read
 		// from the avatar.
 		PlPlayerStatus.Rename(PlPlayerAvatar.GetFileName(_Name, _ImageNum), m_CurrentPlayerAvatar.m_Filename);
+		// The old file name also leaves the "Players" list; saving the player lists the new one.
+		Destroy(m_CurrentPlayerAvatar);
 
 		m_CurrentPlayerAvatar.SetNameAndTextureChoice(_Name, _ImageNum);
 		m_CurrentPlayerAvatarTex = (Texture2D)Resources.Load(m_CurrentPlayerAvatar.m_TexName);
@@ -223,7 +226,7 @@ public class PlPlayerMgr {
 		}//if_
 
 		if (m_CurrentPlayer == null) {
-			m_CurrentPlayer = new PlPlayerStatus();
+			SetCurrentLevelDesign();
 		}//if_
 
 		m_CurrentPlayerAvatar = _PlayerAvatar;

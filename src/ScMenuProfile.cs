@@ -48,6 +48,12 @@ public class ScMenuProfile : ScBase
 	// Use this for initialization
 	void Start () 
 	{
+		// Started without the intro (as the editor does): the settings and the managers first.
+		if (!ScIntro.m_WasAwaken)
+		{
+			PrefMgr.EnsureLoaded();
+			ScIntro.AwakeAllMgr();
+		}
 		m_LAvatar = PlPlayerMgr.GetLPlayer();
 		m_Selected = 0;
 
@@ -281,9 +287,8 @@ public class ScMenuProfile : ScBase
 		{		
 			if(MouseFinger.TestButtonDown(m_Play))
 			{	
-				// The avatar number is 1-based and taken from the slot index only, not from the
-				// page shown.
-				PlPlayerMgr.CreatePlayer(m_NewName,m_Selected + 1);
+				// The avatar number is 1-based: the picture shown in the chosen slot of this page.
+				PlPlayerMgr.CreatePlayer(m_NewName,(m_AvatarPage * 8 + m_Selected) % m_NbAvatarImage + 1);
 				m_Play.color = Color.black;
 				LoadLevelAsync(PrefMgr.m_Game_MenuChapitre);
 			}					

@@ -41,6 +41,12 @@ public class ScMenuProfile2 : ScBase
     public override void Awake()
 	{		
 		base.Awake();
+		// Started without the intro (as the editor does): the settings and the managers first.
+		if (!ScIntro.m_WasAwaken)
+		{
+			PrefMgr.EnsureLoaded();
+			ScIntro.AwakeAllMgr();
+		}
 		m_Inst = this;
         CreateScBackButton("Intro");
         CreateOptionsButton();

@@ -31,6 +31,9 @@ namespace UnityEngine
 		{
 			if (!Input.s_KeysDown.Contains(_Key))
 				Input.s_KeysDown.Add(_Key);
+			// as the engine's inputString, backspace and return also come as the characters \b and \n
+			if (_Key == KeyCode.Backspace || _Key == KeyCode.Return)
+				Input.s_InputString += _Key == KeyCode.Backspace ? "\b" : "\n";
 		}
 
 		public static void TypeText(string _Text)
