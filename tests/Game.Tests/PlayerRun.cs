@@ -10,6 +10,12 @@ public static class PlayerRun
 	public static string Run(string _Commands, out string _DataDir, [CallerFilePath] string _ThisFile = "")
 	{
 		_DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		return RunIn(_DataDir, _Commands, _ThisFile);
+	}
+
+	// Starts it again on the data folder of an earlier run.
+	public static string RunIn(string _DataDir, string _Commands, [CallerFilePath] string _ThisFile = "")
+	{
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet");
 		psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
 		psi.ArgumentList.Add("--data");
