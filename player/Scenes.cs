@@ -33,6 +33,7 @@ public static partial class Scenes
 		RegisterVariants();
 		RegisterAbout();
 		RegisterTools();
+		RegisterProfiles();
 	}
 
 	//------------------------------------------------------------------------------------------------
