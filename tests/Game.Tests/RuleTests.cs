@@ -117,7 +117,7 @@ public class RuleTests
 
 	// The play scene's level instance without its screen: a root that is never woken holds the action
 	// manager the rules queue their animations on, and the line is started as MthLevelInst.Start does.
-	static void WithLine(MthCardLine _Line, Action<MthLevelInst> _Do)
+	internal static void WithLine(MthCardLine _Line, Action<MthLevelInst> _Do)
 	{
 		MthLevelInst before = MthLevelInst.m_Instance;
 		GameObject go = new GameObject("ScPlayBase");
