@@ -4,12 +4,18 @@ using System.IO;
 using System.Runtime.CompilerServices;
 
 // Runs the start (player/) as a user does, in a process of its own with a fresh data folder: the
-// commands go to its standard input, its output comes back.
+// commands go to its standard input, its output comes back. _Prefs, if given, are the lines of a
+// PlayerPrefs.txt the data folder starts with (settings an earlier run saved).
 public static class PlayerRun
 {
-	public static string Run(string _Commands, out string _DataDir, [CallerFilePath] string _ThisFile = "")
+	public static string Run(string _Commands, out string _DataDir, string _Prefs = null, [CallerFilePath] string _ThisFile = "")
 	{
 		_DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		if (_Prefs != null)
+		{
+			Directory.CreateDirectory(_DataDir);
+			File.WriteAllText(Path.Combine(_DataDir, "PlayerPrefs.txt"), _Prefs);
+		}
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet");
 		psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
 		psi.ArgumentList.Add("--data");
