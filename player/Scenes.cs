@@ -32,6 +32,7 @@ public static partial class Scenes
 
 		RegisterVariants();
 		RegisterVictory();
+		RegisterTestScenes();
 	}
 
 	//------------------------------------------------------------------------------------------------

@@ -167,7 +167,7 @@ public class MthLevelRecorder {
 		public bool Start(List<InputInfo> _LInIf) {
 			// A missing record ends any replay in progress and reports failure to the caller.
 			if (_LInIf == null) {
-				Stop();
+				StopRead();
 				return false;
 			}
 			m_LInIf = _LInIf;

@@ -35,6 +35,7 @@ public class ScTest : MonoBehaviour
 
     void Awake()
     {
+        PrefMgr.EnsureLoaded();
         ScIntro.AwakeAllMgr();
         MthChapterBk.GetInstance().Start();
     }
