@@ -34,6 +34,8 @@ public static partial class Scenes
 		RegisterAbout();
 		RegisterTools();
 		RegisterProfiles();
+		RegisterVictory();
+		RegisterTestScenes();
 	}
 
 	//------------------------------------------------------------------------------------------------
