@@ -1,11 +1,12 @@
 // The start: does the engine's part. Registers the scene and prefab stand-ins (Scenes.cs), starts the boot
 // scene (or the one given with --scene, as the engine's editor would), then reads commands on standard
 // input, one a line, runs the frames they ask for and prints every scene load and every log line as it
-// happens.
-//   dotnet run --project player [-- --scene NAME] [--platform NAME] [--data DIR]
+// happens. --page KEY=VALUE (repeated) sends the hosting page's keys (web build) as the boot scene starts.
+//   dotnet run --project player [-- --scene NAME] [--platform NAME] [--data DIR] [--page KEY=VALUE ...]
 // Commands: frames N | click X Y | drag X1 Y1 X2 Y2 [N] | key NAME | type TEXT | show | quit
 // (X, Y: screen pixels from the top-left, as `show` prints the rects).
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 
@@ -16,6 +17,7 @@ public static class Program
 	public static int Main(string[] _Args)
 	{
 		string scene = Scenes.c_BootScene;
+		List<KeyValue> page = new List<KeyValue>();
 		for (int i = 0; i < _Args.Length; i++)
 		{
 			string arg = _Args[i];
@@ -33,9 +35,17 @@ public static class Program
 			{
 				EngineHost.PersistentPath = _Args[++i];
 			}
+			else if (arg == "--page" && hasValue && _Args[i + 1].Contains("="))
+			{
+				string[] keyValue = _Args[++i].Split(new char[] { '=' }, 2);
+				KeyValue kv = new KeyValue();
+				kv.key = keyValue[0];
+				kv.val = keyValue[1];
+				page.Add(kv);
+			}
 			else
 			{
-				Console.Error.WriteLine("usage: Player [--scene NAME] [--platform NAME] [--data DIR]");
+				Console.Error.WriteLine("usage: Player [--scene NAME] [--platform NAME] [--data DIR] [--page KEY=VALUE ...]");
 				return 2;
 			}
 		}
@@ -50,6 +60,11 @@ public static class Program
 			return 2;
 		}
 		EngineHost.LoadFirstScene(scene);
+		// The hosting page's part: its keys reach the object "FlashBinding" as the page sends them.
+		foreach (KeyValue kv in page)
+		{
+			FlashToUnity.notify("FlashBinding", "NotifyKeyValue", kv);
+		}
 
 		string line;
 		while (!m_Done && !EngineHost.QuitRequested && (line = Console.In.ReadLine()) != null)

@@ -31,6 +31,7 @@ public static partial class Scenes
 		EngineHost.RegisterPrefab("Anims/FxTrail/FxSwipeTrail", delegate(GameObject _Go) { });
 
 		RegisterVariants();
+		RegisterServer();
 	}
 
 	//------------------------------------------------------------------------------------------------
@@ -95,6 +96,7 @@ public static partial class Scenes
 	static void BuildBoot()
 	{
 		AddBootLoader();
+		AddGameServerLoader();
 
 		new GameObject("ScInit").AddComponent<ScInit>();
 	}

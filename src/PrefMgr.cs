@@ -354,8 +354,7 @@ public class PrefMgr
             SetCurrentLanguage(GetCurrentLanguage()); // as opposed to m_DEFAULTLanguage - remains in memory for later GPS ops
             m_SlotSelected = slot;
 
-            // unload the currently active player
-            PlPlayerMgr.DestroyCurrentPlayer();
+            // unselect the currently active player; its local profile stays
             PlPlayerMgr.m_IsPlayerSelected = false;
         }
         else // remote data found - apply it

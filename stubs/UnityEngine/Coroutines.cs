@@ -136,6 +136,8 @@ namespace UnityEngine
 					l_Co.m_Done = true;
 					continue;
 				}
+				if (l_Co.m_WaitWww != null)
+					l_Co.m_WaitWww.WaitDone(33);
 				if (!Ready(l_Co))
 					continue;
 				l_Co.m_WaitWww = null;

@@ -2,7 +2,8 @@
 // with one shared HttpClient (its default handler honours the http_proxy/https_proxy settings, so a server
 // the code names can be pointed at this machine by a setting). GET without post data, POST with it (the
 // Hashtable's headers applied; Content-Length is left to HttpClient). file:// URLs read the local file.
-// A coroutine that yields a WWW goes on once isDone. error is null on success, "<status code> <reason>"
+// A coroutine that yields a WWW goes on once isDone; the download runs in real time, so a frame that waits
+// for one lasts up to its 1/30 s of wall time (WaitDone). error is null on success, "<status code> <reason>"
 // for an HTTP failure, else the exception's message.
 using System;
 using System.Collections;
@@ -18,6 +19,7 @@ namespace UnityEngine
 		private static readonly HttpClient s_Client = new HttpClient();
 
 		private readonly string m_Url;
+		private readonly Task m_Task;
 		private volatile bool m_IsDone;
 		private byte[] m_Bytes;
 		private string m_Error;
@@ -31,7 +33,13 @@ namespace UnityEngine
 		public WWW(string _Url, byte[] _PostData, Hashtable _Headers)
 		{
 			m_Url = _Url;
-			Task.Run(() => Fetch(_PostData, _Headers));
+			m_Task = Task.Run(() => Fetch(_PostData, _Headers));
+		}
+
+		// waits at most _Milliseconds of wall time for the download to end
+		internal void WaitDone(int _Milliseconds)
+		{
+			m_Task.Wait(_Milliseconds);
 		}
 
 		private async Task Fetch(byte[] _PostData, Hashtable _Headers)

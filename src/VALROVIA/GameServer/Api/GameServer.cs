@@ -15,11 +15,7 @@ namespace VALROVIA.GameServer.Api
         private static string errorMsg = string.Empty;
         private static string csrf;
         private static string serverURL;
-        /// <summary>
-        /// Built during static initialization, when serverURL is still null, so it never includes
-        /// the URL set later.
-        /// </summary>
-        private static string postURL = serverURL + "/api/user_game_data";
+        private static string postURL;
         private static UTF8Encoding encoding = new System.Text.UTF8Encoding();
 
         public static void SetCSRF(string _csrf)
@@ -30,6 +26,7 @@ namespace VALROVIA.GameServer.Api
         public static void SetServerURL(string _serverURL)
         {
             serverURL = _serverURL;
+            postURL = serverURL + "/api/user_game_data";
         }
 
         public static string GetServerURL()
