@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
 
 public static class Program
@@ -55,8 +56,9 @@ public static class Program
 		app.MapPost("/report_bug", Report);
 		app.MapPost("/report_bug_staging", Report);
 
+		app.Start();
 		Console.WriteLine("listening on http://127.0.0.1:" + port);
-		app.Run();
+		app.WaitForShutdown();
 		return 0;
 	}
 
