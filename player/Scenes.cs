@@ -36,6 +36,7 @@ public static partial class Scenes
 		RegisterProfiles();
 		RegisterVictory();
 		RegisterTestScenes();
+		RegisterServer();
 	}
 
 	//------------------------------------------------------------------------------------------------
@@ -100,6 +101,7 @@ public static partial class Scenes
 	static void BuildBoot()
 	{
 		AddBootLoader();
+		AddGameServerLoader();
 
 		new GameObject("ScInit").AddComponent<ScInit>();
 	}

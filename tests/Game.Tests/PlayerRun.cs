@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
@@ -10,7 +11,7 @@ public static class PlayerRun
 {
 	public static string Run(string _Commands, out string _DataDir, string _Platform = null, string _Scene = null, string _Prefs = null, [CallerFilePath] string _ThisFile = "")
 	{
-		_DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		_DataDir = NewDataDir();
 		if (_Prefs != null)
 		{
 			Directory.CreateDirectory(_DataDir);
@@ -19,23 +20,38 @@ public static class PlayerRun
 		return RunIn(_DataDir, _Commands, _Platform, _Scene, _ThisFile);
 	}
 
+	public static string NewDataDir()
+	{
+		return Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	}
+
 	// Starts it again on the data folder of an earlier run.
 	public static string RunIn(string _DataDir, string _Commands, string _Platform = null, string _Scene = null, [CallerFilePath] string _ThisFile = "")
+	{
+		List<string> args = new List<string>();
+		if (_Platform != null)
+		{
+			args.Add("--platform");
+			args.Add(_Platform);
+		}
+		if (_Scene != null)
+		{
+			args.Add("--scene");
+			args.Add(_Scene);
+		}
+		return Run(_Commands, _DataDir, null, args.ToArray(), _ThisFile);
+	}
+
+	// The same in the given data folder, with the player's further arguments and the proxy setting
+	// (http_proxy; null for none).
+	public static string Run(string _Commands, string _DataDir, string _HttpProxy, string[] _Args, [CallerFilePath] string _ThisFile = "")
 	{
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet");
 		psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
 		psi.ArgumentList.Add("--data");
 		psi.ArgumentList.Add(_DataDir);
-		if (_Platform != null)
-		{
-			psi.ArgumentList.Add("--platform");
-			psi.ArgumentList.Add(_Platform);
-		}
-		if (_Scene != null)
-		{
-			psi.ArgumentList.Add("--scene");
-			psi.ArgumentList.Add(_Scene);
-		}
+		foreach (string arg in _Args) psi.ArgumentList.Add(arg);
+		if (_HttpProxy != null) psi.Environment["http_proxy"] = _HttpProxy;
 		psi.WorkingDirectory = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(_ThisFile), "../.."));
 		psi.RedirectStandardInput = true;
 		psi.RedirectStandardOutput = true;
