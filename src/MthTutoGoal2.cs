@@ -29,6 +29,8 @@ public class MthTutoGoal2 : MthTutoControl
         // A negative starting alpha delays the text until the alpha has risen past zero.
         m_AShowTextIsolateBox.m_Alpha = -6.0f;
 
+        // A restart (undo) comes after the parallel action was dropped: a fresh one each start.
+        m_AP = new ActionParallel();
         m_AP.AddAction(m_ActBulle);
 
         base.StartAction();

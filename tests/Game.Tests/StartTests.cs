@@ -19,14 +19,15 @@ public class StartTests
 	}
 
 	[Fact]
-	public void NewPlayerWinsTheFirstLevelAndItsStarsAreSaved()
+	public void NewPlayerWinsTheFirstLevelAfterAnUndoAndItsStarsAreSaved()
 	{
 		string data;
 		string output = PlayerRun.Run("frames 60; click 800 540; frames 60; type Ann; frames 2; click 924 688; frames 60; "
-			+ "click 512 540; frames 320; click 870 614; frames 150; "
+			+ "click 512 540; frames 320; click 870 614; frames 150; drag 508 705 427 330 15; frames 60; click 928 32; frames 60; "
 			+ "drag 508 705 427 330 15; frames 60; click 427 316; frames 240; show", out data);
 
 		Assert.Contains("[scene] IntroLevel1", output);
+		Assert.Contains("Level:AppDB2/Chapter01/00:Undo", output);
 		Assert.Contains("Level:AppDB2/Chapter01/00:End", output);
 		Assert.Contains("GUITexture \"EtoileM3_3\"", output);
 		Assert.DoesNotContain("[exception]", output);
