@@ -31,6 +31,7 @@ public static partial class Scenes
 		EngineHost.RegisterPrefab("Anims/FxTrail/FxSwipeTrail", delegate(GameObject _Go) { });
 
 		RegisterVariants();
+		RegisterEditors();
 	}
 
 	//------------------------------------------------------------------------------------------------

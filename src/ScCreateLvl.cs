@@ -378,6 +378,13 @@ public class ScCreateLvl : MonoBehaviour
 	public void Awake()
 	{
 		m_State = ChapterCreatorState.NONE;
+		// Started without Intro: the settings, the managers and the card bank, as Intro starts them.
+		if (!ScIntro.m_WasAwaken)
+		{
+			PrefMgr.EnsureLoaded();
+			GOAllMgr.Create();
+			ScIntro.AwakeAllMgr();
+		}
 
 		ScPlayEditor2.m_AdaptToScreen = GUIUtil.AdaptScreenWidthFactor();
 	}
