@@ -236,7 +236,12 @@ public static partial class Scenes
 		AddMainCamera();
 
 		new GameObject("ScPlayableSelection").AddComponent<ScPlayableSelection>();
+		AddPlayObjects();
+	}
 
+	// The objects of a level's scene that the play classes look up.
+	static void AddPlayObjects()
+	{
 		// Switched off by FrontCameraMgr and rendered by hand after the GUI.
 		new GameObject("CameraFront").AddComponent<Camera>();
 

@@ -10,6 +10,7 @@ public static partial class Scenes
 	static void RegisterEditors()
 	{
 		EngineHost.RegisterScene("ScCreateChapter", BuildCreateChapter);
+		EngineHost.RegisterScene("ScPlayEditor", BuildPlayEditor);
 	}
 
 	// The chapter map editor (ScCreateLvl): its tools, fields and the folder browser are drawn by the
@@ -21,6 +22,16 @@ public static partial class Scenes
 
 		// The engine gives a public list field an empty list (the equations shown beside the nodes).
 		new GameObject("ScCreateLvl").AddComponent<ScCreateLvl>().m_LEquationFile = new List<string>();
+	}
+
+	// The older solver sandbox (ScPlayEditor, on ScPlayBase): a level's scene with it in place of
+	// ScPlayableSelection.
+	static void BuildPlayEditor()
+	{
+		AddMainCamera();
+
+		new GameObject("ScPlayEditor").AddComponent<ScPlayEditor>();
+		AddPlayObjects();
 	}
 
 	// The folders of the makers' work tree beside Assets that the editors write into and do not

@@ -63,7 +63,8 @@ public class MthLevelInst
   {
     m_EqtDplMgr = new DplMgr(this);
 
-    if ((ScInfoMgr.LevelType)ScInfoMgr.m_LevelType == ScInfoMgr.LevelType.Editor)
+    // The level editor plays the level it edits; the older editor (ScPlayEditor) loads its level by name.
+    if ((ScInfoMgr.LevelType)ScInfoMgr.m_LevelType == ScInfoMgr.LevelType.Editor && m_ScRoot is ScPlayEditor2)
     {
       m_Pto = ScPlayEditor2.m_LvlPtoEdition;
     }

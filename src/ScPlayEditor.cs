@@ -85,6 +85,13 @@ public class ScPlayEditor : ScPlayBase
 
     public override void ScAwake()
     {
+        // Started without Intro: the settings, the managers and the card bank, as Intro starts them.
+        if (!ScIntro.m_WasAwaken)
+        {
+            PrefMgr.EnsureLoaded();
+            GOAllMgr.Create();
+            ScIntro.AwakeAllMgr();
+        }
         PrefMgr.TogglePlayLevelDesign();
         ScInfoMgr.m_LevelType = ScInfoMgr.LevelType.Editor;
 
@@ -115,6 +122,8 @@ public class ScPlayEditor : ScPlayBase
     public override void ScStart()
     {
         base.ScStart();
+        // Back leads to Intro, as HandleGUIButtonClicks says (the base's back button has no scene).
+        CreateScBackButton("Intro");
 
         // Turns off automatic application of every rule in the level, so rules only apply when
         // triggered.

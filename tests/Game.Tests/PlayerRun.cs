@@ -7,14 +7,21 @@ using System.Runtime.CompilerServices;
 // commands go to its standard input, its output comes back.
 public static class PlayerRun
 {
-	public static string Run(string _Commands, out string _DataDir, [CallerFilePath] string _ThisFile = "")
+	// _Scene: the scene to start (--scene) instead of the boot scene; _RootDir: the folder the player
+	// takes for the repository root (it runs there), instead of the repository itself.
+	public static string Run(string _Commands, out string _DataDir, string _Scene = null, string _RootDir = null, [CallerFilePath] string _ThisFile = "")
 	{
 		_DataDir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet");
 		psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Player.dll"));
 		psi.ArgumentList.Add("--data");
 		psi.ArgumentList.Add(_DataDir);
-		psi.WorkingDirectory = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(_ThisFile), "../.."));
+		if (_Scene != null)
+		{
+			psi.ArgumentList.Add("--scene");
+			psi.ArgumentList.Add(_Scene);
+		}
+		psi.WorkingDirectory = _RootDir ?? Path.GetFullPath(Path.Combine(Path.GetDirectoryName(_ThisFile), "../.."));
 		psi.RedirectStandardInput = true;
 		psi.RedirectStandardOutput = true;
 		psi.UseShellExecute = false;
