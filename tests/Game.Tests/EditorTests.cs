@@ -135,6 +135,22 @@ public class EditorTests
 		}
 	}
 
+	// The older editor's scene: its level loads by name with the deck made from its equation, Back
+	// leads to Intro.
+	[Fact]
+	public void TheOlderEditorLoadsItsLevelAndGoesBackToIntro()
+	{
+		string data;
+		string output = PlayerRun.Run("frames 60; show; key Escape; frames 60", out data, "ScPlayEditor");
+
+		Assert.Contains("[GA] design Level:AppDB2/Chapter05/10:Start", output);
+		Assert.Contains("Texture tex=BulleA", output);
+		Assert.Contains("Texture tex=4 @ 706,673,64,64", output);
+		Assert.Contains("[scene] ScPlayEditor\nscene ScPlayEditor", output);
+		Assert.Contains("[scene] Intro", output);
+		Assert.DoesNotContain("[exception]", output);
+	}
+
 	// The elements of an expression, in order.
 	static string Elts(object _Expression)
 	{
