@@ -37,6 +37,7 @@ public static partial class Scenes
 		RegisterVictory();
 		RegisterTestScenes();
 		RegisterServer();
+		RegisterEditors();
 	}
 
 	//------------------------------------------------------------------------------------------------
@@ -245,7 +246,12 @@ public static partial class Scenes
 		AddMainCamera();
 
 		new GameObject("ScPlayableSelection").AddComponent<ScPlayableSelection>();
+		AddPlayObjects();
+	}
 
+	// The objects of a level's scene that the play classes look up.
+	static void AddPlayObjects()
+	{
 		// Switched off by FrontCameraMgr and rendered by hand after the GUI.
 		new GameObject("CameraFront").AddComponent<Camera>();
 
