@@ -183,19 +183,13 @@ public class EditorTests
 		{
 			LevelDataTests.InDesign(design, delegate
 			{
-				for (int c = 0; c < MthChapterBk.GetNbChapter(); c++)
+				LevelDataTests.ForEachLevel(delegate(int _Chapter, MthLevelPto _Level)
 				{
-					MthChapterMgr.StartChapter(c);
-					MthLevelBk.GetInstance().StartChapter(MthChapterMgr.m_ChapterCurrent.m_Pto);
-					foreach (MthLevelBk.LevelInfo info in MthLevelBk.GetInstance().m_LevelInfo)
-						foreach (MthLevelBk.SubLevelInfo sub in info.m_LSubLevelInfo)
-						{
-							nbLevels++;
-							string written = Json.Serialize(MthLevelBk.GetInstance().LoadLevelById(sub.m_Name, true).DataToJson()["config"]);
-							MthLevelPto read = MthLevelPto.BuildFromJson((Dictionary<string, object>)Json.Deserialize(written), "written", sub.m_Name, true);
-							Assert.Equal(written, Json.Serialize(read.DataToJson()["config"]));
-						}
-				}
+					nbLevels++;
+					string written = Json.Serialize(_Level.DataToJson()["config"]);
+					MthLevelPto read = MthLevelPto.BuildFromJson((Dictionary<string, object>)Json.Deserialize(written), "written", _Level.m_LevelId, true);
+					Assert.Equal(written, Json.Serialize(read.DataToJson()["config"]));
+				});
 			});
 		}
 		Assert.True(nbLevels > 90, nbLevels + " levels");

@@ -23,18 +23,12 @@ public class LevelDataTests
 			ScTest solver = go.AddComponent<ScTest>();
 			try
 			{
-				for (int c = 0; c < MthChapterBk.GetNbChapter(); c++)
+				ForEachLevel(delegate(int _Chapter, MthLevelPto _Level)
 				{
-					MthChapterMgr.StartChapter(c);
-					MthLevelBk.GetInstance().StartChapter(MthChapterMgr.m_ChapterCurrent.m_Pto);
-					foreach (MthLevelBk.LevelInfo info in MthLevelBk.GetInstance().m_LevelInfo)
-						foreach (MthLevelBk.SubLevelInfo sub in info.m_LSubLevelInfo)
-						{
-							nbLevels++;
-							string row = solver.ApplyTest(MthLevelBk.GetInstance().LoadLevelById(sub.m_Name, true));
-							if (!row.EndsWith(";TRUE;")) failed.Add("chapter " + c + ": " + row);
-						}
-				}
+					nbLevels++;
+					string row = solver.ApplyTest(_Level);
+					if (!row.EndsWith(";TRUE;")) failed.Add("chapter " + _Chapter + ": " + row);
+				});
 			}
 			finally
 			{
@@ -47,6 +41,19 @@ public class LevelDataTests
 
 	// Switches the level design as the game does (the Options cycle of play designs, or the practice
 	// side), reads its chapter list afresh, runs _Do, then puts back the design and current chapter.
+	// Each level of each chapter of the design in play, as the game loads it.
+	internal static void ForEachLevel(Action<int, MthLevelPto> _Do)
+	{
+		for (int c = 0; c < MthChapterBk.GetNbChapter(); c++)
+		{
+			MthChapterMgr.StartChapter(c);
+			MthLevelBk.GetInstance().StartChapter(MthChapterMgr.m_ChapterCurrent.m_Pto);
+			foreach (MthLevelBk.LevelInfo info in MthLevelBk.GetInstance().m_LevelInfo)
+				foreach (MthLevelBk.SubLevelInfo sub in info.m_LSubLevelInfo)
+					_Do(c, MthLevelBk.GetInstance().LoadLevelById(sub.m_Name, true));
+		}
+	}
+
 	internal static void InDesign(string _Design, Action _Do)
 	{
 		string before = PrefMgr.GetSelectedLevelDesignLoaderKey();
