@@ -378,10 +378,9 @@ public class ScCreateLvl : MonoBehaviour
 	public void Awake()
 	{
 		m_State = ChapterCreatorState.NONE;
-		// Started without Intro: the settings, the managers and the card bank, as Intro starts them.
+		// Started without Intro: the managers and the card bank, as the menus start them.
 		if (!ScIntro.m_WasAwaken)
 		{
-			PrefMgr.EnsureLoaded();
 			GOAllMgr.Create();
 			ScIntro.AwakeAllMgr();
 		}

@@ -104,6 +104,8 @@ public class ScIntro : ScBase
 
     public static void AwakeAllMgr()
     {
+        // The managers read the settings: loaded first, also for a scene started without Intro.
+        PrefMgr.EnsureLoaded();
         m_WasAwaken = true;
         ErrorReporter.GetInstance();
         GamingStatsMgr.GetInstance();

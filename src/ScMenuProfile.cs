@@ -48,10 +48,9 @@ public class ScMenuProfile : ScBase
 	// Use this for initialization
 	void Start () 
 	{
-		// Started without the intro (as the editor does): the settings and the managers first.
+		// Started without the intro (as the editor does): the managers first.
 		if (!ScIntro.m_WasAwaken)
 		{
-			PrefMgr.EnsureLoaded();
 			ScIntro.AwakeAllMgr();
 		}
 		m_LAvatar = PlPlayerMgr.GetLPlayer();

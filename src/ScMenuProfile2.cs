@@ -41,10 +41,9 @@ public class ScMenuProfile2 : ScBase
     public override void Awake()
 	{		
 		base.Awake();
-		// Started without the intro (as the editor does): the settings and the managers first.
+		// Started without the intro (as the editor does): the managers first.
 		if (!ScIntro.m_WasAwaken)
 		{
-			PrefMgr.EnsureLoaded();
 			ScIntro.AwakeAllMgr();
 		}
 		m_Inst = this;

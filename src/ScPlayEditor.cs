@@ -85,10 +85,9 @@ public class ScPlayEditor : ScPlayBase
 
     public override void ScAwake()
     {
-        // Started without Intro: the settings, the managers and the card bank, as Intro starts them.
+        // Started without Intro: the managers and the card bank, as the menus start them.
         if (!ScIntro.m_WasAwaken)
         {
-            PrefMgr.EnsureLoaded();
             GOAllMgr.Create();
             ScIntro.AwakeAllMgr();
         }

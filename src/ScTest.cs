@@ -35,7 +35,6 @@ public class ScTest : MonoBehaviour
 
     void Awake()
     {
-        PrefMgr.EnsureLoaded();
         ScIntro.AwakeAllMgr();
         MthChapterBk.GetInstance().Start();
     }
