@@ -10,7 +10,7 @@ public class NinjaTests
 		// An ALLOPEN player with the AppStore design picks chapter 8, level 4, the ninja tool from the
 		// bar, then swipes the left 5 and the right 5 fast and diagonally.
 		string data;
-		string output = PlayerRun.Run("frames 60; click 800 540; frames 60; type ALLOPEN; frames 2; click 924 688; frames 60; "
+		string output = PlayerRun.Run(PlayerRun.NewPlayer("ALLOPEN") + "; "
 			+ "click 512 540; frames 120; drag 900 400 200 400 20; frames 60; drag 600 400 400 400 20; frames 60; "
 			+ "click 496 380; frames 120; click 500 140; frames 200; click 50 648; frames 30; show; "
 			+ "drag 185 335 265 275 3; frames 200; drag 685 335 765 275 3; frames 300; show", out data, _Prefs: "S\tLevelDesign\tAppStore\n");

@@ -22,6 +22,12 @@ public static class PlayerRun
 		return RunIn(_DataDir, _Commands, _Platform, _Scene, _RootDir, _ThisFile);
 	}
 
+	// The commands of a first start that creates the player _Name on ScProfile3 and comes back to Intro.
+	public static string NewPlayer(string _Name)
+	{
+		return "frames 60; click 800 540; frames 60; type " + _Name + "; frames 2; click 924 688; frames 60";
+	}
+
 	public static string NewDataDir()
 	{
 		return Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));

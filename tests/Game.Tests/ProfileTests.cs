@@ -48,7 +48,7 @@ public class ProfileTests
 	public void TheNameAllOpenOpensEveryChapterAndPractice()
 	{
 		string data;
-		string output = PlayerRun.Run("frames 60; click 800 540; frames 60; type ALLOPEN; frames 2; click 924 688; frames 60; "
+		string output = PlayerRun.Run(PlayerRun.NewPlayer("ALLOPEN") + "; "
 			+ "show; click 512 540; frames 60", out data);
 
 		// The last chapter's dragon shows its last level, and Play skips the first level's cut-scene.

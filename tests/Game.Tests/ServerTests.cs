@@ -15,7 +15,7 @@ using Xunit;
 // server (stubs/Server) on loopback, reached through the proxy setting as the player is.
 public class ServerTests
 {
-	const string c_Profile = "frames 60; click 800 540; frames 60; type Ann; frames 2; click 924 688; frames 60";
+	static readonly string c_Profile = PlayerRun.NewPlayer("Ann");
 
 	// The hosting page's keys, as the web build's page sends them.
 	static string[] Page(string _GameName)

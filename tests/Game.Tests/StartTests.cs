@@ -22,7 +22,7 @@ public class StartTests
 	public void NewPlayerWinsTheFirstLevelAfterAnUndoAndItsStarsAreSaved()
 	{
 		string data;
-		string output = PlayerRun.Run("frames 60; click 800 540; frames 60; type Ann; frames 2; click 924 688; frames 60; "
+		string output = PlayerRun.Run(PlayerRun.NewPlayer("Ann") + "; "
 			+ "click 512 540; frames 320; click 870 614; frames 150; drag 508 705 427 330 15; frames 60; click 928 32; frames 60; "
 			+ "drag 508 705 427 330 15; frames 60; click 427 316; frames 240; show", out data);
 
@@ -39,7 +39,7 @@ public class StartTests
 	public void PracticeLevelReplaysItsRecordedSolutionToTheEnd()
 	{
 		string data;
-		string output = PlayerRun.Run("frames 60; click 800 540; frames 60; type Ann; frames 2; click 924 688; frames 60; "
+		string output = PlayerRun.Run(PlayerRun.NewPlayer("Ann") + "; "
 			+ "click 940 708; frames 10; click 512 640; frames 60; click 250 200; frames 60; click 400 270; frames 150; "
 			+ "click 992 32; frames 100; click 820 20; frames 30; click 512 394; frames 320; show", out data);
 

@@ -7,7 +7,7 @@ public class VictoryTests
 {
 	// A new player (Ann) at the title screen: wins level 1-1 through its cut-scene, then stands on the
 	// score menu.
-	const string c_AnnWinsLevel1 = "frames 60; click 800 540; frames 60; type Ann; frames 2; click 924 688; frames 60; "
+	static readonly string c_AnnWinsLevel1 = PlayerRun.NewPlayer("Ann") + "; "
 		+ "click 512 540; frames 320; click 870 614; frames 150; drag 508 705 427 330 15; frames 60; click 427 316; frames 240; ";
 
 	[Fact]
@@ -44,7 +44,7 @@ public class VictoryTests
 		// The ten-chapter design (saved by a work build's options); OPENLEVELS opens the levels but not
 		// practice. Chapter 10 (the chapter menu scrolled to its end), levels 10-1 and 10-2 for the
 		// stars 10-4 asks, then 10-4; ScVictory's Next, ScVictoryAll, a tap.
-		string output = PlayerRun.Run("frames 60; click 800 540; frames 60; type OPENLEVELS; frames 2; click 924 688; frames 60; "
+		string output = PlayerRun.Run(PlayerRun.NewPlayer("OPENLEVELS") + "; "
 			+ "click 512 540; frames 120; drag 1000 600 79 600 30; click 512 100; drag 1000 600 79 600 30; click 512 100; "
 			+ "drag 1000 600 79 600 30; click 512 100; drag 1000 600 79 600 30; click 512 100; drag 1000 600 325 600 30; click 512 100; "
 			+ "frames 30; click 475 380; frames 120; click 170 140; frames 600; "
