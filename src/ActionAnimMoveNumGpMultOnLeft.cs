@@ -61,8 +61,8 @@ public class ActionAnimMoveNumGpMultOnLeft : ActionCardBase
 				
 			}
 			
-			// Each destination slot is used once, but a card is not stopped after its first match,
-			// so one card can fly to several equal slots.
+			// Each destination slot is used once, and a card stops at its first match,
+			// so each card flies to a single slot.
 			bool[] usedDes = new bool[m_LCardInGp.Count];
 			for (int i=0;i<usedDes.Length;i++) 
 			{
@@ -86,6 +86,7 @@ public class ActionAnimMoveNumGpMultOnLeft : ActionCardBase
 							m_ActPara.AddAction(new ActionCardZoom(m_LCardInGp[i],
 							                                       m_GpMFinal.m_LEqtGroupElt[j].m_Value.GetGlobalPos(),
 							                                       m_GpMFinal.m_LEqtGroupElt[j].m_Value.m_ZG2,1));
+							break;
 						
 						}
 						
