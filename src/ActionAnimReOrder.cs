@@ -133,7 +133,7 @@ public class ActionAnimReOrder : ActionCardBase
 							                                       LCtoMoTest[j].GetGlobalPos(),
 							                                       LCtoMoTest[j].m_ZG2,m_Duration));
 							
-							
+							break;
 						}
 						
 					}
@@ -148,19 +148,20 @@ public class ActionAnimReOrder : ActionCardBase
 			{
 				if (!usedCard[i])
 				{
-					for (int j=0;j<usedCard.Length;j++) 
+					for (int j=0;j<m_GpMFinal.m_LEqtGroupElt.Count;j++) 
 					{
-						if (!usedDes[j]) 
+						int k = LCtoMoTest.IndexOf(m_GpMFinal.m_LEqtGroupElt[j].m_Value);
+						if (k >= 0 && k < usedDes.Length && !usedDes[k]) 
 						{
 							
 							usedCard[i] = true;
-							usedDes[j] = true;
+							usedDes[k] = true;
 							m_ActPara.AddAction(new ActionCardZoom(m_LCardInGp[i],
 							                                       m_GpMFinal.m_LEqtGroupElt[j].m_Value.GetGlobalPos(),
 							                                       m_GpMFinal.m_LEqtGroupElt[j].m_Value.m_ZG2,m_Duration));
 							m_GpMFinal.ReplaceChild(m_GpMFinal.m_LEqtGroupElt[j].m_Value,m_LCardInGp[i].Clone());
 							
-							
+							break;
 						}
 					}
 					
