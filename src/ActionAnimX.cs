@@ -112,9 +112,8 @@ public class ActionAnimX : ActionCardBase
 		{
 			m_ActionParticleWizz = null;
 		}
-		// The radar is only stepped while this flag is already true, and StartAction sets it
-		// false.
-		if( m_ActionRadarIsFinished && m_ActionRadar != null )
+		// The radar is stepped until it reports that it has finished.
+		if( !m_ActionRadarIsFinished && m_ActionRadar != null )
 		{
 			m_ActionRadarIsFinished = !m_ActionRadar.DoAction();
 		}
