@@ -17,7 +17,7 @@ public class ActionCardShow : ActionCardBase
     public override bool DoAction ()
 	{
 		m_Card.m_ShowCard = m_Show;
-		// Always returns true, so this action never ends by itself.
-		return true;
+		// Returns false, so this action ends once the card state is set.
+		return false;
 	}
 }
