@@ -98,7 +98,8 @@ public class ActionChangeDeck : ActionBase
 					m_DoAction = false;
 				}
 			}
-			
+			if(m_NewDeck.Count==0)
+				m_DoAction = false;
 		}
 		m_DeckChanged = false;
 	}
@@ -161,7 +162,7 @@ public class ActionChangeDeck : ActionBase
 			}
 			
 			// Completion is tracked only by the zoom of the last card.
-			if(m_NewDeck.Count!=0 && m_Zoom2.m_DoAction == false)
+			if(m_NewDeck.Count==0 || m_Zoom2.m_DoAction == false)
 			{
 				for(int i =0;i<m_LCapsule.Count;i++)
 				{
