@@ -68,10 +68,10 @@ public class ActionCreateCardCpx : ActionCardBase {
             m_LBoolCardSelected[i] = false;
         }
 
-        // Group values, or a card inside a product, send each source card to its matching child;
-        // otherwise only the first source card flies to the whole value.
+        // Sum or product values, or any group value of a card inside a product, send each source
+        // card to its matching child; otherwise only the first source card flies to the whole value.
         if ((t_CGB is MthCardGroupAdd) || (t_CGB is MthCardGroupMult)
-                || (m_CardCplx.m_Parent is MthCardGroupMult)) {
+                || (t_CGB != null && m_CardCplx.m_Parent is MthCardGroupMult)) {
 
             for (int i = 0; i < t_CGB.m_LEqtGroupElt.Count; i++) {
                 Vector2 t_POS = new Vector2(t_CGB.m_LEqtGroupElt[i].m_Value.m_DplMgrComputedRect.x,
