@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// At level end, either scrolls the history and checks each unchecked entry in turn (ShowHist), or
-/// checks only the single entry at m_IndexToCheck.
+/// checks only the last entry.
 /// </summary>
 public class ActionEndLvlNoHelp : ActionBase
 {
@@ -73,7 +73,7 @@ public class ActionEndLvlNoHelp : ActionBase
         }
         else
         {
-            // Overwritten by the second branch. In the single-check case, the last history entry
+            // In the single-check case, the last history entry, the line Finish has just added,
             // is the one checked.
             m_index = MthCardLineHist.m_LEqtTile.Count - 1;
         }
@@ -222,6 +222,8 @@ public class ActionEndLvlNoHelp : ActionBase
             // Entries already checked are skipped straight away, and the target moves one row
             // down. Otherwise the entry is checked after 0.5 s and the scroll advances after 1.5
             // s.
+            if (m_index > MthCardLineHist.m_LEqtTile.Count - 1)
+                return _result;
             if (MthCardLineHist.m_LEqtTile[m_index].m_Checked == true)
             {
                 m_index++;
