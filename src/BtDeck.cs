@@ -345,10 +345,9 @@ public class BtDeck : Button {
             {
                 if (m_Open2)
                 {
-                    // With the grid open, a click outside both panels closes everything. With only
-                    // the mode bar open, clicks on this button are also ignored, since InputDown
-                    // already toggles it.
-                    if (!MouseFingerAdv.InputButtonDown(m_PanneauRect2) && !MouseFingerAdv.InputButtonDown(m_PanneauRect))
+                    // A click outside the open panels and this button closes everything; clicks on
+                    // this button are ignored here, since InputDown already toggles it.
+                    if (!MouseFingerAdv.InputButtonDown(m_PanneauRect2) && !MouseFingerAdv.InputButtonDown(m_PanneauRect) && !(MouseFingerAdv.InputButtonDown(GetTrueRect())))
                     {
                         Clicked();
                     }
