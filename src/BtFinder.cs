@@ -141,8 +141,8 @@ public class BtFinder : Button
 	private void Init(string _path="")
 	{
 		// With no path the finder starts at the chapters root in folder mode, creating that folder
-		// if needed. A path that does not exist leaves dI unset.
-		if (_path == string.Empty)
+		// if needed. A path that does not exist falls back to the same root.
+		if (_path == string.Empty || !Directory.Exists(_path))
 		{
 			if (!Directory.Exists(FileUtil.GetExternDataPath()+"/../Target/ChaptersData/"))
 				Directory.CreateDirectory(FileUtil.GetExternDataPath()+"/../Target/ChaptersData/");
