@@ -69,7 +69,9 @@ public class ButtonMgr
 	{
 		if (BtIsPresent(_name))
 		{
-			m_BtListToRemove.Add(GetBt(_name));
+			Button bt = GetBt(_name);
+			m_BtListToAdd.Remove(bt);
+			m_BtListToRemove.Add(bt);
 			return true;
 		}
 		return false;
