@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 // A collection of utility for CVS serialisation
@@ -49,8 +50,8 @@ public class CSVUtil
 		string S = CSVGetNextString(ref _N, _Txt);
 		if (S == string.Empty)
 			return 0.0f;
-		// Parses with the current culture, so decimal separator depends on the device locale.
-		return float.Parse(S);
+		// Parses with the invariant culture, so the decimal separator is always '.'.
+		return float.Parse(S, CultureInfo.InvariantCulture);
 	}
 	
 	// Get Int Decoder
