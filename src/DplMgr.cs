@@ -970,9 +970,9 @@ public class DplMgr {
 		
 		float GreatestHeightCard = Mathf.Max(Mathf.Max(_Eqt.m_LeftSide.m_WG2.height,_Eqt.m_RightSide.m_WG2.height),PrefHeightCard);
 		
-		// Zoom scales the equation so two card heights fit in R, never above 1. Example: R 120
-		// high with a card size of 100 gives 0.6.
-		float FactGoalHeight = R.height/(PrefMgr.m_CardSize*2);
+		// Zoom scales the equation so its tallest side, or two card heights if greater, fits in R,
+		// never above 1. Example: R 120 high with a card size of 100 and short sides gives 0.6.
+		float FactGoalHeight = R.height/GreatestHeightCard;
 			  if(FactGoalHeight>1)FactGoalHeight = 1;
 		
 		
