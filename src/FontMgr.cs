@@ -47,20 +47,13 @@ public class FontMgr : MonoBehaviour {
 			return SkinToUse[Mathf.Min(4,size+1)];
 		}
 
-		// From here on the largest skins are cleared in the shared arrays, so they stay null for
-		// every later call, even on wide screens.
-		m_Inst.m_SkinTuto[4]=null;
-		m_Inst.m_SkinTitle[4]=null;
-		m_Inst.m_SkinKorean[4]=null;
+		// From here on the largest skin is not used; requests for it fall back to the next size.
 		if(zoom > 0.85f){
-			return SkinToUse[size];
+			return SkinToUse[Mathf.Min(3,size)];
 		}
 		if(zoom > 0.7f){
-			m_Inst.m_SkinTuto[3]=null;
-			m_Inst.m_SkinTitle[3]=null;
-			m_Inst.m_SkinKorean[3]=null;
 			// Each smaller zoom band drops one more size, clamped at index 0.
-			return SkinToUse[Mathf.Max(0,size-1)];
+			return SkinToUse[Mathf.Min(2,Mathf.Max(0,size-1))];
 		}
 		if(zoom > 0.4f){
 			return SkinToUse[Mathf.Max(0,size-2)];
