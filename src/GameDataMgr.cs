@@ -90,6 +90,11 @@ public class GameDataMgr
         // Wraps around to the first set after the last. If the current key is not found, idx is
         // -1, so this gives 0.
         int nextIdx = idx + 1;
+        // The practice set is never a base set, so it is skipped.
+        if (nextIdx < keys.Count && keys[nextIdx] == m_DirBonusLevelDesign)
+        {
+            nextIdx++;
+        }
         if (nextIdx >= keys.Count)
         {
             nextIdx = 0;
