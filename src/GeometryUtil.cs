@@ -231,7 +231,7 @@ public static class GeometryUtil
 		// Only x and y change; _ToSync keeps its own width and height.
 		Rect R = _ToSync;
 		R.x = _Center.x - Mathf.Abs(_ToSync.width - _Center.width) / 2f;
-		R.y = _Center.y + Mathf.Abs(_ToSync.height - _Center.height) / 2f;
+		R.y = _Center.y - Mathf.Abs(_ToSync.height - _Center.height) / 2f;
 		return R;
 	}
 }
