@@ -469,6 +469,7 @@ public class MouseFingerAdv
             }
             return (-SlideValue);
         }
+        SlideValue = 0;
         return (-SlideValue);
     }
 
