@@ -352,9 +352,9 @@ public class MouseUtil
 	public void UpdateMouse(){
 		// On touch devices the position is refreshed only while the master finger is still down;
 		// otherwise the last known position stays.
+		m_DoEmit = false;
 		if(!MouseFinger.m_IsMultiTouch || (MouseFingerAdv.m_MasterFinger != -1 && MouseFingerAdv.CheckStillTouching(MouseFingerAdv.m_MasterFinger)))
 		{
-			m_DoEmit = false;
 			m_CurrentEvt.m_MousePos = MouseFingerAdv.InputPos();
 			m_CurrentEvt.m_MousePos.y = Screen.height - MouseFingerAdv.InputPos().y;
 			m_CurrentEvt.m_Pos = GUIUtil.AdaptScreenToIpad(m_CurrentEvt.m_MousePos);
