@@ -74,9 +74,10 @@ public class ActionAnimKill1 : ActionCardBase
 			m_Card.m_ZL2 = m_ZoomEnd;
 			if (m_ManipulatedCard == m_Capsule)
 				m_Capsule.Destroy();
-			// This assumes m_Card still has a parent at the end of the slide. A card that was a
-			// root at StartAction is detached here as well.
-			m_Card.m_Parent.RemoveChild(m_Card);
+			// A card that still has a parent at the end of the slide is detached from it. A card
+			// that was a root at StartAction has no parent and is left as it is.
+			if (m_Card.m_Parent != null)
+				m_Card.m_Parent.RemoveChild(m_Card);
 			return false;
 		}
 		switch (m_Direction)
@@ -619,8 +620,8 @@ public class ActionCardDestroy : ActionCardBase
 		if (MthLevelFunc.IsCardBubbleBracket(_Parent))//"(" ou ")" dans m_Card ou Bracket
 		{
 			MthCardGroupAdd Mcga = _Parent as MthCardGroupAdd;
-			// Taking away the last-but-one child of a bracket group marks it as simplifiable,
-			// since one element will remain.
+			// Taking away the last child of a bracket group marks it as simplifiable, so no empty
+			// bubble is left; a bubble that keeps one element stays for the player to burst.
 			if (Mcga.m_LEqtGroupElt.Count == 1)
 				Mcga.m_CanSimplify = true;
 		}
