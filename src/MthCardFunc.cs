@@ -164,10 +164,9 @@ public class MthCardFunc
 			        // cas (- Card) convertit en Card seulement
 						if (mcgm.m_LEqtGroupElt.Count == 1) {
 								MthCardGroupBase.EqtGroupElt ege = mcgm.m_LEqtGroupElt [0];
-								// This condition is always true, so a single-term product is
-								// unwrapped whatever the sign of its term; it inherits the group's
-								// position and zoom.
-								if (ege.m_Positiv || !ege.m_Positiv) {
+								// Only a non-divided single-term product is unwrapped; it inherits
+								// the group's position and zoom.
+								if (ege.m_Positiv) {
 										MthCardGroupBase mcgb = (MthCardGroupBase)(_mcb.m_Parent);
 										ege.m_Value.m_WL2.x = _mcb.m_WL2.x;
 										ege.m_Value.m_WL2.y = _mcb.m_WL2.y;
@@ -330,12 +329,14 @@ public class MthCardFunc
 		public static void DoAllSimplificationRecursiv (MthCardLine _mcl)
 		{
 				// Both sides are flattened first and then simplified recursively; a side that is
-				// not an add group arrives as null.
+				// not an add group is skipped.
 				SimplifyAddAdd (_mcl.m_LeftSide as MthCardGroupAdd);
-				DoAllSimplificationRecursiv (_mcl.m_LeftSide as MthCardGroupAdd);
+				if (_mcl.m_LeftSide is MthCardGroupAdd)
+						DoAllSimplificationRecursiv (_mcl.m_LeftSide as MthCardGroupAdd);
 		
 				SimplifyAddAdd (_mcl.m_RightSide as MthCardGroupAdd);
-				DoAllSimplificationRecursiv (_mcl.m_RightSide as MthCardGroupAdd);
+				if (_mcl.m_RightSide is MthCardGroupAdd)
+						DoAllSimplificationRecursiv (_mcl.m_RightSide as MthCardGroupAdd);
 		}
 
 		public static bool DoAllSimplificationRecursiv (MthCardGroupBase _mcgb)

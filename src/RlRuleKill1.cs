@@ -384,9 +384,9 @@ public class RlRuleKill1 : RlRuleBase
             if (m_BoolHasChanged == false && m_NumOne1 != null)
             {
                 mcgm.m_LEqtGroupElt.Remove(m_NumOne1);
-                // A product left with a single factor is replaced by a copy of that factor in the
-                // sum. The group is not kept as a one-element product.
-                if (mcgm.m_LEqtGroupElt.Count == 1)
+                // A product left with a single numerator factor is replaced by a copy of that
+                // factor in the sum; a single divisor stays in its product.
+                if (mcgm.m_LEqtGroupElt.Count == 1 && mcgm.m_LEqtGroupElt[0].m_Positiv)
                 {
                     MthCardBase mcb = mcgm.m_LEqtGroupElt[0].m_Value.Clone();
                     _Gp.RemoveChild(mcgm);
