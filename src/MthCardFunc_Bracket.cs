@@ -121,8 +121,10 @@ public class MthCardFunc_Bracket
         }
         public void SetParams(Rect _Rect, Color _Color)
         {
-            // The centre is set before the size, while m_Where still has its old width and height.
-            // So the final rect is centred on _Rect only when the size is unchanged.
+            // The size is stored in m_Where before the centre is set, so the final rect is centred
+            // on _Rect whatever its previous size was.
+            m_Where.width = _Rect.width * m_bracketDisplayRatio;
+            m_Where.height = _Rect.height * m_bracketDisplayRatio;
             SetCenterPos(_Rect.center);
             SetParams(_Rect.width, _Rect.height, _Color);
         }
@@ -423,10 +425,10 @@ public class MthCardFunc_Bracket
         Bracket TmpBracket = null;
         foreach (Bracket brkt in m_BracketList)
         {
-            // _DistMin is passed by ref, so each accepted hit narrows the search for later
-            // brackets. A rejected hit still lowers it, which can hide farther brackets that would
-            // pass the filters.
-            TmpBracket = brkt.FindNearestBracketAtPos(_Pos, ref _DistMin);
+            // Each bracket is tested against a copy of _DistMin, so a rejected hit does not hide
+            // farther brackets that would pass the filters.
+            float TmpDist = _DistMin;
+            TmpBracket = brkt.FindNearestBracketAtPos(_Pos, ref TmpDist);
             if (TmpBracket != null)
             {
                 if ((_IgnoreArmored && TmpBracket.IsArmored()) ||
