@@ -52,8 +52,7 @@ public class MthCardFunc_Cpx
 
 	/// <summary>
 	/// Counts how many disjoint copies of _src occur in _grp. For a product the flipped-sign match
-	/// is also tried on each pass. Loop end depends on the mult-only second call: for a product, a
-	/// successful inverted match keeps the loop going even after the same-sign search failed.
+	/// is also tried on each pass, and the loop goes on while either search succeeds.
 	/// </summary>
 	public static int FindInGroup(ref List<List<MthCardBase>> LLCard, ref List<bool> LInvertMult, MthCardGroupBase _grp, MthCardGroupBase _src)
 	{
@@ -74,11 +73,12 @@ public class MthCardFunc_Cpx
 			}
 			if (_grp is MthCardGroupMult)
 			{
-				flag = MthCardFunc_Cpx.FindInGroup_LL(ref LLCard, ref LInvertMult, ref list, _grp, _src, false);
-				if (flag)
+				bool flag2 = MthCardFunc_Cpx.FindInGroup_LL(ref LLCard, ref LInvertMult, ref list, _grp, _src, false);
+				if (flag2)
 				{
 					num++;
 				}
+				flag = flag || flag2;
 			}
 		}
 		return num;
