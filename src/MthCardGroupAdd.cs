@@ -238,6 +238,10 @@ public class MthCardGroupAdd : MthCardGroupBase
 				i++;
 			}
 		}
+		if (!flag)
+		{
+			return (_src is MthCardEltNum && ((MthCardEltNum)_src).Is0()) ? MthCardBase.ComparedAbsoluteValue.SameSign : MthCardBase.ComparedAbsoluteValue.DifferentValue;
+		}
 		if (i % 2 == 0)
 		{
 			return MthCardBase.ComparedAbsoluteValue.SameSign;
