@@ -810,9 +810,9 @@ public class MthCardGroupMult : MthCardGroupBase
 
 
 	/// <summary>
-	/// Folds every numeric factor into a single card holding the absolute value, added at the end
-	/// of the list. Denominator factors divide. Nothing is added if the product is 1. A negative
-	/// result goes to the denominator side. The card type is taken from the last numeric factor
+	/// Folds every numeric factor into a single card holding the signed value, added at the end
+	/// of the list. Denominator factors divide. Nothing is added if the product is 1. The result
+	/// goes to the numerator side. The card type is taken from the last numeric factor
 	/// seen.
 	/// </summary>
 	public override void ComputeNumbers ()
@@ -851,9 +851,9 @@ public class MthCardGroupMult : MthCardGroupBase
 		if(numValue != 1)
 		{
 			EqtGroupElt e = new EqtGroupElt();
-			e.m_Value =  new MthCardEltNum(Math.Abs(numValue) , ct);
+			e.m_Value =  new MthCardEltNum(numValue , ct);
 			
-			e.m_Positiv = numValue>0?true:false;
+			e.m_Positiv = true;
 			
 			m_LEqtGroupElt.Add(e);
 		}
