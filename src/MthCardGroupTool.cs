@@ -43,10 +43,9 @@ public class MthCardGroupTool
 	// ___ add a card to a groupAdd that containing elements with + or -
 	protected static MthCardBase AddOrSub( MthCardBase mgb1 , MthCardBase mgb2 , bool m_IsPositive )
 	{
-		// Asks whether a fresh MthCardGroupAdd is an instance of mgb1's runtime type. That holds
-		// when mgb1 is a MthCardGroupAdd or one of its base types, so it is not the same test as
-		// "mgb1 is MthCardGroupAdd".
-		bool m_IsGrpAdd = mgb1.GetType().IsInstanceOfType( (  new MthCardGroupAdd() )) ;
+		// Asks whether mgb1's runtime type is exactly MthCardGroupAdd. Subclasses and base types
+		// do not match, so it is not the same test as "mgb1 is MthCardGroupAdd".
+		bool m_IsGrpAdd = mgb1.GetType() == typeof( MthCardGroupAdd ) ;
 		MthCardGroupAdd mgba ;
 		if ( m_IsGrpAdd )
 		{
@@ -74,9 +73,9 @@ public class MthCardGroupTool
 	// we dont check if there are already x values because we do that in the initilisation of class
 	public static MthCardBase MultOrDiv( MthCardBase mgb1 , MthCardBase mgb2 , bool m_IsPositive )
 	{
-		// Uses the same reversed type test as AddOrSub, so a MthCardGroupMult first operand is
+		// Uses the same exact type test as AddOrSub, so a MthCardGroupMult first operand is
 		// extended instead of nested.
-		bool m_IsGrpMult = mgb1.GetType().IsInstanceOfType( ( new MthCardGroupMult() )) ;
+		bool m_IsGrpMult = mgb1.GetType() == typeof( MthCardGroupMult ) ;
 		MthCardGroupMult mgbm ;
 		if ( m_IsGrpMult )
 		{
