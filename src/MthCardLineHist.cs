@@ -488,7 +488,7 @@ public class MthCardLineHist {
 
                 mpos.y = Screen.height - MouseFingerAdv.InputPos().y;
 
-                EqtTile.m_HistDecalage.y = mpos.y + HistYDecal;
+                EqtTile.m_HistDecalage.y = mpos.y - HistYDecal;
 
                 // Clamps the pulled panel so it never goes past 300 pixels short of the reference
                 // screen height.
