@@ -72,6 +72,8 @@ public class MthCardLineList {
 			for ( int IndexEqtLine = m_LEqtLine.Count - 1 ; IndexEqtLine > IndexOfLastNecessaryEqTile ; IndexEqtLine -- )
 			{
 				LEqtLinesToRemove.Add ( m_LEqtLine [ IndexEqtLine ] ) ;
+				m_LPosCurrent.RemoveAt ( IndexEqtLine ) ;
+				m_LNbMove.RemoveAt ( IndexEqtLine ) ;
 			}
 			for ( int IndexEqtLine = 0 ; IndexEqtLine < LEqtLinesToRemove.Count ; IndexEqtLine ++ )
 			{
@@ -84,6 +86,9 @@ public class MthCardLineList {
 			// working pair is restored.
 			MthCardLine mel = (MthCardLine)GetEqtLine().Clone() ;
 			m_LEqtLine.Insert( m_LEqtLine.Count - 1 , mel ) ;
+			m_LPosCurrent.Add ( m_StartingPos ) ;
+			m_LNbMove.Add( m_LNbMove[m_LNbMove.Count -1]) ;
+			ComputeLGoal() ;
 		}
 		else
 		{
