@@ -89,10 +89,11 @@ public class MthDecorAvatar
                     {
                         if (m_IsLooped)
                         {
-                            // Restarting the enumerator does not reset m_CurFrameStartTime, so the
-                            // first frame after a wrap is judged against the old time.
+                            // Restarting the enumerator also restarts the frame timing, so the
+                            // first frame after a wrap gets its full duration.
                             m_EnumAnimFrame = m_LAnimTex.GetEnumerator();
                             m_EnumAnimFrame.MoveNext();
+                            m_CurFrameStartTime = Time.fixedTime;
                             return false;
                         }
                         else
@@ -318,7 +319,7 @@ public class MthDecorAvatar
         {
             Vector2 textSize = FontMgr.GetFont(FontMgr.Type.Title, m_FontSize).label.CalcSize(new GUIContent(TextMgr.Get(m_CurrentText)));
             // The bubble is centred on m_DialogPosX using the measured text width.
-            m_RectDialog.x = m_DialogPosX - textSize.x / 2;
+            m_RectDialog.x = GUIUtil.AdaptToScreenR(new Rect(m_DialogPosX, 0, 0, 0)).x - textSize.x / 2;
             m_RectDialog.width = textSize.x;
             m_RectDialog.height = textSize.y;
 
