@@ -39,6 +39,7 @@ public class MthLevelInst
   public MthLevelInst()
   {
     m_Instance = this;
+    m_ScRoot = ScPlayBase.m_CurrentScene;
     m_MouseUtil = m_ScRoot.m_MouseUtil;
     if (RlRuleMgr.m_Inst == null)
     {
