@@ -214,7 +214,7 @@ public class MthLevelResult {
 		if (_BestCountPossible == 0) { _BestCountPossible = 1; }
 
 		m_NbMove = MthLevelInst.GetNbMove();
-		m_NbPntMove = PercentOfMaxPntPerLine((m_NbMove - _BestCountPossible) / _BestCountPossible);
+		m_NbPntMove = PercentOfMaxPntPerLine((float)(m_NbMove - _BestCountPossible) / _BestCountPossible);
 		m_Time = m_LevelInst.m_Timer.GetLastUpdatedTimeSinceStart();
 		// The reference time is half the timer maximum; finishing at exactly that time gives a
 		// ratio of 0.
