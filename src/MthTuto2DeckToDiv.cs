@@ -75,8 +75,8 @@ public class MthTuto2DeckToDiv : MthTutoControl
 
     xLX = MthLevelFunc.FindAllX();
 
-    // Declared outside the loop, so a value found in a rejected group is still used for later
-    // groups.
+    // Declared outside the loop, so the value found in the accepted group is used for the deck
+    // search; it is reset for each group.
     MthCardEltStr xValX = null;
 
     m_BoardCardFound = null;
@@ -90,6 +90,7 @@ public class MthTuto2DeckToDiv : MthTutoControl
         if (xX.m_Parent is MthCardGroupMult)
         {
           bool b_Oups=false;
+          xValX = null;
           MthCardGroupMult xXCardGpMult = xX.m_Parent as MthCardGroupMult;
           foreach (MthCardGroupBase.EqtGroupElt xGE in xXCardGpMult.m_LEqtGroupElt)
           {
@@ -313,7 +314,7 @@ public class MthTuto2DeckToDiv : MthTutoControl
 
     if(m_ShowTex!=null)
     {
-      if (CheckMultDone() || IsBoardCardGauffre())
+      if (m_BoardCardFound == null || CheckMultDone() || IsBoardCardGauffre())
       {
         m_ShowTex.EndAction();
         m_ShowTex = null;
