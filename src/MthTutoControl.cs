@@ -41,6 +41,7 @@ public class MthTutoControl : MthTutoBase
 	{
 		base.StartAction();
 		this.SetRules(false);
+		this.m_CanDoAction = true;
 		if (this.m_ShowNewPowerMsg)
 		{
 			this.m_ActionNewPower = new ActionNewPower();
