@@ -85,6 +85,7 @@ public class MthTutoCreateAOnA : MthTutoControl
 		{
 			return false;
 		}
+		MthCardBase cardXSwipe = null;
 		foreach (MthCardBase current in list)
 		{
 			bool flag = false;
@@ -95,14 +96,15 @@ public class MthTutoCreateAOnA : MthTutoControl
 				{
 					if (mthCardGroupMult.m_LEqtGroupElt[i].m_Positiv)
 					{
-						this.m_CardXSwipe = current;
+						cardXSwipe = current;
 						flag = true;
 					}
 				}
 			}
 		}
-		if (this.m_CardXSwipe != null)
+		if (cardXSwipe != null)
 		{
+			this.m_CardXSwipe = cardXSwipe;
 			MthCardGroupMult mthCardGroupMult2 = this.m_CardXSwipe.m_Parent as MthCardGroupMult;
 			if (mthCardGroupMult2 != null)
 			{
