@@ -190,6 +190,9 @@ public class MthTutoNMultN : MthTutoControl
 		if (m_State != State.Intro)
 			m_CanDoAction = ComputeCanDoAction();
 		
+		if (!m_CanDoAction && (m_State == State.PointAndMove || m_State == State.DragAndMove))
+			AbortAll();
+		
 		switch (m_State)
 		{
 			case State.Intro:

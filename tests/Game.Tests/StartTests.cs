@@ -36,6 +36,20 @@ public class StartTests
 	}
 
 	[Fact]
+	public void AMoveMadeWhileTheTutorialHandShowsItStopsTheHand()
+	{
+		// AppStore 5-1 (x·2·3 = 12, MthTutoNMultN): the 2 is dragged onto the 3 during the tutorial's intro.
+		string data;
+		string output = PlayerRun.Run(PlayerRun.NewPlayer("ALLOPEN") + "; "
+			+ "click 512 540; frames 120; drag 800 400 400 400 20; frames 60; click 972 380; frames 120; click 170 140; frames 40; "
+			+ "drag 176 312 240 312 5; frames 160; show", out data, _Prefs: "S\tLevelDesign\tAppStore\n");
+
+		Assert.Contains("[GA] design Level:AppStore/Chapter05/00:Start", output);
+		Assert.Contains("Label \"1/4\"", output);
+		Assert.DoesNotContain("[exception]", output);
+	}
+
+	[Fact]
 	public void PracticeLevelReplaysItsRecordedSolutionToTheEnd()
 	{
 		string data;
