@@ -204,10 +204,10 @@ public class PlPlayerStatus {
     {
         CloseAllLevelDesigns();
 
-        GetLevelStatus(0, "00").SetWon(2);
-        GetLevelStatus(0, "01").SetWon(2);
-        GetLevelStatus(0, "10").SetWon(2);
-        GetLevelStatus(0, "11").SetWon(2);
+        GetOrCreateLevelStatus(0, "00").SetWon(2);
+        GetOrCreateLevelStatus(0, "01").SetWon(2);
+        GetOrCreateLevelStatus(0, "10").SetWon(2);
+        GetOrCreateLevelStatus(0, "11").SetWon(2);
     }//FakeExample
 
 
@@ -595,10 +595,12 @@ public class PlPlayerStatus {
 
 	public static void Rename(string _newfilename, string _oldfilename) {
 		// Copies the JSON string to the new key and then deletes the old one; if both names match,
-		// the status is deleted.
+		// the status is kept.
 		string tmpVal = PreviewLabs.PlayerPrefs.GetString("PlayerStatus_"+_oldfilename);
 		PreviewLabs.PlayerPrefs.SetString("PlayerStatus_"+_newfilename, tmpVal);
-		PreviewLabs.PlayerPrefs.DeleteKey("PlayerStatus_"+_oldfilename);
+		if (_newfilename != _oldfilename) {
+			PreviewLabs.PlayerPrefs.DeleteKey("PlayerStatus_"+_oldfilename);
+		}//if_
 	}//Renamefilename
 
 	public void Load(string _filename) {
