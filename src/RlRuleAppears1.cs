@@ -194,6 +194,7 @@ public class RlRuleAppears1 : RlRuleBase
                 if (elt.m_Value == _Card)
                 {
                     elt.m_Value = thecg;
+                    thecg.m_Parent = m_ParentMcga;
                 }
             }
         }
