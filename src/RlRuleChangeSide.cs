@@ -536,6 +536,7 @@ public class RlRuleChangeSide : RlRuleBase
 			}
 			if (flag)
 			{
+				this.m_CardMinus1 = null;
 				mthCardBase = this.CreateInverseGroup(mthCardBase);
 			}
 			// Converts the cursor position to a top-left corner so the new card is centred on the
