@@ -485,7 +485,8 @@ public class RlRuleCreateCard : RlRuleBase {
             if (PGCommun != null)
             {
                 bool foundAll = false;
-                // The loop body runs once: it returns either way after one containment check.
+                // The loop climbs parent by parent until the group contains every selected leaf,
+                // or no parent group remains.
                 while(!foundAll)
                 {
                     foundAll = true;
@@ -513,7 +514,12 @@ public class RlRuleCreateCard : RlRuleBase {
                     }
                     if (!foundAll)
                     {
-                        return PGCommun;
+                        MthCardGroupBase up = PGCommun.m_Parent as MthCardGroupBase;
+                        if (up == null)
+                        {
+                            return PGCommun;
+                        }
+                        PGCommun = up;
                     }
                 }
                 return PGCommun;
