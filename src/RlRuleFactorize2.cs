@@ -89,8 +89,8 @@ public class RlRuleFactorize2 : RlRuleSnapTargetBase
             MthCardBase _CardInNode = ege.m_Value;
             bool cardFound = false;
 
-            // Every term must be a product holding a factor equal to the card on the same side;
-            // one bare term or one miss cancels the rule. Only the first match per product is
+            // Every term must be the card itself or a product holding a factor equal to the card
+            // on the same side; one miss cancels the rule. Only the first match per product is
             // kept.
             if (_CardInNode is MthCardGroupMult )
             {
@@ -105,6 +105,11 @@ public class RlRuleFactorize2 : RlRuleSnapTargetBase
                         break;
                     }
                 }
+            }
+            else if (m_IsAbove && _Card.IsSameValue(_CardInNode))
+            {
+                ret.Add(_CardInNode);
+                cardFound = true;
             }
 
             if (!cardFound)
@@ -142,8 +147,8 @@ public class RlRuleFactorize2 : RlRuleSnapTargetBase
         // the final rewrite.
         m_ListFactor = m_ListFactorTmp.GetRange(0, m_ListFactorTmp.Count);
 
-        // At least two terms are needed; the search returns null for a sum with fewer than one
-        // product per term.
+        // At least two terms are needed; the search returns null when a term holds no matching
+        // factor.
         return (m_ListFactorTmp.Count > 1);
 	}
 
@@ -259,7 +264,7 @@ public class RlRuleFactorize2 : RlRuleSnapTargetBase
 	{
         // Repeats the Waiting check, since a click can reach here without CanExecuteWaiting
         // passing.
-        if (m_ListFactorTmp.Count > 1)
+        if (m_ListFactorTmp != null && m_ListFactorTmp.Count > 1)
         {
 			// Non-auto mode keeps this rule active across later events until m_IsNonAutoFinished
 			// is set.
