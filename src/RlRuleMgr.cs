@@ -509,7 +509,7 @@ public class RlRuleMgr
                     RlRuleBase.TargetInfo targetInfo = new RlRuleBase.TargetInfo();
                     if (m_NonAutoRule == null && m_CardDrag != null)
                     {
-                        targetInfo.DistMin = m_CardDrag.m_WG2.x;
+                        targetInfo.DistMin = m_CardDrag.m_WG2.width;
                     }
                     foreach (RlRuleBase rule in m_LRuleDragFound)
                     {
@@ -710,10 +710,6 @@ public class RlRuleMgr
                             if (m_NonAutoRule.IsNonAutoFinished())
                             {
                                 SetNonAutoMode(null);
-                            }
-                            else
-                            {
-                                NonAutoRefuseAction(_Evt);
                             }
                         }
                         else
