@@ -543,7 +543,7 @@ public class RlRuleNXAddNX : RlRuleSnapTargetBase
                         coeff = -1;
                     }
 
-                    if (ls[i] == name)
+                    if (ls[i] == name && lMult[i].m_Parent == _Gp)
                     {
                         MthCardGroupMult mcgm = new MthCardGroupMult();
                         mcgm.Add(new MthCardEltStr(
@@ -656,6 +656,12 @@ public class RlRuleNXAddNX : RlRuleSnapTargetBase
             mcgGpParent = _Gp2.m_Parent as MthCardGroupAdd;
         }
 
+        // Terms of two different groups are not terms of one sum, so they are not merged.
+        if (_Gp1.m_Parent != null && _Gp2.m_Parent != null && _Gp1.m_Parent != _Gp2.m_Parent)
+        {
+            return false;
+        }
+
         if (mcgGpParent != null)
         {
             if (newCoeff == 0)
@@ -677,7 +683,7 @@ public class RlRuleNXAddNX : RlRuleSnapTargetBase
         }
        
 
-        // Returns true even when neither term has a sum parent and nothing changed.
-        return true;
+        // Returns false when neither term has a sum parent, as nothing changed.
+        return mcgGpParent != null;
     }
 }
