@@ -156,10 +156,11 @@ public class RlRuleXDivX : RlRuleSnapTargetBase
                                             // with opposite signs -1. If the product becomes
                                             // empty, the sum receives that number in its place.
                                             int ex = ca==MthCardBase.ComparedAbsoluteValue.SameSign ? 1 : -1;
-                                            if (gpMult.m_LEqtGroupElt.Count==0)
+                                            MthCardGroupAdd gpParent = gpMult.m_Parent as MthCardGroupAdd;
+                                            if (gpMult.m_LEqtGroupElt.Count==0 && gpParent!=null)
                                             {
-                                                _Gp.RemoveChild(gpMult);
-                                                _Gp.Add(new MthCardEltNum(ex, MthCardPto.CardType.Transparent));
+                                                gpParent.RemoveChild(gpMult);
+                                                gpParent.Add(new MthCardEltNum(ex, MthCardPto.CardType.Transparent));
                                             }
                                             else
                                             {
