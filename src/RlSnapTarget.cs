@@ -61,6 +61,8 @@ public class RlSnapTarget
         
         m_IsActive = _src.m_IsActive;
         m_IsGauffre = _src.m_IsGauffre;
+        m_FinalTarget = _src.m_FinalTarget;
+        m_AssociatedCardPos = _src.m_AssociatedCardPos;
     }
     
     //---------------------------------------------------------------
