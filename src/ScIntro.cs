@@ -540,8 +540,10 @@ public class ScIntro : ScBase
 
         if (ScIntro.IsSideB())
         {
-		    if (MouseFinger.TestButtonDown(m_ActionFirstPage.m_ButPractice) ||
-                MouseFinger.TestButtonDown(GUIUtil.AdaptToScreenR(m_AvatarTexRect)))
+		    // The Dream game hides the practice button; its avatar stays the way to practice.
+		    if ((m_ActionFirstPage.m_ButPractice.activeSelf || PrefMgr.m_Game == PrefMgr.Game.Dream) &&
+                (MouseFinger.TestButtonDown(m_ActionFirstPage.m_ButPractice) ||
+                MouseFinger.TestButtonDown(GUIUtil.AdaptToScreenR(m_AvatarTexRect))))
 		    {
 			    OnClickLoadPracticeMenu();
 		    }
