@@ -61,10 +61,11 @@ public class ScIntroDream : ScBase
             }
         }
 
-        // The skip button has no once-only guard, unlike the timed path.
-        if (m_ButSkip != null && MouseFinger.TestButtonDown(m_ButSkip.guiTexture))
+        // The skip button shares the timed path's once-only guard.
+        if (!m_IsFinished && m_ButSkip != null && MouseFinger.TestButtonDown(m_ButSkip.guiTexture))
         {
             LoadFirstLevel();
+            m_IsFinished = true;
         }
 	}
 

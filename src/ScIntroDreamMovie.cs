@@ -107,6 +107,7 @@ public class ScIntroDreamMovie : ScBase
 
     void LoadFirstLevel()
     {
+        if (m_HasFinished) return;
         // Set first so OnGUI stops drawing even if the load takes more than one frame.
         m_HasFinished = true;
 
