@@ -52,6 +52,7 @@ public class ScMenuChapBase : ScBase
 	/// </summary>
 	protected void RecomputeOffsetAndSpeed()
 	{
+		float previousT = m_T;
 		m_T += (float)m_vx;
 
 		// Overscroll is allowed only 0.05 past either end, giving the rubber-band look without
@@ -66,9 +67,11 @@ public class ScMenuChapBase : ScBase
 		m_vx *= m_decreaseVx;
 
 		// Below zero the velocity is replaced with a small positive push, so a left overscroll
-		// always drifts back toward 0.
+		// always drifts back toward 0, and it stops once 0 is reached.
 		if (m_T < 0)
 			m_vx = 0.001f;
+		else if (previousT < 0)
+			m_vx = 0;
 
 		// Past 1.02 the velocity is reduced each step, so a right overscroll decelerates and
 		// returns.
