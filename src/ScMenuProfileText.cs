@@ -257,10 +257,13 @@ public class ScMenuProfileText
             m_KeyMajuscule = !m_KeyMajuscule;
 
 
-        // At full length the letter and space keys are skipped, and so is validation below, so
-        // m_IsValidText keeps its last value.
+        // At full length the letter and space keys are skipped; the text is still validated
+        // before returning.
         if (m_Text.Length >= m_NameSizeMax)
+        {
+            m_IsValidText = IsAValidName(ref m_Text);
             return;
+        }
         // Several letters released in the same frame are all appended, and they may pass ten
         // characters before the next check.
         for(int i=0;i<26;i++)
