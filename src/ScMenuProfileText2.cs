@@ -188,7 +188,10 @@ public class ScMenuProfileText2
 
 
         if (m_Text.Length >= m_NameSizeMax)
+        {
+            m_IsValidText = IsAValidName(ref m_Text);
             return;
+        }
 
         for(int i=0;i<26;i++)
         if (MouseFinger.TestButtonUp(m_LRKey[i]))

@@ -69,6 +69,8 @@ public class ProfileTests
 		Assert.Equal("  ", Typed(text, " *<> "));
 		Assert.False(text.m_IsValidText);
 		Assert.Equal("ABCDEFGHIJ", Typed(text, "ABCDEFGHIJKL"));
+		Assert.True(text.m_IsValidText);
+		Assert.Equal("ABCDEFGHI", Typed(text, "ABCDEFGHI;"));
 
 		// The older screen's keyboard filters the same way.
 		ScMenuProfileText older = new ScMenuProfileText();
