@@ -32,8 +32,8 @@ public class ScPlayEditor : ScPlayBase
     public Button m_BtRubber = null;
     public float m_TimerRubber;
 
-    public Texture2D    m_txtRubber = Resources.Load("Images/Fx/Rubber") as Texture2D;
-    public Texture2D    m_txtRubberGreyed = Resources.Load("Images/Fx/RubberGrey") as Texture2D;
+    public Texture2D    m_txtRubber;
+    public Texture2D    m_txtRubberGreyed;
 
     public VfVerifMg m_VerifMgr = null;
     public ActionEncircleEq m_ActEn = null;
@@ -116,6 +116,9 @@ public class ScPlayEditor : ScPlayBase
         m_CurrentLevelStringId = ScInfoMgr.m_LevelToLoad;
 
         m_VerifMgr = new VfVerifMg();
+
+        m_txtRubber = Resources.Load("Images/Fx/Rubber") as Texture2D;
+        m_txtRubberGreyed = Resources.Load("Images/Fx/RubberGrey") as Texture2D;
     }
 
     public override void ScStart()

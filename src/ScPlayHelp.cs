@@ -16,7 +16,7 @@ public class ScPlayHelp : ScPlayBase
 		MenuScore
 	}
 
-	public Texture2D m_ShowSoluceTxt = (Texture2D)Resources.Load("Images/HUD/solution");
+	public Texture2D m_ShowSoluceTxt;
 	
 	private bool m_HasCleanedMemory = true;
 	public State m_State;
@@ -109,6 +109,7 @@ public class ScPlayHelp : ScPlayBase
 	public override void ScAwake()
 	{
 		m_Logger.SetLevel(Level.Error);
+		m_ShowSoluceTxt = (Texture2D)Resources.Load("Images/HUD/solution");
 		if (PrefMgr.m_Game == PrefMgr.Game.Dream)
 		{
 			m_MthDecorAvatar = MthDecorAvatar.GetInstance();
