@@ -908,7 +908,8 @@ public class ScPlayEditor2 : ScPlayBase
 
 			m_LvlPtoEdition.m_LBestSolution = new List<MthLevelPto.StringPos>();
 			List<MthCardBase> _line = new List<MthCardBase>();
-			m_LvlPtoEdition.m_BestSolution.GetAllChildRecus(ref _line);
+			if (m_LvlPtoEdition.m_BestSolution != null)
+				m_LvlPtoEdition.m_BestSolution.GetAllChildRecus(ref _line);
 
 			for (int i = 0; i < _line.Count; i++)
 			{
