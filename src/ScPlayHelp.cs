@@ -820,14 +820,14 @@ public class ScPlayHelp : ScPlayBase
 									PlPlayerStatus.LevelStatus nextLevelStatus = PlPlayerMgr.m_CurrentPlayer.GetOrCreateLevelStatus(MthChapterMgr.m_ChapterCurrentID, nextLevelId);
 									MthLevelPto nextLevelPto = MthLevelBk.GetInstance().LoadLevelById(nextLevelId, true);
 									// A locked next level sends the player back to the level menu.
-									// Both tests can call LoadLevel in the same frame.
+									// Only one of the tests can call LoadLevel in a frame.
 									if (nextLevelStatus.IsWon() == false && nextLevelPto.m_NbrStarsRequired > 0)
 									{
 										LoadLevel("ScMenuLevel");
 									}
 									// The stars won in this chapter must be strictly more than the
 									// next level requires.
-									if (MthLevelBk.GetInstance().LoadLevelById(nextLevelId, true).m_NbrStarsRequired < MthLevelBk.GetNbrStarsWonInCurrentChapter())
+									else if (MthLevelBk.GetInstance().LoadLevelById(nextLevelId, true).m_NbrStarsRequired < MthLevelBk.GetNbrStarsWonInCurrentChapter())
 									{
 										StartNextLevel(nextLvl);
 									}
