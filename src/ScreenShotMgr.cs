@@ -230,6 +230,7 @@ public class ScreenShotMgr : MonoBehaviour
                 {
                     m_State++;
                     Application.LoadLevel(m_State.ToString());
+                    return;
                 }
                 
                 MthChapterMgr.StartChapter(m_CurrentChapter);
