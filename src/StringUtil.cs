@@ -53,6 +53,8 @@ public class StringUtil
             sb.Append(_str[idx]);
         }
 
+        if (cnt != 0) return false;
+
         // Steps past the matching ')' so it ends up in neither _inside nor _after.
         idx++;
 
