@@ -400,7 +400,7 @@ public class MthTuto2TurnInMult : MthTutoControl
     /// <summary>
     /// Looks for a multiplication group, from either side of the equation, with no divided element,
     /// whose numbers are all -1 and which holds a symbol; m_CardFound becomes the first -1 card
-    /// seen.
+    /// of that group.
     /// </summary>
     protected override bool FindCardsForAction()
     {
@@ -418,10 +418,11 @@ public class MthTuto2TurnInMult : MthTutoControl
         //Recherche un symbole
         foreach (MthCardGroupMult Gp in LGp_Mult)
         { //Pour chaque groupe de multiplication
-            // SymboleFind is never reset between groups, so once a symbol is seen in one group, a
-            // symbol in a later group marks that group as bad, and a later group with no symbol
-            // can still pass.
+            // SymboleFind and m_CardFound are reset for each group, so only the current group
+            // decides whether it passes and which card is shown.
             G = true;
+            SymboleFind = false;
+            m_CardFound = null;
             foreach (MthCardGroupBase.EqtGroupElt Elt in Gp.m_LEqtGroupElt)
             { //Je parcours les cartes du groupe multiplicatif
                 if (!Elt.m_Positiv)
@@ -439,8 +440,8 @@ public class MthTuto2TurnInMult : MthTutoControl
                     }
                     else if (m_CardFound == null)
                     {
-                        // m_CardFound is not cleared when a group is rejected, so it can point to
-                        // a -1 card in an earlier, rejected group.
+                        // m_CardFound is cleared at the start of each group, so it only points to
+                        // a -1 card of the current group.
                         m_CardFound = Card;
                     }
                 }
@@ -565,6 +566,9 @@ public class MthTuto2TurnInMult : MthTutoControl
         if (m_State > State.Intro)
             m_CanDoAction = ComputeCanDoAction();
 
+        if (!m_CanDoAction && (m_State == State.PointAndMove || m_State == State.DbleTap))
+            AbortAll();
+
         switch (m_State)
         {
             case State.Intro:
@@ -674,6 +678,11 @@ public class MthTuto2XmX : MthTutoControl
         // Set before the base call so the base class sees the in-game info type from the start.
         m_Type = Type.InGameInfo;
         base.StartAction();
+
+        if (m_CanDoAction)
+            m_State = State.Intro;
+        else
+            m_State = State.InGame;
     }
 
     //m_CardPair must be set before.
