@@ -112,12 +112,14 @@ public class VfErrorWrongSign : VfCommonErrorBase
                     }
                     else if (_SidetoCompare.m_LEqtGroupElt[b].m_Value.CompareAbsoluteValue(_SideSource.m_LEqtGroupElt[a].m_Value) == MthCardBase.ComparedAbsoluteValue.OppositeSign)
                     {
-                        // On the same side a term that only differs by sign is reported but not
-                        // claimed, so the inner loop goes on and the same player card can be added
-                        // again for a later source term.
+                        // On the same side a term that only differs by sign is reported and
+                        // claimed, so the same player card is added only once.
                         if (_SameSide)
                         {
                             ListCardWrongSign.Add(_SidetoCompare.m_LEqtGroupElt[b].m_Value);
+                            aIsFound[a] = true;
+                            bIsFound[b] = true;
+                            break;
                         }
                         else
                         {
