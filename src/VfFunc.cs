@@ -853,9 +853,9 @@ public class VfFunc
 		gpMult.Add(new MthCardEltStr("x", RlRuleMgr.PreferedCardType));
 		gpMult.Add(gpE);
 
-		// Below board level the sum itself is replaced by the product; at board level the product
-		// is added into the side.
-		if (_GpAdd.CountLevel() > MthCardBase.m_BoardLevel)
+		// Below board level a sum with no terms left is replaced by the product; otherwise the
+		// product is added into the sum.
+		if (_GpAdd.CountLevel() > MthCardBase.m_BoardLevel && _GpAdd.m_LEqtGroupElt.Count == 0)
 		{
 			MthCardGroupBase tmp = _GpAdd.m_Parent as MthCardGroupBase;
 			tmp.ReplaceChild(_GpAdd, gpMult);
