@@ -101,7 +101,7 @@ public class MouseUtil
 	public static float m_SwipeMaxDuration = 0.2f;				// time in sec maximum of a swipe user interaction
 	public static float m_SwipeMaxDuration_Soft = 1f;				// time in sec maximum of a swipe user interaction
 
-	public static float SwipeDist = 150;			// minimum dist for a swipe
+	public static float SwipeDist = 150;			// maximum dist for a swipe
 	public Texture2D m_TouchPosTex;
 	public bool m_DoEmit = false;
 	
