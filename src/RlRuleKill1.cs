@@ -146,8 +146,8 @@ public class RlRuleKill1 : RlRuleBase
             bool iArrivedRight = mcgm.IsCardTheRightMostElt(m_Card);
             bool iArrivedLeft = mcgm.IsCardTheLeftMostElt(m_Card);
 
-            // Downward swipes count as a kill unless CreateAOnA is active, in which case that rule
-            // owns the gesture.
+            // Downward swipes are taken without a kill; when CreateAOnA is active they are left
+            // to that rule.
             if (MouseUtil.m_SwipeDirection == MouseUtil.SwipeDirection.Down)
             {
                 if (RlRuleMgr.m_Inst.IsRulesActivated("CreateAOnA"))
