@@ -1837,8 +1837,8 @@ public class ScCreateLvl : MonoBehaviour
 			IDictionary carTmp = value as IDictionary;
 
 			List<object> _next = GetValue<List<object>>(carTmp as IDictionary<string, object>, "NodesNext", null);
-			// MiniJSON returns whole numbers as long, so the cast to int in GetValue throws when
-			// "Lvl_index" is there. The default 0 is used only when the key is missing.
+			// MiniJSON gives whole numbers as int, as the level loader also expects (MthLevelPto.AsInt).
+			// The default 0 is used only when the key is missing.
 			int index = Int32.Parse(GetValue<int>(carTmp as IDictionary<string, object>, "Lvl_index", 0).ToString());
 
 			for (int i = 0; i < _next.Count; ++i)
