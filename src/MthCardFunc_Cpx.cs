@@ -14,38 +14,36 @@ public class MthCardFunc_Cpx
 	/// </summary>
 	public static bool FindInGroup_LL(ref List<List<MthCardBase>> LLCard, ref List<bool> LInvertMult, ref List<bool> LFound, MthCardGroupBase _grp, MthCardGroupBase _src, bool _SameSign)
 	{
-		List<MthCardBase> list = new List<MthCardBase>();
+		List<MthCardBase> matchedCards = new List<MthCardBase>();
 		foreach (MthCardGroupBase.EqtGroupElt elt in _src.m_LEqtGroupElt)
 		{
-			MthCardBase m_Value = elt.m_Value;
+			MthCardBase srcValue = elt.m_Value;
 			// With _SameSign true a source term must match a group term of equal sign; with false
 			// every sign is flipped, and the match is recorded with LInvertMult set.
-			bool flag = elt.m_Positiv == _SameSign;
-			bool flag2 = false;
+			bool wantedPositiv = elt.m_Positiv == _SameSign;
+			bool found = false;
 			for (int i = 0; i < _grp.m_LEqtGroupElt.Count; i++)
 			{
 				if (!LFound[i])
 				{
 					MthCardGroupBase.EqtGroupElt eqtGroupElt = _grp.m_LEqtGroupElt[i];
-					bool m_Positiv = eqtGroupElt.m_Positiv;
-					MthCardBase m_Value2 = eqtGroupElt.m_Value;
-					bool flag3 = m_Positiv == flag;
-					if (m_Value.IsIdentic(m_Value2) && flag3)
+					MthCardBase grpValue = eqtGroupElt.m_Value;
+					if (srcValue.IsIdentic(grpValue) && eqtGroupElt.m_Positiv == wantedPositiv)
 					{
 						LFound[i] = true;
-						list.Add(m_Value2);
-						flag2 = true;
+						matchedCards.Add(grpValue);
+						found = true;
 						break;
 					}
 				}
 			}
-			if (!flag2)
+			if (!found)
 			{
 				return false;
 			}
 		}
 		// An empty _src matches trivially, so this adds an empty list and returns true.
-		LLCard.Add(list);
+		LLCard.Add(matchedCards);
 		LInvertMult.Add(!_SameSign);
 		return true;
 	}
@@ -56,32 +54,32 @@ public class MthCardFunc_Cpx
 	/// </summary>
 	public static int FindInGroup(ref List<List<MthCardBase>> LLCard, ref List<bool> LInvertMult, MthCardGroupBase _grp, MthCardGroupBase _src)
 	{
-		List<bool> list = new List<bool>();
+		List<bool> LFound = new List<bool>();
 		for (int i = 0; i < _grp.m_LEqtGroupElt.Count; i++)
 		{
-			list.Add(false);
+			LFound.Add(false);
 		}
-		bool flag = true;
-		int num = 0;
+		bool found = true;
+		int foundCount = 0;
 		// If _src has no terms, each pass succeeds without marking anything, so this never stops.
-		while (flag)
+		while (found)
 		{
-			flag = MthCardFunc_Cpx.FindInGroup_LL(ref LLCard, ref LInvertMult, ref list, _grp, _src, true);
-			if (flag)
+			found = MthCardFunc_Cpx.FindInGroup_LL(ref LLCard, ref LInvertMult, ref LFound, _grp, _src, true);
+			if (found)
 			{
-				num++;
+				foundCount++;
 			}
 			if (_grp is MthCardGroupMult)
 			{
-				bool flag2 = MthCardFunc_Cpx.FindInGroup_LL(ref LLCard, ref LInvertMult, ref list, _grp, _src, false);
-				if (flag2)
+				bool foundInverted = MthCardFunc_Cpx.FindInGroup_LL(ref LLCard, ref LInvertMult, ref LFound, _grp, _src, false);
+				if (foundInverted)
 				{
-					num++;
+					foundCount++;
 				}
-				flag = flag || flag2;
+				found = found || foundInverted;
 			}
 		}
-		return num;
+		return foundCount;
 	}
 
 	/// <summary>
@@ -90,29 +88,28 @@ public class MthCardFunc_Cpx
 	/// </summary>
 	private static void FindCpxCard_L0(ref List<List<MthCardBase>> LLCard, ref List<bool> LInvertMult, MthCardGroupBase _mcgb, MthCardEltCpx _src)
 	{
-		MthCardBase m_CardValue = _src.m_CardValue;
-		MthCardGroupBase mthCardGroupBase;
-		if ((mthCardGroupBase = m_CardValue as MthCardGroupBase) == null)
+		MthCardGroupBase cpxGroup;
+		if ((cpxGroup = _src.m_CardValue as MthCardGroupBase) == null)
 		{
 			return;
 		}
-		if (mthCardGroupBase is MthCardGroupAdd)
+		if (cpxGroup is MthCardGroupAdd)
 		{
 			MthCardGroupAdd mthCardGroupAdd;
 			if ((mthCardGroupAdd = _mcgb as MthCardGroupAdd) == null)
 			{
 				return;
 			}
-			MthCardFunc_Cpx.FindInGroup(ref LLCard, ref LInvertMult, mthCardGroupAdd, mthCardGroupBase);
+			MthCardFunc_Cpx.FindInGroup(ref LLCard, ref LInvertMult, mthCardGroupAdd, cpxGroup);
 		}
-		if (mthCardGroupBase is MthCardGroupMult)
+		if (cpxGroup is MthCardGroupMult)
 		{
 			MthCardGroupMult mthCardGroupMult;
 			if ((mthCardGroupMult = _mcgb as MthCardGroupMult) == null)
 			{
 				return;
 			}
-			MthCardFunc_Cpx.FindInGroup(ref LLCard, ref LInvertMult, mthCardGroupMult, mthCardGroupBase);
+			MthCardFunc_Cpx.FindInGroup(ref LLCard, ref LInvertMult, mthCardGroupMult, cpxGroup);
 		}
 	}
 
@@ -127,11 +124,10 @@ public class MthCardFunc_Cpx
 		int count = _mcgb.m_LEqtGroupElt.Count;
 		while (i < count)
 		{
-			MthCardGroupBase.EqtGroupElt eqtGroupElt = _mcgb.m_LEqtGroupElt[i];
-			MthCardGroupBase mthCardGroupBase;
-			if ((mthCardGroupBase = eqtGroupElt.m_Value as MthCardGroupBase) != null)
+			MthCardGroupBase subGroup;
+			if ((subGroup = _mcgb.m_LEqtGroupElt[i].m_Value as MthCardGroupBase) != null)
 			{
-				MthCardFunc_Cpx.FindCpxCard_recursiv(ref LLCard, ref LInvertMult, mthCardGroupBase, _src);
+				MthCardFunc_Cpx.FindCpxCard_recursiv(ref LLCard, ref LInvertMult, subGroup, _src);
 			}
 			i++;
 		}
