@@ -64,11 +64,11 @@ public class MthCardGroupAdd : MthCardGroupBase
 		mthCardGroupAdd.CopyGraphicInfo(this);
 		foreach (MthCardGroupBase.EqtGroupElt elt in m_LEqtGroupElt)
 		{
-			MthCardGroupBase.EqtGroupElt eqtGroupElt = elt.Clone();
+			MthCardGroupBase.EqtGroupElt cloneElt = elt.Clone();
 			// Each cloned term must point at the new sum, not the original, or later tree edits
 			// would reach the source.
-			eqtGroupElt.m_Value.m_Parent = mthCardGroupAdd;
-			mthCardGroupAdd.m_LEqtGroupElt.Add(eqtGroupElt);
+			cloneElt.m_Value.m_Parent = mthCardGroupAdd;
+			mthCardGroupAdd.m_LEqtGroupElt.Add(cloneElt);
 		}
 		return mthCardGroupAdd;
 	}
@@ -112,8 +112,7 @@ public class MthCardGroupAdd : MthCardGroupBase
 	{
 		foreach (MthCardGroupBase.EqtGroupElt elt in m_LEqtGroupElt)
 		{
-			MthCardBase m_Value = elt.m_Value;
-			m_Value.Turn();
+			elt.m_Value.Turn();
 		}
 	}
 
@@ -146,27 +145,27 @@ public class MthCardGroupAdd : MthCardGroupBase
 	private void DrawOneSign(int i)
 	{
 		Rect rect = default(Rect);
-		MthCardBase m_Value = m_LEqtGroupElt[i].m_Value;
-		MthCardBase m_Value2 = m_LEqtGroupElt[i + 1].m_Value;
-		Texture2D texture2D = MthCardBk.m_TexButtonPlus;
+		MthCardBase leftValue = m_LEqtGroupElt[i].m_Value;
+		MthCardBase rightValue = m_LEqtGroupElt[i + 1].m_Value;
+		Texture2D signTexture = MthCardBk.m_TexButtonPlus;
 		// The sign shown belongs to the right-hand term; the first term's sign is never drawn.
 		if (!m_LEqtGroupElt[i + 1].m_Positiv)
 		{
-			texture2D = MthCardBk.m_TexButtonMinus;
+			signTexture = MthCardBk.m_TexButtonMinus;
 		}
-		Vector2 vector = m_Value2.m_ZG2 * m_ZoomSignFactor;
-		rect.width = (float)texture2D.width * vector.x;
-		rect.height = (float)texture2D.height * vector.y;
+		Vector2 signZoom = rightValue.m_ZG2 * m_ZoomSignFactor;
+		rect.width = signTexture.width * signZoom.x;
+		rect.height = signTexture.height * signZoom.y;
 		// The sign is centered in the gap between the right edge of term i and the left edge of
 		// term i+1, and vertically on term i+1.
-		rect.x = (m_Value2.m_WG2.x + (m_Value.m_WG2.x + m_Value.m_WG2.width)) / 2f - rect.width / 2f;
-		rect.y = m_Value2.m_WG2.y + m_Value2.m_WG2.height / 2f - rect.height / 2f;
-		GUI.DrawTexture(GUIUtil.AdaptToScreenR(rect), texture2D);
+		rect.x = (rightValue.m_WG2.x + (leftValue.m_WG2.x + leftValue.m_WG2.width)) / 2f - rect.width / 2f;
+		rect.y = rightValue.m_WG2.y + rightValue.m_WG2.height / 2f - rect.height / 2f;
+		GUI.DrawTexture(GUIUtil.AdaptToScreenR(rect), signTexture);
 	}
 
 	public void DrawAllSign()
 	{
-		Color color = GUI.color;
+		Color previousColor = GUI.color;
 		// Black means no tint; the previous GUI color is put back afterwards so other drawing is
 		// unaffected.
 		if (m_SignColor != Color.black)
@@ -179,7 +178,7 @@ public class MthCardGroupAdd : MthCardGroupBase
 		}
 		if (m_SignColor != Color.black)
 		{
-			GUI.color = color;
+			GUI.color = previousColor;
 		}
 	}
 
@@ -195,35 +194,35 @@ public class MthCardGroupAdd : MthCardGroupBase
 
 	/// <summary>
 	/// Compares a sum to a single element. Zero terms are ignored; more than one nonzero term means
-	/// different. The count i gathers one flip for an opposite-valued match and one for a negative
-	/// term, so an even count gives same sign. Example: the sum "0 - x" against x gives i = 1, so
-	/// opposite.
+	/// different. The count flipCount gathers one flip for an opposite-valued match and one for a
+	/// negative term, so an even count gives same sign. Example: the sum "0 - x" against x gives
+	/// flipCount = 1, so opposite.
 	/// </summary>
 	public MthCardBase.ComparedAbsoluteValue CompareAbsoluteValue_LL(MthCardEltStr _src)
 	{
-		int i = 0;
-		bool flag = false;
+		int flipCount = 0;
+		bool foundNonZero = false;
 		foreach (MthCardGroupBase.EqtGroupElt elt in m_LEqtGroupElt)
 		{
-			bool flag2 = false;
-			MthCardBase m_Value;
-			if ((m_Value = elt.m_Value) is MthCardEltNum)
+			bool isZero = false;
+			MthCardBase term;
+			if ((term = elt.m_Value) is MthCardEltNum)
 			{
-				MthCardEltNum mthCardEltNum = (MthCardEltNum)m_Value;
+				MthCardEltNum mthCardEltNum = (MthCardEltNum)term;
 				if (mthCardEltNum.Is0())
 				{
-					flag2 = true;
+					isZero = true;
 				}
 			}
-			if (flag2)
+			if (isZero)
 			{
 				continue;
 			}
-			if (flag)
+			if (foundNonZero)
 			{
 				return MthCardBase.ComparedAbsoluteValue.DifferentValue;
 			}
-			flag = true;
+			foundNonZero = true;
 			MthCardBase.ComparedAbsoluteValue comparedAbsoluteValue = elt.m_Value.CompareAbsoluteValue(_src);
 			if (comparedAbsoluteValue == MthCardBase.ComparedAbsoluteValue.DifferentValue)
 			{
@@ -231,18 +230,18 @@ public class MthCardGroupAdd : MthCardGroupBase
 			}
 			if (comparedAbsoluteValue == MthCardBase.ComparedAbsoluteValue.OppositeSign)
 			{
-				i++;
+				flipCount++;
 			}
 			if (!elt.m_Positiv)
 			{
-				i++;
+				flipCount++;
 			}
 		}
-		if (!flag)
+		if (!foundNonZero)
 		{
 			return (_src is MthCardEltNum && ((MthCardEltNum)_src).Is0()) ? MthCardBase.ComparedAbsoluteValue.SameSign : MthCardBase.ComparedAbsoluteValue.DifferentValue;
 		}
-		if (i % 2 == 0)
+		if (flipCount % 2 == 0)
 		{
 			return MthCardBase.ComparedAbsoluteValue.SameSign;
 		}
@@ -256,22 +255,22 @@ public class MthCardGroupAdd : MthCardGroupBase
 	/// </summary>
 	public MthCardBase.ComparedAbsoluteValue CompareAbsoluteValue_LL(MthCardGroupAdd _src, MthCardBase.ComparedAbsoluteValue _SearchSameSign)
 	{
-		List<bool> list = new List<bool>();
+		List<bool> used = new List<bool>();
 		for (int i = 0; i < m_LEqtGroupElt.Count; i++)
 		{
-			list.Add(false);
+			used.Add(false);
 		}
-		bool flag = false;
+		bool found = false;
 		foreach (MthCardGroupBase.EqtGroupElt elt in _src.m_LEqtGroupElt)
 		{
 			if (elt.m_Value is MthCardEltNum && ((MthCardEltNum)elt.m_Value).Is0())
 			{
 				continue;
 			}
-			flag = false;
+			found = false;
 			for (int j = 0; j < m_LEqtGroupElt.Count; j++)
 			{
-				if (list[j])
+				if (used[j])
 				{
 					continue;
 				}
@@ -279,12 +278,12 @@ public class MthCardGroupAdd : MthCardGroupBase
 				MthCardBase.ComparedAbsoluteValue comparedAbsoluteValue = elt.m_Value.CompareAbsoluteValue(eqtGroupElt.m_Value);
 				if ((_SearchSameSign != MthCardBase.ComparedAbsoluteValue.SameSign) ? ((comparedAbsoluteValue == MthCardBase.ComparedAbsoluteValue.OppositeSign && elt.m_Positiv == eqtGroupElt.m_Positiv) || (comparedAbsoluteValue == MthCardBase.ComparedAbsoluteValue.SameSign && elt.m_Positiv != eqtGroupElt.m_Positiv)) : ((comparedAbsoluteValue == MthCardBase.ComparedAbsoluteValue.OppositeSign && elt.m_Positiv != eqtGroupElt.m_Positiv) || (comparedAbsoluteValue == MthCardBase.ComparedAbsoluteValue.SameSign && elt.m_Positiv == eqtGroupElt.m_Positiv)))
 				{
-					flag = true;
-					list[j] = true;
+					found = true;
+					used[j] = true;
 					break;
 				}
 			}
-			if (!flag)
+			if (!found)
 			{
 				return MthCardBase.ComparedAbsoluteValue.DifferentValue;
 			}
@@ -311,15 +310,15 @@ public class MthCardGroupAdd : MthCardGroupBase
 		}
 		// Matching is done both ways so that extra terms on either side make the sums differ;
 		// zeros on either side are still ignored.
-		MthCardBase.ComparedAbsoluteValue comparedAbsoluteValue = CompareAbsoluteValue_LL(mthCardGroupAdd, MthCardBase.ComparedAbsoluteValue.SameSign);
-		MthCardBase.ComparedAbsoluteValue comparedAbsoluteValue2 = mthCardGroupAdd.CompareAbsoluteValue_LL(this, MthCardBase.ComparedAbsoluteValue.SameSign);
-		if (comparedAbsoluteValue == MthCardBase.ComparedAbsoluteValue.SameSign && comparedAbsoluteValue2 == MthCardBase.ComparedAbsoluteValue.SameSign)
+		MthCardBase.ComparedAbsoluteValue srcInThis = CompareAbsoluteValue_LL(mthCardGroupAdd, MthCardBase.ComparedAbsoluteValue.SameSign);
+		MthCardBase.ComparedAbsoluteValue thisInSrc = mthCardGroupAdd.CompareAbsoluteValue_LL(this, MthCardBase.ComparedAbsoluteValue.SameSign);
+		if (srcInThis == MthCardBase.ComparedAbsoluteValue.SameSign && thisInSrc == MthCardBase.ComparedAbsoluteValue.SameSign)
 		{
 			return MthCardBase.ComparedAbsoluteValue.SameSign;
 		}
-		comparedAbsoluteValue = CompareAbsoluteValue_LL(mthCardGroupAdd, MthCardBase.ComparedAbsoluteValue.OppositeSign);
-		comparedAbsoluteValue2 = mthCardGroupAdd.CompareAbsoluteValue_LL(this, MthCardBase.ComparedAbsoluteValue.OppositeSign);
-		if (comparedAbsoluteValue == MthCardBase.ComparedAbsoluteValue.OppositeSign && comparedAbsoluteValue2 == MthCardBase.ComparedAbsoluteValue.OppositeSign)
+		srcInThis = CompareAbsoluteValue_LL(mthCardGroupAdd, MthCardBase.ComparedAbsoluteValue.OppositeSign);
+		thisInSrc = mthCardGroupAdd.CompareAbsoluteValue_LL(this, MthCardBase.ComparedAbsoluteValue.OppositeSign);
+		if (srcInThis == MthCardBase.ComparedAbsoluteValue.OppositeSign && thisInSrc == MthCardBase.ComparedAbsoluteValue.OppositeSign)
 		{
 			return MthCardBase.ComparedAbsoluteValue.OppositeSign;
 		}
@@ -331,8 +330,7 @@ public class MthCardGroupAdd : MthCardGroupBase
 		int count = m_LEqtGroupElt.Count;
 		for (int i = 0; i < count; i++)
 		{
-			MthCardGroupBase.EqtGroupElt eqtGroupElt = m_LEqtGroupElt[i];
-			eqtGroupElt.m_Value.ComputeNumbers();
+			m_LEqtGroupElt[i].m_Value.ComputeNumbers();
 		}
 		ComputeNumbers_NoRecursion();
 	}
@@ -343,8 +341,8 @@ public class MthCardGroupAdd : MthCardGroupBase
 	/// </summary>
 	public void ComputeNumbers_NoRecursion()
 	{
-		List<int> list = new List<int>();
-		float num = 0f;
+		List<int> numIndexes = new List<int>();
+		float total = 0f;
 		MthCardPto.CardType cardType = MthCardPto.CardType.Pokemon;
 		int count = m_LEqtGroupElt.Count;
 		for (int i = 0; i < count; i++)
@@ -353,26 +351,26 @@ public class MthCardGroupAdd : MthCardGroupBase
 			if (eqtGroupElt.m_Value is MthCardEltNum)
 			{
 				cardType = ((MthCardEltNum)eqtGroupElt.m_Value).m_CardType;
-				list.Add(i);
-				float num2 = ((MthCardEltNum)eqtGroupElt.m_Value).m_Value;
+				numIndexes.Add(i);
+				float termValue = ((MthCardEltNum)eqtGroupElt.m_Value).m_Value;
 				if (!eqtGroupElt.m_Positiv)
 				{
-					num2 = 0f - num2;
+					termValue = 0f - termValue;
 				}
-				num += num2;
+				total += termValue;
 			}
 		}
 		// Removal runs backwards so the saved indexes stay valid.
-		for (int num3 = list.Count - 1; num3 >= 0; num3--)
+		for (int i = numIndexes.Count - 1; i >= 0; i--)
 		{
-			m_LEqtGroupElt.RemoveAt(list[num3]);
+			m_LEqtGroupElt.RemoveAt(numIndexes[i]);
 		}
-		if (num != 0f)
+		if (total != 0f)
 		{
-			MthCardGroupBase.EqtGroupElt eqtGroupElt2 = new MthCardGroupBase.EqtGroupElt();
-			eqtGroupElt2.m_Value = new MthCardEltNum(Math.Abs(num), cardType);
-			eqtGroupElt2.m_Positiv = num > 0f;
-			m_LEqtGroupElt.Add(eqtGroupElt2);
+			MthCardGroupBase.EqtGroupElt totalElt = new MthCardGroupBase.EqtGroupElt();
+			totalElt.m_Value = new MthCardEltNum(Math.Abs(total), cardType);
+			totalElt.m_Positiv = total > 0f;
+			m_LEqtGroupElt.Add(totalElt);
 		}
 	}
 
@@ -397,20 +395,18 @@ public class MthCardGroupAdd : MthCardGroupBase
 		int count = m_LEqtGroupElt.Count;
 		for (int i = 0; i < count; i++)
 		{
-			MthCardGroupBase.EqtGroupElt eqtGroupElt = m_LEqtGroupElt[i];
+			MthCardGroupBase.EqtGroupElt firstElt = m_LEqtGroupElt[i];
 			for (int j = i + 1; j < count; j++)
 			{
-				MthCardGroupBase.EqtGroupElt eqtGroupElt2 = m_LEqtGroupElt[j];
-				bool flag = eqtGroupElt.m_Value is MthCardEltNum;
-				bool flag2 = eqtGroupElt2.m_Value is MthCardEltNum;
-				if (flag && flag2)
+				MthCardGroupBase.EqtGroupElt secondElt = m_LEqtGroupElt[j];
+				if (firstElt.m_Value is MthCardEltNum && secondElt.m_Value is MthCardEltNum)
 				{
-					float m_Value = ((MthCardEltNum)eqtGroupElt.m_Value).m_Value;
-					float m_Value2 = ((MthCardEltNum)eqtGroupElt2.m_Value).m_Value;
-					if ((m_Value == m_Value2 && eqtGroupElt.m_Positiv != eqtGroupElt2.m_Positiv) || (m_Value == 0f - m_Value2 && eqtGroupElt.m_Positiv == eqtGroupElt2.m_Positiv))
+					float firstValue = ((MthCardEltNum)firstElt.m_Value).m_Value;
+					float secondValue = ((MthCardEltNum)secondElt.m_Value).m_Value;
+					if ((firstValue == secondValue && firstElt.m_Positiv != secondElt.m_Positiv) || (firstValue == 0f - secondValue && firstElt.m_Positiv == secondElt.m_Positiv))
 					{
-						m_LEqtGroupElt.Remove(eqtGroupElt2);
-						((MthCardEltNum)eqtGroupElt.m_Value).m_Value = 0f;
+						m_LEqtGroupElt.Remove(secondElt);
+						((MthCardEltNum)firstElt.m_Value).m_Value = 0f;
 						return true;
 					}
 				}
@@ -427,19 +423,19 @@ public class MthCardGroupAdd : MthCardGroupBase
 			return;
 		}
 		base.AddRemoveZero();
-		List<int> list = new List<int>();
+		List<int> zeroIndexes = new List<int>();
 		int count = m_LEqtGroupElt.Count;
 		for (int i = 0; i < count; i++)
 		{
 			MthCardGroupBase.EqtGroupElt eqtGroupElt = m_LEqtGroupElt[i];
 			if (eqtGroupElt.m_Value is MthCardEltNum && ((MthCardEltNum)eqtGroupElt.m_Value).m_Value == 0f)
 			{
-				list.Add(i);
+				zeroIndexes.Add(i);
 			}
 		}
-		for (int num = list.Count - 1; num >= 0; num--)
+		for (int i = zeroIndexes.Count - 1; i >= 0; i--)
 		{
-			m_LEqtGroupElt.RemoveAt(list[num]);
+			m_LEqtGroupElt.RemoveAt(zeroIndexes[i]);
 		}
 	}
 
@@ -471,13 +467,12 @@ public class MthCardGroupAdd : MthCardGroupBase
 		// Terms are copied out first because the loop below changes the list. Each term t becomes
 		// the product t over a clone of _Card. Example: (a + b) / c gives a/c + b/c, with the new
 		// products appended at the end.
-		List<MthCardBase> list = new List<MthCardBase>();
+		List<MthCardBase> terms = new List<MthCardBase>();
 		foreach (MthCardGroupBase.EqtGroupElt elt in m_LEqtGroupElt)
 		{
-			MthCardBase m_Value = elt.m_Value;
-			list.Add(m_Value);
+			terms.Add(elt.m_Value);
 		}
-		foreach (MthCardBase item in list)
+		foreach (MthCardBase item in terms)
 		{
 			MthCardBase card = _Card.Clone();
 			RemoveChild(item);
@@ -494,20 +489,20 @@ public class MthCardGroupAdd : MthCardGroupBase
 	{
 		// Nested groups spread the factor themselves; only plain terms are wrapped here, each into
 		// term times a clone of _Card.
-		List<MthCardBase> list = new List<MthCardBase>();
+		List<MthCardBase> plainTerms = new List<MthCardBase>();
 		foreach (MthCardGroupBase.EqtGroupElt elt in m_LEqtGroupElt)
 		{
-			MthCardBase m_Value = elt.m_Value;
-			if (m_Value.IsAGroup())
+			MthCardBase term = elt.m_Value;
+			if (term.IsAGroup())
 			{
-				((MthCardGroupBase)m_Value).ApplyMult(_Card);
+				((MthCardGroupBase)term).ApplyMult(_Card);
 			}
 			else
 			{
-				list.Add(m_Value);
+				plainTerms.Add(term);
 			}
 		}
-		foreach (MthCardBase item in list)
+		foreach (MthCardBase item in plainTerms)
 		{
 			MthCardBase card = _Card.Clone();
 			RemoveChild(item);
@@ -522,33 +517,33 @@ public class MthCardGroupAdd : MthCardGroupBase
 	{
 		// Terms are laid left to right, each scaled by m_ZoomChildren with a border between them.
 		// The height is the tallest term plus two borders, and each term is centered vertically.
-		Vector2 vector = new Vector2(m_Border * m_ZoomChildren, m_Border * m_ZoomChildren);
-		float num = 0f;
+		Vector2 cursor = new Vector2(m_Border * m_ZoomChildren, m_Border * m_ZoomChildren);
+		float maxHeight = 0f;
 		foreach (MthCardGroupBase.EqtGroupElt elt in m_LEqtGroupElt)
 		{
-			MthCardBase m_Value = elt.m_Value;
-			m_Value.ComputeLocal();
-			m_Value.m_WL2.x = vector.x;
-			m_Value.m_ZL2.x = m_ZoomChildren;
-			m_Value.m_ZL2.y = m_ZoomChildren;
-			vector.x += (m_Value.m_OrigineSize.x + m_Border) * m_ZoomChildren;
-			if (m_Value.m_OrigineSize.y > num)
+			MthCardBase term = elt.m_Value;
+			term.ComputeLocal();
+			term.m_WL2.x = cursor.x;
+			term.m_ZL2.x = m_ZoomChildren;
+			term.m_ZL2.y = m_ZoomChildren;
+			cursor.x += (term.m_OrigineSize.x + m_Border) * m_ZoomChildren;
+			if (term.m_OrigineSize.y > maxHeight)
 			{
-				num = m_Value.m_OrigineSize.y;
+				maxHeight = term.m_OrigineSize.y;
 			}
 		}
-		foreach (MthCardGroupBase.EqtGroupElt elt2 in m_LEqtGroupElt)
+		foreach (MthCardGroupBase.EqtGroupElt elt in m_LEqtGroupElt)
 		{
-			MthCardBase m_Value2 = elt2.m_Value;
-			m_Value2.m_WL2.y = (num + m_Border * 2f - m_Value2.m_WL2.height) * m_ZoomChildren / 2f;
+			MthCardBase term = elt.m_Value;
+			term.m_WL2.y = (maxHeight + m_Border * 2f - term.m_WL2.height) * m_ZoomChildren / 2f;
 		}
 		// An empty sum still gets a minimal width of two borders.
 		if (m_LEqtGroupElt.Count == 0)
 		{
-			vector.x += m_Border * m_ZoomChildren;
+			cursor.x += m_Border * m_ZoomChildren;
 		}
-		m_OrigineSize.x = vector.x;
-		m_OrigineSize.y = (num + m_Border * 2f) * m_ZoomChildren;
+		m_OrigineSize.x = cursor.x;
+		m_OrigineSize.y = (maxHeight + m_Border * 2f) * m_ZoomChildren;
 		m_WL2.width = m_OrigineSize.x;
 		m_WL2.height = m_OrigineSize.y;
 		return m_OrigineSize;
@@ -560,8 +555,7 @@ public class MthCardGroupAdd : MthCardGroupBase
 		text += "add(";
 		foreach (MthCardGroupBase.EqtGroupElt elt in m_LEqtGroupElt)
 		{
-			MthCardBase m_Value = elt.m_Value;
-			text += m_Value.PrintAsJSON();
+			text += elt.m_Value.PrintAsJSON();
 			text += ";";
 		}
 		text = text.TrimEnd(';');
@@ -574,8 +568,7 @@ public class MthCardGroupAdd : MthCardGroupBase
 		text += "(";
 		foreach (MthCardGroupBase.EqtGroupElt elt in m_LEqtGroupElt)
 		{
-			MthCardBase m_Value = elt.m_Value;
-			text += m_Value.Print();
+			text += elt.m_Value.Print();
 			text += "+";
 		}
 		text = text.TrimEnd('+');
@@ -605,9 +598,9 @@ public class MthCardGroupAdd : MthCardGroupBase
 		int count = m_LEqtGroupElt.Count;
 		while (i < count)
 		{
-			bool m_Positiv = m_LEqtGroupElt[i].m_Positiv;
-			bool flag = m_LEqtGroupElt[i].m_Value.IsCompletelyNegativ();
-			if ((m_Positiv && !flag) || (!m_Positiv && flag))
+			bool positiv = m_LEqtGroupElt[i].m_Positiv;
+			bool valueNegativ = m_LEqtGroupElt[i].m_Value.IsCompletelyNegativ();
+			if ((positiv && !valueNegativ) || (!positiv && valueNegativ))
 			{
 				result = false;
 				break;
