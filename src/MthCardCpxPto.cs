@@ -10,7 +10,7 @@ public class MthCardCpxPto {
     /// <summary>
     /// Each entry is one 25-pixel row below ypos.
     /// </summary>
-    public void OnGUI(int num, int ypos) {
-        GUI.Label(new Rect(100, ypos + (num * 25), 400, 25), m_CardName + " = " + m_Definition);
+    public void OnGUI(int index, int ypos) {
+        GUI.Label(new Rect(100, ypos + (index * 25), 400, 25), m_CardName + " = " + m_Definition);
     }
 }
