@@ -612,11 +612,11 @@ public class MthCardGroupMult : MthCardGroupBase
 			
 			bleft = false;
 			
-			for(int num = 0 ; num < m_LEqtGroupElt.Count ; num++)
+			for(int j = 0 ; j < m_LEqtGroupElt.Count ; j++)
 			{
-				if(tpAlreadyTested[num] == false)
+				if(tpAlreadyTested[j] == false)
 				{
-					EqtGroupElt e2 = m_LEqtGroupElt[num];
+					EqtGroupElt e2 = m_LEqtGroupElt[j];
 					
 					if(e1.m_Positiv == e2.m_Positiv)
 					{
@@ -630,7 +630,7 @@ public class MthCardGroupMult : MthCardGroupBase
 						if(s == MthCardBase.ComparedAbsoluteValue.OppositeSign)
 							neg++;
 						
-						tpAlreadyTested[num] = true;
+						tpAlreadyTested[j] = true;
 						break;
 					}
 				}
