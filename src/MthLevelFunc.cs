@@ -10,8 +10,7 @@ public class MthLevelFunc
 
 	public static MthCardLine GetEqtLine()
 	{
-		MthCardLine mthCardLine = MthLevelInst.m_Instance.GetEqtLine();
-		return mthCardLine;
+		return MthLevelInst.m_Instance.GetEqtLine();
 	}
 
 	public static void ComputeParentHood()
@@ -81,10 +80,10 @@ public class MthLevelFunc
 		MthCardLine eqtLine = MthLevelFunc.GetEqtLine();
 		// The left side is searched first, so a left-side unknown is returned when both sides have
 		// one.
-		MthCardBase mthCardBase = MthLevelFunc.FindXOneSide((MthCardGroupAdd)eqtLine.m_LeftSide);
-		if (mthCardBase != null)
+		MthCardBase leftX = MthLevelFunc.FindXOneSide((MthCardGroupAdd)eqtLine.m_LeftSide);
+		if (leftX != null)
 		{
-			return mthCardBase;
+			return leftX;
 		}
 		return MthLevelFunc.FindXOneSide((MthCardGroupAdd)eqtLine.m_RightSide);
 	}
@@ -92,69 +91,69 @@ public class MthLevelFunc
 	public static List<MthCardBase> FindAllX()
 	{
 		MthCardLine eqtLine = MthLevelFunc.GetEqtLine();
-		List<MthCardBase> list = new List<MthCardBase>();
-		eqtLine.m_LeftSide.CountCard(list, MthCardBk.m_CardKey, false);
-		eqtLine.m_RightSide.CountCard(list, MthCardBk.m_CardKey, false);
-		return list;
+		List<MthCardBase> xCards = new List<MthCardBase>();
+		eqtLine.m_LeftSide.CountCard(xCards, MthCardBk.m_CardKey, false);
+		eqtLine.m_RightSide.CountCard(xCards, MthCardBk.m_CardKey, false);
+		return xCards;
 	}
 
 	public static List<MthCardBase> FindAllGroupWithoutX(bool _LeftSide)
 	{
-		List<MthCardBase> list = new List<MthCardBase>();
+		List<MthCardBase> groupsWithoutX = new List<MthCardBase>();
 		MthCardLine eqtLine = MthLevelFunc.GetEqtLine();
-		MthCardGroupAdd mthCardGroupAdd = eqtLine.m_RightSide as MthCardGroupAdd;
+		MthCardGroupAdd side = eqtLine.m_RightSide as MthCardGroupAdd;
 		if (_LeftSide)
 		{
-			mthCardGroupAdd = (eqtLine.m_LeftSide as MthCardGroupAdd);
+			side = (eqtLine.m_LeftSide as MthCardGroupAdd);
 		}
 		// Keeps the direct terms of the side that hold no unknown card anywhere beneath them.
-		foreach (MthCardGroupBase.EqtGroupElt eqtGroupElt in mthCardGroupAdd.m_LEqtGroupElt)
+		foreach (MthCardGroupBase.EqtGroupElt eqtGroupElt in side.m_LEqtGroupElt)
 		{
-			int num = 0;
-			eqtGroupElt.m_Value.CountCard(ref num, MthCardBk.m_CardKey, false);
-			if (num == 0)
+			int nbX = 0;
+			eqtGroupElt.m_Value.CountCard(ref nbX, MthCardBk.m_CardKey, false);
+			if (nbX == 0)
 			{
-				list.Add(eqtGroupElt.m_Value);
+				groupsWithoutX.Add(eqtGroupElt.m_Value);
 			}
 		}
-		return list;
+		return groupsWithoutX;
 	}
 
 	public static List<MthCardBase> FindAllBrackets()
 	{
 		MthCardLine eqtLine = MthLevelFunc.GetEqtLine();
-		List<MthCardBase> list = new List<MthCardBase>();
-		eqtLine.m_LeftSide.CountCardWithBracket(list);
-		eqtLine.m_RightSide.CountCardWithBracket(list);
-		return list;
+		List<MthCardBase> bracketCards = new List<MthCardBase>();
+		eqtLine.m_LeftSide.CountCardWithBracket(bracketCards);
+		eqtLine.m_RightSide.CountCardWithBracket(bracketCards);
+		return bracketCards;
 	}
 
 	public static List<MthCardBase> FindAllBubbleBrackets()
 	{
 		MthCardLine eqtLine = MthLevelFunc.GetEqtLine();
-		List<MthCardBase> list = new List<MthCardBase>();
-		eqtLine.m_LeftSide.CountCardWithBubbleBracket(list);
-		eqtLine.m_RightSide.CountCardWithBubbleBracket(list);
-		return list;
+		List<MthCardBase> bubbleCards = new List<MthCardBase>();
+		eqtLine.m_LeftSide.CountCardWithBubbleBracket(bubbleCards);
+		eqtLine.m_RightSide.CountCardWithBubbleBracket(bubbleCards);
+		return bubbleCards;
 	}
 
 	public static List<MthCardBase> FindAllGauffres()
 	{
-		List<MthCardBase> list = new List<MthCardBase>();
-		List<MthCardBase> list2 = new List<MthCardBase>();
+		List<MthCardBase> leftGauffres = new List<MthCardBase>();
+		List<MthCardBase> rightGauffres = new List<MthCardBase>();
 		// The right side is counted first, but the results are merged left then right.
-		MthLevelInst.m_Instance.GetEqtLine().m_RightSide.CountCard(list2, MthCardBk.m_CardGauffre, false);
-		MthLevelInst.m_Instance.GetEqtLine().m_LeftSide.CountCard(list, MthCardBk.m_CardGauffre, false);
-		List<MthCardBase> list3 = new List<MthCardBase>();
-		foreach (MthCardBase item in list)
+		MthLevelInst.m_Instance.GetEqtLine().m_RightSide.CountCard(rightGauffres, MthCardBk.m_CardGauffre, false);
+		MthLevelInst.m_Instance.GetEqtLine().m_LeftSide.CountCard(leftGauffres, MthCardBk.m_CardGauffre, false);
+		List<MthCardBase> allGauffres = new List<MthCardBase>();
+		foreach (MthCardBase leftGauffre in leftGauffres)
 		{
-			list3.Add(item);
+			allGauffres.Add(leftGauffre);
 		}
-		foreach (MthCardBase item2 in list2)
+		foreach (MthCardBase rightGauffre in rightGauffres)
 		{
-			list3.Add(item2);
+			allGauffres.Add(rightGauffre);
 		}
-		return list3;
+		return allGauffres;
 	}
 
 	public static bool CardsAreOnSameSide(MthCardBase _Card1, MthCardBase _Card2)
@@ -164,14 +163,13 @@ public class MthLevelFunc
 
 	public static bool CardIsOnDeck(MthCardBase _Card)
 	{
-		MthCardBase parent = _Card.GetParent(-1);
-		return parent == MthLevelInst.m_Instance.m_CardGroupDeck;
+		return _Card.GetParent(-1) == MthLevelInst.m_Instance.m_CardGroupDeck;
 	}
 
 	public static bool CardIsLeftOrRightBoard(MthCardBase _Card)
 	{
 		// Level 2 is the side group itself, one level below the equation line.
-		return _Card.CountLevel() == 2;
+		return _Card.CountLevel() == MthCardBase.m_BoardLevel;
 	}
 
 	public static bool CardIsOnLeftBoard(MthCardBase _Card)
@@ -181,15 +179,14 @@ public class MthLevelFunc
 		{
 			return false;
 		}
-		int num = _Card.CountLevel();
-		if (num <= 2)
+		int level = _Card.CountLevel();
+		if (level <= MthCardBase.m_BoardLevel)
 		{
 			return false;
 		}
-		// Takes the ancestor at level num - 2 and compares it with the left side, so only cards
+		// Takes the ancestor level - m_BoardLevel levels up and compares it with the left side, so only cards
 		// below the side group count. A side group itself has level 2 and returns false.
-		MthCardBase parent = _Card.GetParent(num - 2);
-		return parent == eqtLine.m_LeftSide;
+		return _Card.GetParent(level - MthCardBase.m_BoardLevel) == eqtLine.m_LeftSide;
 	}
 
 	public static bool CardIsOnRightBoard(MthCardBase _Card)
@@ -199,14 +196,13 @@ public class MthLevelFunc
 		{
 			return false;
 		}
-		int num = _Card.CountLevel();
-		if (num <= 2)
+		int level = _Card.CountLevel();
+		if (level <= MthCardBase.m_BoardLevel)
 		{
 			return false;
 		}
 		// Same walk as for the left side, compared against the right side.
-		MthCardBase parent = _Card.GetParent(num - 2);
-		return parent == eqtLine.m_RightSide;
+		return _Card.GetParent(level - MthCardBase.m_BoardLevel) == eqtLine.m_RightSide;
 	}
 
 	public static bool CardIsOnTopOfBoard(MthCardBase _Card)
@@ -334,21 +330,21 @@ public class MthLevelFunc
 		MthCardLine eqtLine = MthLevelInst.m_Instance.GetEqtLine();
 		// True when the card is on a side whose group has exactly one term and the card is no
 		// deeper than one level below the board level.
-		return (MthLevelFunc.CardIsOnLeftBoard(_Card) && ((MthCardGroupBase)eqtLine.m_LeftSide).m_LEqtGroupElt.Count == 1 && _Card.CountLevel() <= MthCardBase.m_BoardLevel + 1) || (MthLevelFunc.CardIsOnRightBoard(_Card) && ((MthCardGroupBase)eqtLine.m_RightSide).m_LEqtGroupElt.Count == 1 && _Card.CountLevel() <= MthCardBase.m_BoardLevel + 1);
+		return (MthLevelFunc.CardIsOnLeftBoard(_Card) && eqtLine.m_LeftSide.m_LEqtGroupElt.Count == 1 && _Card.CountLevel() <= MthCardBase.m_BoardLevel + 1) || (MthLevelFunc.CardIsOnRightBoard(_Card) && eqtLine.m_RightSide.m_LEqtGroupElt.Count == 1 && _Card.CountLevel() <= MthCardBase.m_BoardLevel + 1);
 	}
 
 	public static void ExploseAllCardCpx(MthCardLine _eqt)
 	{
-		List<MthCardBase> list = new List<MthCardBase>();
-		list = _eqt.GetEqCard();
-		for (int i = 0; i < list.Count; i++)
+		List<MthCardBase> eqCard = new List<MthCardBase>();
+		eqCard = _eqt.GetEqCard();
+		for (int i = 0; i < eqCard.Count; i++)
 		{
-			if (list[i] is MthCardEltCpx)
+			if (eqCard[i] is MthCardEltCpx)
 			{
-				((MthCardEltCpx)list[i]).Explose();
+				((MthCardEltCpx)eqCard[i]).Explose();
 				// Explose changes the equation, so the card list is fetched again before the scan
 				// goes on.
-				list = _eqt.GetEqCard();
+				eqCard = _eqt.GetEqCard();
 				// Restarting at 0 means the i++ makes the rescan begin at index 1, so a complex
 				// card left at index 0 after an explosion is not expanded on this pass.
 				i = 0;
