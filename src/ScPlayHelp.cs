@@ -374,8 +374,7 @@ public class ScPlayHelp : ScPlayBase
 						m_LvlInstance.OnGUI();
 						// The win is checked again every frame; if the equation no longer counts
 						// as won, the game goes back to Play.
-						bool bResult = MthLevelFunc.IsWon();
-						if (bResult)
+						if (MthLevelFunc.IsWon())
 						{
                             MthCardLineHist.m_Activated = false;
 							m_MyHistMgr.Kill();
@@ -394,7 +393,7 @@ public class ScPlayHelp : ScPlayBase
 							}
 							if (Input.GetButtonDown("Fire1") || Time.time > m_TimeWon + WaitTime)
 							{
-								Vector2 MousePosition = (Vector2)Input.mousePosition;
+								Vector2 MousePosition = Input.mousePosition;
 								MousePosition = GUIUtil.AdaptScreenToIpad(MousePosition);
 								MthCardBase card = m_ActionAnimX.m_Card;
 								float sqrEuclideanDistanceX = MousePosition.x - card.m_WL2.x;
@@ -634,16 +633,15 @@ public class ScPlayHelp : ScPlayBase
 		m_Logger.Info("Loading Level {0}", new object[] { _LevelName });
 		// Keeps only the part after the last '/'. A name with no '/' gives -1, so the whole string
 		// is kept. Empty names and names starting with '.' are skipped.
-		int num = _LevelName.LastIndexOf("/");
-		string text = _LevelName.Substring(num + 1);
-		if (text != "" && text[0] != '.')
+		string levelName = _LevelName.Substring(_LevelName.LastIndexOf("/") + 1);
+		if (levelName != "" && levelName[0] != '.')
 		{
-			m_LvlInstance.Start(text);
+			m_LvlInstance.Start(levelName);
 			MthCardBk.FlushAllTexture();
 			m_GamingStatMrg.NotifyLevelStart(m_LvlInstance);
 			m_State = State.Play;
-			m_CurrentLevelIntIdx = m_LvlBk.FindLevelIdx(text);
-			m_CurrentLevelStringId = text;
+			m_CurrentLevelIntIdx = m_LvlBk.FindLevelIdx(levelName);
+			m_CurrentLevelStringId = levelName;
 		}
 	}
 
@@ -768,10 +766,10 @@ public class ScPlayHelp : ScPlayBase
 					{
 						m_State = State.WinDetected;
 						m_TutoMgr.EndTuto();
-						MthCardBase cardx2 = MthLevelFunc.FindX();
-						if (cardx2 != null)
+						MthCardBase cardx = MthLevelFunc.FindX();
+						if (cardx != null)
 						{
-							m_ActionAnimX.SetCard(cardx2);
+							m_ActionAnimX.SetCard(cardx);
 							m_ActionAnimX.StartAction();
 							m_TimeWon = Time.time;
 						}
