@@ -75,12 +75,12 @@ public class RlRuleChangeSide : RlRuleBase
 	}
 	private MthCardBase GetDraggedCardOnBoard(MthCardBase _CardDrag)
 	{
-		MthCardBase mthCardBase = _CardDrag;
-		if (!MthLevelFunc.CardIsOnTopOfBoard(mthCardBase))
+		MthCardBase boardCard = _CardDrag;
+		if (!MthLevelFunc.CardIsOnTopOfBoard(boardCard))
 		{
-			mthCardBase = MthLevelFunc.GetParentOnBoard(mthCardBase);
+			boardCard = MthLevelFunc.GetParentOnBoard(boardCard);
 		}
-		return mthCardBase;
+		return boardCard;
 	}
 	/// <summary>
 	/// Wraps the card as (-1)·card and shifts the group left by one card width scaled by the
@@ -110,31 +110,31 @@ public class RlRuleChangeSide : RlRuleBase
 		Vector2 pos = _Evt.m_Pos;
 		// Only a change of side triggers work; staying on the same half keeps the current sign and
 		// visuals.
-		bool flag = this.m_IsInLeftBoard && MthBoard.m_Instance.IsInBoardRight(pos);
-		bool flag2 = !this.m_IsInLeftBoard && MthBoard.m_Instance.IsInBoardLeft(pos);
-		if (flag)
+		bool crossedToRight = this.m_IsInLeftBoard && MthBoard.m_Instance.IsInBoardRight(pos);
+		bool crossedToLeft = !this.m_IsInLeftBoard && MthBoard.m_Instance.IsInBoardLeft(pos);
+		if (crossedToRight)
 		{
 			this.m_IsInLeftBoard = false;
 		}
 		else
 		{
-			if (flag2)
+			if (crossedToLeft)
 			{
 				this.m_IsInLeftBoard = true;
 			}
 		}
-		if (flag || flag2)
+		if (crossedToRight || crossedToLeft)
 		{
 			MthCardBase cardDrag = RlRuleMgr.m_Inst.m_CardDrag;
 			// True when the card has just left its origin side and needs negating; false when it
 			// has come back and the negation must be undone.
-			bool flag3 = (flag && this.m_IsFromLeftBoard) || (flag2 && !this.m_IsFromLeftBoard);
+			bool leftOrigin = (crossedToRight && this.m_IsFromLeftBoard) || (crossedToLeft && !this.m_IsFromLeftBoard);
 			// A zero card stays unchanged because negating it changes nothing.
 			if (cardDrag is MthCardEltNum && (cardDrag as MthCardEltNum).m_Value == 0f)
 			{
 				return false;
 			}
-			if (flag3)
+			if (leftOrigin)
 			{
 				this.m_CardMinus1 = null;
 				this.m_CardToTurn = null;
@@ -149,41 +149,41 @@ public class RlRuleChangeSide : RlRuleBase
 					{
 						while (enumerator.MoveNext())
 						{
-							MthCardGroupBase.EqtGroupElt current = enumerator.Current;
-							if (!current.m_Positiv)
+							MthCardGroupBase.EqtGroupElt eqtGroupElt = enumerator.Current;
+							if (!eqtGroupElt.m_Positiv)
 							{
 								continue;
 							}
 							else
 							{
-								MthCardEltNum mthCardEltNum = null;
-								MthCardCapsule mthCardCapsule = current.m_Value as MthCardCapsule;
+								MthCardEltNum numFactor = null;
+								MthCardCapsule mthCardCapsule = eqtGroupElt.m_Value as MthCardCapsule;
 								if (mthCardCapsule != null)
 								{
-									mthCardEltNum = (mthCardCapsule.m_Card as MthCardEltNum);
+									numFactor = (mthCardCapsule.m_Card as MthCardEltNum);
 								}
-								if (mthCardEltNum == null)
+								if (numFactor == null)
 								{
-									mthCardEltNum = (current.m_Value as MthCardEltNum);
+									numFactor = (eqtGroupElt.m_Value as MthCardEltNum);
 								}
-								if (mthCardEltNum != null)
+								if (numFactor != null)
 								{
-									if (mthCardEltNum.m_Value == 1f)
+									if (numFactor.m_Value == 1f)
 									{
-										this.m_CardToTurn = mthCardEltNum;
+										this.m_CardToTurn = numFactor;
 										break;
 									}
 									else
 									{
-										if (mthCardEltNum.m_Value == -1f)
+										if (numFactor.m_Value == -1f)
 										{
-											this.m_CardToTurn = mthCardEltNum;
+											this.m_CardToTurn = numFactor;
 										}
 										else
 										{
 											if (this.m_CardToTurn == null)
 											{
-												this.m_CardToTurn = mthCardEltNum;
+												this.m_CardToTurn = numFactor;
 											}
 										}
 									}
@@ -229,10 +229,10 @@ public class RlRuleChangeSide : RlRuleBase
 					}
 					else
 					{
-						MthCardEltNum mthCardEltNum2 = cardDrag as MthCardEltNum;
-						if (mthCardEltNum2 != null)
+						MthCardEltNum mthCardEltNum = cardDrag as MthCardEltNum;
+						if (mthCardEltNum != null)
 						{
-							this.m_CardToTurn = mthCardEltNum2;
+							this.m_CardToTurn = mthCardEltNum;
 							this.m_ActionCardTurn = new ActionCardTurn(this.m_CardToTurn, 0.5f);
 							base.StartAction(this.m_ActionCardTurn);
 						}
@@ -247,8 +247,7 @@ public class RlRuleChangeSide : RlRuleBase
 				if (this.m_CardToTurn == null)
 				{
 					this.m_CardMinus1.m_PercentMvtBehindX = 1f;
-					ActionAnimAppears1 action = new ActionAnimAppears1(this.m_CardMinus1, ActionAnimAppears1.Direction.Left, 0.25f, false, true);
-					base.StartAction(action);
+					base.StartAction(new ActionAnimAppears1(this.m_CardMinus1, ActionAnimAppears1.Direction.Left, 0.25f, false, true));
 				}
 				// A new wrapper group replaces the dragged card as the manager's drag card, and
 				// the old card is dropped from the free-card list so it is not tracked twice.
@@ -267,8 +266,7 @@ public class RlRuleChangeSide : RlRuleBase
 				{
 					ActionSerie actionSerie = new ActionSerie();
 					ActionParallel actionParallel = new ActionParallel();
-					ActionAnimKill1 action2 = new ActionAnimKill1(this.m_CardMinus1, ActionAnimKill1.Direction.Right, 0.25f);
-					actionParallel.AddAction(action2);
+					actionParallel.AddAction(new ActionAnimKill1(this.m_CardMinus1, ActionAnimKill1.Direction.Right, 0.25f));
 					actionSerie.AddAction(actionParallel);
 					actionSerie.AddAction(new ActionCardDestroy(this.m_CardMinus1));
 					base.StartAction(actionSerie);
@@ -283,20 +281,19 @@ public class RlRuleChangeSide : RlRuleBase
 			}
 			base.StartAction(ActionPlaySound.CreatePlaySoundDefault("Sons/SndEff_T_TurnInMult"));
 		}
-		MthCardBase mthCardBase = MthLevelInst.m_Instance.FindNearestCardAtPos(pos, this.m_SnappingRadius);
+		MthCardBase nearestCard = MthLevelInst.m_Instance.FindNearestCardAtPos(pos, this.m_SnappingRadius);
 		// A snap target must be a top-level term of the same type on the opposite side, within
 		// half a card size, and must be numeric or equal in value to the dragged term.
-		if (mthCardBase != null && MthLevelFunc.CardIsOnTopOfBoard(mthCardBase) && TypeEqualsUtil.Equals(mthCardBase.GetType(), this.m_DraggedCard.GetType()))
+		if (nearestCard != null && MthLevelFunc.CardIsOnTopOfBoard(nearestCard) && TypeEqualsUtil.Equals(nearestCard.GetType(), this.m_DraggedCard.GetType()))
 		{
-			bool flag4 = MthLevelFunc.CardIsOnLeftBoard(mthCardBase);
-			if (this.m_IsFromLeftBoard != flag4 && (mthCardBase is MthCardEltNum || mthCardBase.IsSameValue(this.m_DraggedCard)))
+			if (this.m_IsFromLeftBoard != MthLevelFunc.CardIsOnLeftBoard(nearestCard) && (nearestCard is MthCardEltNum || nearestCard.IsSameValue(this.m_DraggedCard)))
 			{
-				float num = GeometryUtil.DistToRect(mthCardBase.m_WG2, pos);
-				if (num < _TargetInfo.DistMin && num < this.m_SnappingRadius)
+				float dist = GeometryUtil.DistToRect(nearestCard.m_WG2, pos);
+				if (dist < _TargetInfo.DistMin && dist < this.m_SnappingRadius)
 				{
 					_TargetInfo.m_IsGauffre = false;
-					_TargetInfo.m_Card = mthCardBase;
-					_TargetInfo.DistMin = num;
+					_TargetInfo.m_Card = nearestCard;
+					_TargetInfo.DistMin = dist;
 					// A priority of 10 with m_IsGauffre false makes this rule's snap win in the
 					// second pass.
 					_TargetInfo.Priority = 10f;
@@ -324,8 +321,8 @@ public class RlRuleChangeSide : RlRuleBase
 	public override void ExecuteSnappingDragMove(MouseUtil.Evt _Evt)
 	{
 		Vector2 pos = _Evt.m_Pos;
-		MthCardBase mthCardBase = MthLevelInst.m_Instance.FindNearestCardAtPos(pos, this.m_SnappingRadius);
-		if (mthCardBase == this.m_CardSnapped)
+		MthCardBase nearestCard = MthLevelInst.m_Instance.FindNearestCardAtPos(pos, this.m_SnappingRadius);
+		if (nearestCard == this.m_CardSnapped)
 		{
 			return;
 		}
@@ -344,11 +341,11 @@ public class RlRuleChangeSide : RlRuleBase
 		RlRuleMgr.m_Inst.SnappedRule = null;
 		// An equal term on the other side gives x - x = 0, and any two numbers are combined into
 		// one; both cases still remove the dragged term from its origin.
-		bool flag = _Card != null && _Card.IsSameValue(this.m_DraggedCard);
-		bool flag2 = _Card != null && _Card is MthCardEltNum && this.m_DraggedCard is MthCardEltNum;
-		if ((flag || flag2) && MthLevelFunc.CardIsOnLeftBoard(_Card) != this.m_IsFromLeftBoard)
+		bool isSameValue = _Card != null && _Card.IsSameValue(this.m_DraggedCard);
+		bool bothNumbers = _Card != null && _Card is MthCardEltNum && this.m_DraggedCard is MthCardEltNum;
+		if ((isSameValue || bothNumbers) && MthLevelFunc.CardIsOnLeftBoard(_Card) != this.m_IsFromLeftBoard)
 		{
-			if (flag)
+			if (isSameValue)
 			{
 				this.CreateFinalActionNMinN(_Card);
 			}
@@ -367,20 +364,17 @@ public class RlRuleChangeSide : RlRuleBase
 	/// </summary>
 	private void CreateFinalActionNAddN(MthCardBase _Card)
 	{
-		MthCardEltNum mthCardEltNum = (MthCardEltNum)_Card;
-		MthCardEltNum mthCardEltNum2 = (MthCardEltNum)this.m_CardStart;
-		float num = mthCardEltNum.m_Value - mthCardEltNum2.m_Value;
-		MthCardEltNum newCard = new MthCardEltNum(num, RlRuleMgr.GetPreferedCardType());
+		MthCardEltNum snappedNum = (MthCardEltNum)_Card;
+		MthCardEltNum startNum = (MthCardEltNum)this.m_CardStart;
+		MthCardEltNum newCard = new MthCardEltNum(snappedNum.m_Value - startNum.m_Value, RlRuleMgr.GetPreferedCardType());
 		ActionSerie actionSerie = new ActionSerie();
 		if (MthLevelFunc.IsCardInBubble(_Card))
 		{
-			ActionCardReplace action = new ActionCardReplace(_Card, newCard);
-			actionSerie.AddAction(action);
+			actionSerie.AddAction(new ActionCardReplace(_Card, newCard));
 		}
 		else
 		{
-			ActionCardReplaceOnBoard action2 = new ActionCardReplaceOnBoard(newCard, _Card);
-			actionSerie.AddAction(action2);
+			actionSerie.AddAction(new ActionCardReplaceOnBoard(newCard, _Card));
 		}
 		base.StartAction(actionSerie);
 		base.StartAction(ActionPlaySound.CreatePlaySoundDefault("Sons/SndEff_A_NaddN"));
@@ -393,13 +387,11 @@ public class RlRuleChangeSide : RlRuleBase
 		MthCardEltNum newCard = new MthCardEltNum(0f, RlRuleMgr.GetPreferedCardType());
 		if (MthLevelFunc.IsCardInBubble(_Card))
 		{
-			ActionCardReplace action = new ActionCardReplace(_Card, newCard);
-			actionSerie.AddAction(action);
+			actionSerie.AddAction(new ActionCardReplace(_Card, newCard));
 		}
 		else
 		{
-			ActionCardReplaceOnBoard action2 = new ActionCardReplaceOnBoard(newCard, _Card);
-			actionSerie.AddAction(action2);
+			actionSerie.AddAction(new ActionCardReplaceOnBoard(newCard, _Card));
 		}
 		actionSerie.AddAction(new ActionAnimPouf(globalPos, _Card.m_ZG2, 0.5f));
 		base.StartAction(ActionPlaySound.CreatePlaySoundDefault("Sons/SndEff_A_XmXTo0"));
@@ -440,19 +432,18 @@ public class RlRuleChangeSide : RlRuleBase
 	private void CreateFinalActionChangeSide(ref ActionParallel _ap)
 	{
 		ActionSerie actionSerie = new ActionSerie();
-		ActionCardDestroy action = new ActionCardDestroy(this.m_DraggedCard);
-		_ap.AddAction(action);
+		_ap.AddAction(new ActionCardDestroy(this.m_DraggedCard));
 		if (this.m_Board.Count() == 1)
 		{
 			Vector2 globalPos = this.m_CardStart.GetGlobalPos();
-			MthCardEltNum mthCardEltNum = new MthCardEltNum(0f, RlRuleMgr.GetPreferedCardType());
-			mthCardEltNum.m_ShowCard = false;
-			ActionCardAddToBoard action2 = new ActionCardAddToBoard(mthCardEltNum, globalPos, this.m_IsFromLeftBoard);
-			ActionSerie actionSerie2 = new ActionSerie();
-			actionSerie2.AddAction(action2);
-			actionSerie2.AddAction(new ActionAnimRespawn0(globalPos, Vector2.one));
-			actionSerie2.AddAction(new ActionCardShow(mthCardEltNum, true));
-			_ap.AddAction(actionSerie2);
+			MthCardEltNum zeroCard = new MthCardEltNum(0f, RlRuleMgr.GetPreferedCardType());
+			zeroCard.m_ShowCard = false;
+			ActionCardAddToBoard addZero = new ActionCardAddToBoard(zeroCard, globalPos, this.m_IsFromLeftBoard);
+			ActionSerie respawnSerie = new ActionSerie();
+			respawnSerie.AddAction(addZero);
+			respawnSerie.AddAction(new ActionAnimRespawn0(globalPos, Vector2.one));
+			respawnSerie.AddAction(new ActionCardShow(zeroCard, true));
+			_ap.AddAction(respawnSerie);
 		}
 		actionSerie.AddAction(_ap);
 		base.StartAction(actionSerie);
@@ -468,59 +459,59 @@ public class RlRuleChangeSide : RlRuleBase
 		{
 			this.CheckActionTurnDone();
 			Vector2 pos = _Evt.m_Pos;
-			MthCardBase mthCardBase = this.m_DraggedCard.CloneFromCardDrag();
-			mthCardBase.ShowCard(true);
-			bool flag = true;
+			MthCardBase newCard = this.m_DraggedCard.CloneFromCardDrag();
+			newCard.ShowCard(true);
+			bool needInverse = true;
 			// The copy is negated the same way as during the drag: a string or number card is
 			// turned, a product has a factor flipped, and anything else is wrapped in (-1)·card.
 			if (this.m_CanInverseCardStr)
 			{
-				MthCardEltStr mthCardEltStr = mthCardBase as MthCardEltStr;
+				MthCardEltStr mthCardEltStr = newCard as MthCardEltStr;
 				if (mthCardEltStr != null)
 				{
 					mthCardEltStr.Turn();
-					flag = false;
+					needInverse = false;
 				}
 			}
 			else
 			{
-				MthCardEltNum mthCardEltNum = mthCardBase as MthCardEltNum;
+				MthCardEltNum mthCardEltNum = newCard as MthCardEltNum;
 				if (mthCardEltNum != null)
 				{
 					mthCardEltNum.Turn();
-					flag = false;
+					needInverse = false;
 				}
 			}
-			if (flag && mthCardBase is MthCardGroupMult)
+			if (needInverse && newCard is MthCardGroupMult)
 			{
-				MthCardBase mthCardBase2 = null;
-				MthCardGroupMult mthCardGroupMult = mthCardBase as MthCardGroupMult;
+				MthCardBase factorToTurn = null;
+				MthCardGroupMult mthCardGroupMult = newCard as MthCardGroupMult;
 				using (List<MthCardGroupBase.EqtGroupElt>.Enumerator enumerator = mthCardGroupMult.m_LEqtGroupElt.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						MthCardGroupBase.EqtGroupElt current = enumerator.Current;
-						if (current.m_Positiv)
+						MthCardGroupBase.EqtGroupElt eqtGroupElt = enumerator.Current;
+						if (eqtGroupElt.m_Positiv)
 						{
-							MthCardEltNum mthCardEltNum2 = current.m_Value as MthCardEltNum;
-							if (mthCardEltNum2 != null)
+							MthCardEltNum numFactor = eqtGroupElt.m_Value as MthCardEltNum;
+							if (numFactor != null)
 							{
-								if (mthCardEltNum2.m_Value == 1f)
+								if (numFactor.m_Value == 1f)
 								{
-									mthCardBase2 = mthCardEltNum2;
+									factorToTurn = numFactor;
 									break;
 								}
 								else
 								{
-									if (mthCardEltNum2.m_Value == -1f)
+									if (numFactor.m_Value == -1f)
 									{
-										mthCardBase2 = mthCardEltNum2;
+										factorToTurn = numFactor;
 									}
 									else
 									{
-										if (mthCardBase2 == null)
+										if (factorToTurn == null)
 										{
-											mthCardBase2 = mthCardEltNum2;
+											factorToTurn = numFactor;
 										}
 									}
 								}
@@ -528,26 +519,24 @@ public class RlRuleChangeSide : RlRuleBase
 						}
 					}
 				}
-				if (mthCardBase2 != null)
+				if (factorToTurn != null)
 				{
-					flag = false;
-					mthCardBase2.Turn();
+					needInverse = false;
+					factorToTurn.Turn();
 				}
 			}
-			if (flag)
+			if (needInverse)
 			{
 				this.m_CardMinus1 = null;
-				mthCardBase = this.CreateInverseGroup(mthCardBase);
+				newCard = this.CreateInverseGroup(newCard);
 			}
 			// Converts the cursor position to a top-left corner so the new card is centred on the
 			// cursor, corrected by half its offset.
-			pos.x = pos.x - mthCardBase.m_WG2.width / 2f + mthCardBase.m_DecalCardX / 2;
-			pos.y = pos.y - mthCardBase.m_WG2.height / 2f + mthCardBase.m_DecalCardY / 2;
+			pos.x = pos.x - newCard.m_WG2.width / 2f + newCard.m_DecalCardX / 2;
+			pos.y = pos.y - newCard.m_WG2.height / 2f + newCard.m_DecalCardY / 2;
 			ActionParallel actionParallel = new ActionParallel();
-			ActionPlaySound action = ActionPlaySound.CreatePlaySoundDefault("Sons/SndEff_D_DeckToAdd");
-			actionParallel.AddAction(action);
-			ActionCardAddToBoard action2 = new ActionCardAddToBoard(mthCardBase, pos, this.m_IsInLeftBoard);
-			actionParallel.AddAction(action2);
+			actionParallel.AddAction(ActionPlaySound.CreatePlaySoundDefault("Sons/SndEff_D_DeckToAdd"));
+			actionParallel.AddAction(new ActionCardAddToBoard(newCard, pos, this.m_IsInLeftBoard));
 			this.CreateFinalActionChangeSide(ref actionParallel);
 			return true;
 		}
