@@ -80,24 +80,24 @@ public class MthTutoCreateAOnA : MthTutoControl
 	/// </summary>
 	private bool FindCardForSwipeDown()
 	{
-		List<MthCardBase> list = MthLevelFunc.FindAllX();
-		if (list.Count != 2)
+		List<MthCardBase> lCardX = MthLevelFunc.FindAllX();
+		if (lCardX.Count != 2)
 		{
 			return false;
 		}
 		MthCardBase cardXSwipe = null;
-		foreach (MthCardBase current in list)
+		foreach (MthCardBase cardX in lCardX)
 		{
-			bool flag = false;
-			MthCardGroupMult mthCardGroupMult = current.m_Parent as MthCardGroupMult;
+			bool positivFound = false;
+			MthCardGroupMult mthCardGroupMult = cardX.m_Parent as MthCardGroupMult;
 			if (mthCardGroupMult != null)
 			{
-				for (int i = 0; i < mthCardGroupMult.m_LEqtGroupElt.Count && !flag; i++)
+				for (int i = 0; i < mthCardGroupMult.m_LEqtGroupElt.Count && !positivFound; i++)
 				{
 					if (mthCardGroupMult.m_LEqtGroupElt[i].m_Positiv)
 					{
-						cardXSwipe = current;
-						flag = true;
+						cardXSwipe = cardX;
+						positivFound = true;
 					}
 				}
 			}
@@ -105,14 +105,14 @@ public class MthTutoCreateAOnA : MthTutoControl
 		if (cardXSwipe != null)
 		{
 			this.m_CardXSwipe = cardXSwipe;
-			MthCardGroupMult mthCardGroupMult2 = this.m_CardXSwipe.m_Parent as MthCardGroupMult;
-			if (mthCardGroupMult2 != null)
+			MthCardGroupMult swipeGroupMult = this.m_CardXSwipe.m_Parent as MthCardGroupMult;
+			if (swipeGroupMult != null)
 			{
-				int num = 0;
-				bool flag2 = false;
-				foreach (MthCardGroupBase.EqtGroupElt current2 in mthCardGroupMult2.m_LEqtGroupElt)
+				int eltIndex = 0;
+				bool oneFound = false;
+				foreach (MthCardGroupBase.EqtGroupElt elt in swipeGroupMult.m_LEqtGroupElt)
 				{
-					MthCardEltNum mthCardEltNum = current2.m_Value as MthCardEltNum;
+					MthCardEltNum mthCardEltNum = elt.m_Value as MthCardEltNum;
 					if (mthCardEltNum != null)
 					{
 						// Any number other than 1 in the product rejects the whole layout, not
@@ -121,19 +121,19 @@ public class MthTutoCreateAOnA : MthTutoControl
 						{
 							return false;
 						}
-						if (!flag2)
+						if (!oneFound)
 						{
-							flag2 = true;
+							oneFound = true;
 							// Index of the first 1 in the product: greater than 0 means the 1 sits
 							// right of other elements, which decides the order when the product is
 							// rebuilt.
-							this.m_OneIsOnRight = (num > 0);
+							this.m_OneIsOnRight = (eltIndex > 0);
 							this.m_CardOne = mthCardEltNum;
 						}
 					}
-					num++;
+					eltIndex++;
 				}
-				return flag2;
+				return oneFound;
 			}
 		}
 		return false;
@@ -161,23 +161,23 @@ public class MthTutoCreateAOnA : MthTutoControl
 	/// </summary>
 	private bool FindCardSelect()
 	{
-		List<MthCardBase> list = MthLevelFunc.FindAllX();
-		if (list.Count != 2)
+		List<MthCardBase> lCardX = MthLevelFunc.FindAllX();
+		if (lCardX.Count != 2)
 		{
 			return false;
 		}
-		foreach (MthCardBase current in list)
+		foreach (MthCardBase cardX in lCardX)
 		{
-			MthCardGroupMult mthCardGroupMult = current.m_Parent as MthCardGroupMult;
+			MthCardGroupMult mthCardGroupMult = cardX.m_Parent as MthCardGroupMult;
 			if (mthCardGroupMult != null)
 			{
 				if (mthCardGroupMult.m_LEqtGroupElt.Count == 2)
 				{
-					this.m_CardXSelect = current;
+					this.m_CardXSelect = cardX;
 				}
 				else if (mthCardGroupMult.m_LEqtGroupElt.Count == 3)
 				{
-					this.m_CardXSwipe = current;
+					this.m_CardXSwipe = cardX;
 				}
 			}
 		}
@@ -185,13 +185,13 @@ public class MthTutoCreateAOnA : MthTutoControl
 		{
 			return false;
 		}
-		MthCardGroupMult mthCardGroupMult2 = this.m_CardXSelect.m_Parent as MthCardGroupMult;
-		if (mthCardGroupMult2 != null)
+		MthCardGroupMult selectGroupMult = this.m_CardXSelect.m_Parent as MthCardGroupMult;
+		if (selectGroupMult != null)
 		{
-			foreach (MthCardGroupBase.EqtGroupElt current2 in mthCardGroupMult2.m_LEqtGroupElt)
+			foreach (MthCardGroupBase.EqtGroupElt elt in selectGroupMult.m_LEqtGroupElt)
 			{
-				MthCardEltNum mthCardEltNum = current2.m_Value as MthCardEltNum;
-				if (mthCardEltNum != null && !current2.m_Positiv && mthCardEltNum.m_Value == 2f)
+				MthCardEltNum mthCardEltNum = elt.m_Value as MthCardEltNum;
+				if (mthCardEltNum != null && !elt.m_Positiv && mthCardEltNum.m_Value == 2f)
 				{
 					this.m_Card3Found = mthCardEltNum;
 					return true;
@@ -285,9 +285,9 @@ public class MthTutoCreateAOnA : MthTutoControl
 
 	private Vector2 GetSwipeDownEndPos()
 	{
-		Vector2 swipeDownStartPos = this.GetSwipeDownStartPos();
-		swipeDownStartPos.y += PrefMgr.m_CardSize * 1.2f;
-		return swipeDownStartPos;
+		Vector2 endPos = this.GetSwipeDownStartPos();
+		endPos.y += PrefMgr.m_CardSize * 1.2f;
+		return endPos;
 	}
 
 	private bool IsCreateAOnAActive()
@@ -512,48 +512,48 @@ public class MthTutoCreateAOnA : MthTutoControl
 				// group is rebuilt as a product of x and a new 1.
 				ActionSerie actionSerie = new ActionSerie();
 				actionSerie.AddAction(new ActionWait(0.8f));
-				List<MthCardBase> list = new List<MthCardBase>();
-				MthCardGroupBase mthCardGroupBase = (MthCardGroupBase)this.m_CardXSwipe.m_Parent;
-				for (int i = 0; i < mthCardGroupBase.m_LEqtGroupElt.Count; i++)
+				List<MthCardBase> lHole = new List<MthCardBase>();
+				MthCardGroupBase swipeGroup = (MthCardGroupBase)this.m_CardXSwipe.m_Parent;
+				for (int i = 0; i < swipeGroup.m_LEqtGroupElt.Count; i++)
 				{
-					if (mthCardGroupBase.m_LEqtGroupElt[i].m_Value is MthCardHole)
+					if (swipeGroup.m_LEqtGroupElt[i].m_Value is MthCardHole)
 					{
-						list.Add(mthCardGroupBase.m_LEqtGroupElt[i].m_Value);
+						lHole.Add(swipeGroup.m_LEqtGroupElt[i].m_Value);
 					}
 				}
 				ActionDelegate actionDelegate = new ActionDelegate();
 				actionDelegate.StartActionEvent += delegate
 				{
 					Vector2 groupPos = new Vector2(this.m_CardXSwipe.m_Parent.m_WG2.x, this.m_CardXSwipe.m_Parent.m_WG2.y);
-					MthCardGroupMult mthCardGroupMult = new MthCardGroupMult();
-					this.m_CardXSwipe.m_Parent.m_Parent.ReplaceChild(this.m_CardXSwipe.m_Parent, mthCardGroupMult);
+					MthCardGroupMult newGroupMult = new MthCardGroupMult();
+					this.m_CardXSwipe.m_Parent.m_Parent.ReplaceChild(this.m_CardXSwipe.m_Parent, newGroupMult);
 					// Keeps the new 1 on the same side of x as the original 1.
 					if (this.m_OneIsOnRight)
 					{
-						mthCardGroupMult.Add(this.m_CardXSwipe, true, false);
-						mthCardGroupMult.Add(new MthCardEltNum(1f, RlRuleMgr.PreferedCardType));
+						newGroupMult.Add(this.m_CardXSwipe, true, false);
+						newGroupMult.Add(new MthCardEltNum(1f, RlRuleMgr.PreferedCardType));
 					}
 					else
 					{
-						mthCardGroupMult.Add(new MthCardEltNum(1f, RlRuleMgr.PreferedCardType));
-						mthCardGroupMult.Add(this.m_CardXSwipe, true, false);
+						newGroupMult.Add(new MthCardEltNum(1f, RlRuleMgr.PreferedCardType));
+						newGroupMult.Add(this.m_CardXSwipe, true, false);
 					}
 					// The new group takes the old group's position in both local and global
 					// coordinates so it does not jump on screen.
-					float num = groupPos.x;
-					mthCardGroupMult.m_WL2.x = num;
-					mthCardGroupMult.m_WG2.x = num;
-					num = groupPos.y;
-					mthCardGroupMult.m_WL2.y = num;
-					mthCardGroupMult.m_WG2.y = num;
+					float coord = groupPos.x;
+					newGroupMult.m_WL2.x = coord;
+					newGroupMult.m_WG2.x = coord;
+					coord = groupPos.y;
+					newGroupMult.m_WL2.y = coord;
+					newGroupMult.m_WG2.y = coord;
 					this.m_IsInCreateAOnAAnim = false;
 				};
 				ActionParallel actionParallel = new ActionParallel();
 				ActionDelegate emptyDelegate = new ActionDelegate();
 				emptyDelegate.StartActionEvent += new ActionDelegate.VoidDelegate(MthTutoCreateAOnA.DoNothingIfOldReferenceEvent);
-				for (int j = 0; j < list.Count; j++)
+				for (int j = 0; j < lHole.Count; j++)
 				{
-					actionParallel.AddAction(new ActionAnimCardDisapear(list[j]));
+					actionParallel.AddAction(new ActionAnimCardDisapear(lHole[j]));
 				}
 				actionParallel.AddAction(emptyDelegate);
 				actionSerie.AddAction(actionParallel);
