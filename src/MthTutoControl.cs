@@ -8,7 +8,7 @@ public class MthTutoControl : MthTutoBase
 	/// Initialised from Screen size when the object is constructed, so a later resolution change
 	/// does not move this default start point.
 	/// </summary>
-	protected Vector2 m_HandStartPos = new Vector2((float)Screen.width - 200f, (float)Screen.height - 220f);
+	protected Vector2 m_HandStartPos = new Vector2(Screen.width - 200f, Screen.height - 220f);
 
 	protected float m_DelayBeforeNextAction = 1f;
 
@@ -83,12 +83,12 @@ public class MthTutoControl : MthTutoBase
 	/// </summary>
 	protected bool ComputeCanDoAction()
 	{
-		bool flag = this.m_IsEnabled && this.FindCardsForAction();
-		if (this.m_CanDoAction != flag && !flag)
+		bool canDoAction = this.m_IsEnabled && this.FindCardsForAction();
+		if (this.m_CanDoAction != canDoAction && !canDoAction)
 		{
 			this.SetRules(true);
 		}
-		return flag;
+		return canDoAction;
 	}
 
 	protected virtual bool FindCardsForAction()
@@ -208,39 +208,39 @@ public class MthTutoControl : MthTutoBase
 	/// </summary>
 	protected void CreateSlotAppearsAnim(MthCardGroupAdd _BracketGroup, bool _IsUpperSide = true)
 	{
-		Texture2D value;
+		Texture2D slotTex;
 		if (_IsUpperSide)
 		{
-			value = (Resources.Load("Anims/brackets/FactorizeAreaMult") as Texture2D);
+			slotTex = (Resources.Load("Anims/brackets/FactorizeAreaMult") as Texture2D);
 		}
 		else
 		{
-			value = (Resources.Load("Anims/brackets/FactorizeAreaDiv") as Texture2D);
+			slotTex = (Resources.Load("Anims/brackets/FactorizeAreaDiv") as Texture2D);
 		}
-		Vector2 vector = new Vector2(_BracketGroup.m_WG2.x + _BracketGroup.m_WG2.width / 2f, _BracketGroup.m_WG2.y);
+		Vector2 anchorPos = new Vector2(_BracketGroup.m_WG2.x + _BracketGroup.m_WG2.width / 2f, _BracketGroup.m_WG2.y);
 		if (!_IsUpperSide)
 		{
-			vector = new Vector2(_BracketGroup.m_WG2.x + _BracketGroup.m_WG2.width / 2f, _BracketGroup.m_WG2.y + _BracketGroup.m_WG2.height);
+			anchorPos = new Vector2(_BracketGroup.m_WG2.x + _BracketGroup.m_WG2.width / 2f, _BracketGroup.m_WG2.y + _BracketGroup.m_WG2.height);
 		}
 		// For example a 200x100 texture at zoom (1,1) gives a 100x50 rect, centred on the anchor
 		// point.
-		float num = (float)value.width * _BracketGroup.m_ZG2.x * 0.5f;
-		float num2 = (float)value.height * _BracketGroup.m_ZG2.y * 0.5f;
-		Rect position = new Rect(vector.x - num / 2f, vector.y - num2 / 2f, num, num2);
+		float slotWidth = slotTex.width * _BracketGroup.m_ZG2.x * 0.5f;
+		float slotHeight = slotTex.height * _BracketGroup.m_ZG2.y * 0.5f;
+		Rect position = new Rect(anchorPos.x - slotWidth / 2f, anchorPos.y - slotHeight / 2f, slotWidth, slotHeight);
 		ActionParallel actionParallel = new ActionParallel();
-		this.m_ActionShowSlot = new ActionShowTexture(new Vector2(position.center.x, position.center.y), Vector2.zero, value, 2f);
+		this.m_ActionShowSlot = new ActionShowTexture(new Vector2(position.center.x, position.center.y), Vector2.zero, slotTex, 2f);
 		// Four targets: start at zero scale on the anchor, grow over 0.25 s, hold for 1.5 s, then
 		// fade alpha to 0 over 0.25 s.
-		List<PosTarget> list = new List<PosTarget>();
-		PosTarget posTarget = new PosTarget(vector, Vector2.zero, 0f, 1f, 0f, false);
-		list.Add(posTarget);
+		List<PosTarget> lPosTarget = new List<PosTarget>();
+		PosTarget posTarget = new PosTarget(anchorPos, Vector2.zero, 0f, 1f, 0f, false);
+		lPosTarget.Add(posTarget);
 		posTarget = new PosTarget(new Vector2(position.x - position.width / 2f, position.y - position.height / 2f), _BracketGroup.m_ZG2, 0.25f, 1f, 0f, false);
-		list.Add(posTarget);
+		lPosTarget.Add(posTarget);
 		posTarget = new PosTarget(new Vector2(position.x - position.width / 2f, position.y - position.height / 2f), _BracketGroup.m_ZG2, 1.5f, 1f, 0f, false);
-		list.Add(posTarget);
+		lPosTarget.Add(posTarget);
 		posTarget = new PosTarget(new Vector2(position.x - position.width / 2f, position.y - position.height / 2f), _BracketGroup.m_ZG2, 0.25f, 0f, 0f, false);
-		list.Add(posTarget);
-		this.m_ActionShowSlot.m_LPosTarget = list;
+		lPosTarget.Add(posTarget);
+		this.m_ActionShowSlot.m_LPosTarget = lPosTarget;
 		actionParallel.AddAction(this.m_ActionShowSlot);
 		MthLevelInst.m_Instance.m_ScRoot.m_ActionMgr.Add(actionParallel);
 	}
