@@ -27,8 +27,8 @@ public class MthTutoDeckToMult : MthTutoTextArrow
 	{
 		// Passing true selects which count the level applies. The goal is an exact 2, so a third
 		// entry is not accepted.
-		int num = MthLevelInst.m_Instance.GetEqtLine().CountNbOverUnderInGroupOnLeftSide(true);
-		if (num == 2)
+		int nbOverUnder = MthLevelInst.m_Instance.GetEqtLine().CountNbOverUnderInGroupOnLeftSide(true);
+		if (nbOverUnder == 2)
 		{
 			this.Clear();
 			if (!this.m_ThirdCardOK)
@@ -54,9 +54,9 @@ public class MthTutoDeckToMult : MthTutoTextArrow
 
 	private void DetectThirdCard()
 	{
-		int num = this.CountGroupMultOnRightSide();
-		int num2 = this.CountGroupMultWithGauffreOnRightSide();
-		if (num == 2 && num2 == 0)
+		int nbGroupMult = this.CountGroupMultOnRightSide();
+		int nbGroupMultWithGauffre = this.CountGroupMultWithGauffreOnRightSide();
+		if (nbGroupMult == 2 && nbGroupMultWithGauffre == 0)
 		{
 			this.Clear();
 			this.m_ThirdCardOK = true;
