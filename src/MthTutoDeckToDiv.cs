@@ -24,8 +24,7 @@ public class MthTutoDeckToDiv : MthTutoTextArrow
 
 	private void DetectFirstCard()
 	{
-		bool flag = MthLevelInst.m_Instance.GetEqtLine().HasGroupOnLeftSideOneUnder();
-		if (flag)
+		if (MthLevelInst.m_Instance.GetEqtLine().HasGroupOnLeftSideOneUnder())
 		{
 			this.Clear();
 			// If the right-side goal is already met, the left-side hint just clears without
@@ -53,9 +52,9 @@ public class MthTutoDeckToDiv : MthTutoTextArrow
 
 	private void DetectThirdCard()
 	{
-		int num = this.CountGroupMultOnRightSide();
-		int num2 = this.CountGroupMultWithGauffreOnRightSide();
-		if (num == 2 && num2 == 0)
+		int nbGroupMult = this.CountGroupMultOnRightSide();
+		int nbGroupMultWithGauffre = this.CountGroupMultWithGauffreOnRightSide();
+		if (nbGroupMult == 2 && nbGroupMultWithGauffre == 0)
 		{
 			this.Clear();
 			this.m_ThirdCardOK = true;
