@@ -30,10 +30,10 @@ public class MthTutoXmXTo0 : MthTutoTextArrow
 		{
 			return true;
 		}
-		MthCardGroupAdd mthCardGroupAdd = (MthCardGroupAdd)MthLevelInst.m_Instance.GetEqtLine().m_RightSide;
-		int num = 0;
-		mthCardGroupAdd.CountCard(ref num, (MthCardEltStr)m_CardZero);
-		if (num >= 1)
+		MthCardGroupAdd rightSide = (MthCardGroupAdd)MthLevelInst.m_Instance.GetEqtLine().m_RightSide;
+		int nbZero = 0;
+		rightSide.CountCard(ref nbZero, m_CardZero);
+		if (nbZero >= 1)
 		{
 			Clear();
 			m_ZeroFound = true;
