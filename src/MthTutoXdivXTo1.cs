@@ -17,15 +17,15 @@ public class MthTutoXdivXTo1 : MthTutoTextArrow
 		m_CardOne = new MthCardEltNum(1f, MthCardPto.CardType.Pokemon);
 	}
 
-	public void FindMultAndAddArrow(MthCardGroupBase mcga)
+	public void FindMultAndAddArrow(MthCardGroupBase _Group)
 	{
-		foreach (MthCardGroupBase.EqtGroupElt lEqtGroupElt in mcga.m_LEqtGroupElt)
+		foreach (MthCardGroupBase.EqtGroupElt termElt in _Group.m_LEqtGroupElt)
 		{
-			if (lEqtGroupElt.m_Value is MthCardGroupMult)
+			if (termElt.m_Value is MthCardGroupMult)
 			{
 				Vector2 _Where = default(Vector2);
-				_Where.x = lEqtGroupElt.m_Value.m_WL2.x - 40f;
-				_Where.y = lEqtGroupElt.m_Value.m_WL2.y - 10f;
+				_Where.x = termElt.m_Value.m_WL2.x - 40f;
+				_Where.y = termElt.m_Value.m_WL2.y - 10f;
 				AddArrow(_Where, "Images/Fx/Arrows/xDiv1");
 				// The hint text is placed only once, relative to the first arrow found on the left
 				// side first, then the right.
@@ -53,11 +53,11 @@ public class MthTutoXdivXTo1 : MthTutoTextArrow
 		{
 			return true;
 		}
-		MthCardGroupAdd mthCardGroupAdd = (MthCardGroupAdd)MthLevelInst.m_Instance.GetEqtLine().m_LeftSide;
-		int num = 0;
-		mthCardGroupAdd.CountCard(ref num, (MthCardEltStr)m_CardOne);
+		MthCardGroupAdd leftSide = (MthCardGroupAdd)MthLevelInst.m_Instance.GetEqtLine().m_LeftSide;
+		int nbOne = 0;
+		leftSide.CountCard(ref nbOne, m_CardOne);
 		// Two 1 cards are needed on the left, not one.
-		if (num >= 2)
+		if (nbOne >= 2)
 		{
 			Clear();
 			m_OneFound = true;
