@@ -28,10 +28,10 @@ public class MthTutoTurnOnlyCard : MthTutoTextArrow
 		{
 			return true;
 		}
-		MthCardGroupAdd mthCardGroupAdd = (MthCardGroupAdd)MthLevelInst.m_Instance.GetEqtLine().m_LeftSide;
-		int num = 0;
-		mthCardGroupAdd.CountCard(ref num, (MthCardEltStr)m_CardOne);
-		if (num >= 1)
+		MthCardGroupAdd leftSide = (MthCardGroupAdd)MthLevelInst.m_Instance.GetEqtLine().m_LeftSide;
+		int nbOne = 0;
+		leftSide.CountCard(ref nbOne, m_CardOne);
+		if (nbOne >= 1)
 		{
 			Clear();
 			m_ActionDone = true;
