@@ -29,26 +29,26 @@ public class MthTutoTurnInMult : MthTutoTextArrow
 		{
 			return true;
 		}
-		MthCardGroupAdd mthCardGroupAdd = (MthCardGroupAdd)MthLevelInst.m_Instance.GetEqtLine().m_LeftSide;
-		int num = 0;
-		foreach (MthCardGroupAdd.EqtGroupElt lEqtGroupElt in mthCardGroupAdd.m_LEqtGroupElt)
+		MthCardGroupAdd leftSide = (MthCardGroupAdd)MthLevelInst.m_Instance.GetEqtLine().m_LeftSide;
+		int nbOne = 0;
+		foreach (MthCardGroupAdd.EqtGroupElt termElt in leftSide.m_LEqtGroupElt)
 		{
 			// Only products directly under the left sum are inspected; nested groups deeper down
 			// are not searched.
-			if (!(lEqtGroupElt.m_Value is MthCardGroupMult))
+			if (!(termElt.m_Value is MthCardGroupMult))
 			{
 				continue;
 			}
-			MthCardGroupMult mthCardGroupMult = (MthCardGroupMult)lEqtGroupElt.m_Value;
-			foreach (MthCardGroupMult.EqtGroupElt lEqtGroupElt2 in mthCardGroupMult.m_LEqtGroupElt)
+			MthCardGroupMult product = (MthCardGroupMult)termElt.m_Value;
+			foreach (MthCardGroupMult.EqtGroupElt factorElt in product.m_LEqtGroupElt)
 			{
-				if (lEqtGroupElt2.m_Value.IsSameValue(m_CardOne))
+				if (factorElt.m_Value.IsSameValue(m_CardOne))
 				{
-					num++;
+					nbOne++;
 				}
 			}
 		}
-		if (num >= 1)
+		if (nbOne >= 1)
 		{
 			Clear();
 			m_ActionDone = true;
