@@ -34,11 +34,11 @@ public class MthTutoTurn : MthTutoTextArrow
 		{
 			return true;
 		}
-		bool flag = IsCardOnDeckRecto();
-		if (flag != m_DeckCardLastIsRecto)
+		bool isRecto = IsCardOnDeckRecto();
+		if (isRecto != m_DeckCardLastIsRecto)
 		{
 			m_CountDeckCardNbTurns++;
-			m_DeckCardLastIsRecto = flag;
+			m_DeckCardLastIsRecto = isRecto;
 		}
 		if (m_CountDeckCardNbTurns >= 3)
 		{
