@@ -184,8 +184,8 @@ public class MthLevelFunc
 		{
 			return false;
 		}
-		// Takes the ancestor level - m_BoardLevel levels up and compares it with the left side, so only cards
-		// below the side group count. A side group itself has level 2 and returns false.
+		// Takes the ancestor level - m_BoardLevel levels up and compares it with the left side, so
+		// only cards below the side group count. A side group itself has level 2 and returns false.
 		return _Card.GetParent(level - MthCardBase.m_BoardLevel) == eqtLine.m_LeftSide;
 	}
 
@@ -335,8 +335,7 @@ public class MthLevelFunc
 
 	public static void ExploseAllCardCpx(MthCardLine _eqt)
 	{
-		List<MthCardBase> eqCard = new List<MthCardBase>();
-		eqCard = _eqt.GetEqCard();
+		List<MthCardBase> eqCard = _eqt.GetEqCard();
 		for (int i = 0; i < eqCard.Count; i++)
 		{
 			if (eqCard[i] is MthCardEltCpx)
