@@ -419,13 +419,12 @@ public class RlRuleDeckToAdd : RlRuleBase {
       return this.ExecuteNonAutoDragEnd( _Evt, _Card );
     }
 
-    // The move is counted before the branch, and the combine branch counts it again.
-    MthLevelInst.AddAMove();
     m_CardStart.m_IsPhantom = false;
 
     if( m_SnapGauffre ) {
       ExecuteDragEnd_LL( _Evt, null );
       EndOfRule();
+      MthLevelInst.AddAMove();
       return true;
     }
 
@@ -625,9 +624,8 @@ public class RlRuleDeckToAdd : RlRuleBase {
         MthCardBase left = c.Clone();
         eqt2.m_LeftSide.Add(left);
 
-        // The second and third passes treat every card as an MthCardEltStr; other card types give
-        // a null cast there.
-        MthCardEltStr right = (c as MthCardEltStr).GetOpposite();
+        // A string card (a number too) is turned over; any other card, a group, is negated.
+        MthCardBase right = (c is MthCardEltStr) ? (c as MthCardEltStr).GetOpposite() : c.Clone().Negate();
         eqt2.m_LeftSide.Add(right);
 
         _ANode[_NbNode] = new VfVerifMg.VfNode(eqt2, _NbNode, _CurrentNode.m_MyID, _CurrentNode.m_MyCouche + 1);
@@ -645,7 +643,7 @@ public class RlRuleDeckToAdd : RlRuleBase {
         MthCardBase left = c.Clone();
         eqt2.m_RightSide.Add(left);
 
-        MthCardEltStr right = (c as MthCardEltStr).GetOpposite();
+        MthCardBase right = (c is MthCardEltStr) ? (c as MthCardEltStr).GetOpposite() : c.Clone().Negate();
         eqt2.m_RightSide.Add(right);
 
         _ANode[_NbNode] = new VfVerifMg.VfNode(eqt2, _NbNode, _CurrentNode.m_MyID, _CurrentNode.m_MyCouche + 1);
