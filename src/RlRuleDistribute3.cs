@@ -127,15 +127,15 @@ public class RlRuleDistribute3 : RlRuleSnapTargetBase
             Vector2 pos = new Vector2( mcga.m_WG2.x + mcga.m_WG2.width / 2, mcga.m_WG2.y );
 
             // Determine slot type : (+, ×) or (+, ÷)
-            m_TexSlot = m_TexSlotDiv;
+            m_TexSlot = m_TexSlotMult;
 
-            // A slot on the other side is moved to the sum's bottom edge and uses the multiply
-            // texture; a slot on the same side keeps the divide texture.
+            // A slot on the other side is moved to the sum's bottom edge and uses the divide
+            // texture; a slot on the same side keeps the multiply texture.
             if( isSameSection == false ) 
             {
                 pos.y += mcga.m_WG2.height;
 
-                m_TexSlot = m_TexSlotMult;
+                m_TexSlot = m_TexSlotDiv;
             }
 
             // The texture is shown at half size scaled by the sum's zoom, e.g. a 128-pixel texture
