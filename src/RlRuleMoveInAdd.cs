@@ -59,6 +59,7 @@ public class RlRuleMoveInAdd : RlRuleSnapTargetBase
 		{
 			return false;
 		}
+		m_StartCardIsAbove = mga.m_LEqtGroupElt[m_Rank].m_Positiv;
 
 		// Snap squares are 10 units scaled by the larger axis of the group scale, so they stay
 		// proportional when the group is zoomed.

@@ -122,6 +122,7 @@ public class RlRuleSnapTargetBase : RlRuleBase
     public void StartSnapTarget()
     {
         m_RSTFound = null;
+        RlSnapMgr.m_LSnapTarget.RemoveAll(m_LSnapTarget.Contains);
         m_LSnapTarget.Clear();
     }
 
@@ -306,6 +307,7 @@ public class RlRuleSnapTargetBase : RlRuleBase
 
     public override void Abort()
     {
+        RlSnapMgr.m_LSnapTarget.RemoveAll(m_LSnapTarget.Contains);
         m_LSnapTarget.Clear();
         m_RSTFound = null;
         m_CardStart = null;

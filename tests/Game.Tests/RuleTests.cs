@@ -87,6 +87,71 @@ public class RuleTests
 		Assert.True(PrefMgr.GameCanRunNow());
 	}
 
+	[Fact]
+	public void AMinusTermMovedInItsSumStaysMinusAndTheRuleTakesBackItsSnapTargets()
+	{
+		GameSession.Boot();
+		MthCardLine line = new MthCardLine();
+		line.m_LeftSide = MthCardDecoder.DecodeAdd("mult(N3L;add(N1L;-mult(N2L;KeyL)))");
+		line.m_RightSide = MthCardDecoder.DecodeAdd("N5L");
+		line.m_LeftSide.m_Parent = line.m_RightSide.m_Parent = line;
+		MthLevelPto pto = null;
+		LevelDataTests.InDesign("AppStore", delegate { pto = LevelDataTests.Level(0, "00"); });
+		ScPlayBase scene = ScPlayBase.m_CurrentScene;
+		WithLine(line, delegate(MthLevelInst _Inst)
+		{
+			ScPlayBase.m_CurrentScene = _Inst.m_ScRoot;
+			_Inst.m_Pto = pto;
+			MthCardGroupAdd sum = (MthCardGroupAdd)((MthCardGroupMult)_Inst.GetEqtLine().m_LeftSide.m_LEqtGroupElt[0].m_Value).m_LEqtGroupElt[1].m_Value;
+			MthCardBase term = sum.m_LEqtGroupElt[1].m_Value;
+			RlRuleMoveInAdd rule = new RlRuleMoveInAdd();
+			MouseUtil.Evt evt = new MouseUtil.Evt();
+			// Checked twice, as each drag start does: the manager holds the one slot (before the 1) once.
+			Assert.True(rule.CanExecute(evt, term));
+			Assert.True(rule.CanExecute(evt, term));
+			Assert.Single(RlSnapMgr.m_LSnapTarget.FindAll(delegate(RlSnapTarget _T) { return _T.m_Rule == rule; }));
+
+			rule.ExecuteDragStart(evt, term);
+			_Inst.m_RuleMgr.m_CardDrag = term.Clone();
+			RlSnapTarget before1 = RlSnapMgr.m_LSnapTarget.Find(delegate(RlSnapTarget _T) { return _T.m_Rule == rule; });
+			typeof(RlRuleSnapTargetBase).GetField("m_RSTFound", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(rule, before1);
+			Assert.True(rule.ExecuteSnappingDragEnd(evt, term));
+			Assert.IsType<MthCardGroupMult>(sum.m_LEqtGroupElt[0].m_Value);
+			Assert.False(sum.m_LEqtGroupElt[0].m_Positiv);
+			Assert.True(sum.m_LEqtGroupElt[1].m_Positiv);
+
+			rule.Abort();
+			Assert.DoesNotContain(before1, RlSnapMgr.m_LSnapTarget);
+		});
+		ScPlayBase.m_CurrentScene = scene;
+	}
+
+	[Fact]
+	public void AFactorDistributedOverItsSumOffersTheMultiplySlotAndADivisorTheDivideSlot()
+	{
+		GameSession.Boot();
+		// 2(x + 3) = 14 and (x + 4)/2 = 5: the 2 dragged toward the sum.
+		Assert.EndsWith("FactorizeAreaMult", Distribute3Slot(6, "11", 0));
+		Assert.EndsWith("FactorizeAreaDiv", Distribute3Slot(7, "00", 1));
+	}
+
+	static string Distribute3Slot(int _Chapter, string _Id, int _Factor)
+	{
+		MthLevelPto pto = null;
+		LevelDataTests.InDesign("AppStore", delegate { pto = LevelDataTests.Level(_Chapter, _Id); });
+		string slot = null;
+		WithLine((MthCardLine)pto.m_EqtLine.Clone(), delegate(MthLevelInst _Inst)
+		{
+			_Inst.m_Pto = pto;
+			MthCardGroupMult product = (MthCardGroupMult)_Inst.GetEqtLine().m_LeftSide.m_LEqtGroupElt[0].m_Value;
+			RlRuleDistribute3 rule = new RlRuleDistribute3();
+			Assert.True(rule.CanExecute(new MouseUtil.Evt(), product.m_LEqtGroupElt[_Factor].m_Value));
+			slot = ((Texture2D)typeof(RlRuleDistribute3).GetField("m_TexSlot", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(rule)).name;
+			rule.Abort();
+		});
+		return slot;
+	}
+
 	// Turns the level's rules on as the level start does, then runs the named rule (the rule manager's
 	// own instance) on the level's equation; returns the equation after it.
 	static string ApplyLevelRule(MthLevelPto _Pto, string _Rule)
