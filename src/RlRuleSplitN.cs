@@ -53,11 +53,11 @@ public class RlRuleSplitN : RlRuleBase
         }
         MthCardEltNum mcn = (MthCardEltNum)_Card;
         
-        if (mcn.m_Value<=0)
+        // Only a whole number is split: a card like 6.4 is refused.
+        if (mcn.m_Value<=0 || mcn.m_Value!=Mathf.RoundToInt(mcn.m_Value))
         {
             return false;
         }
-        // The value is rounded to an int, so a card like 6.4 is tested as 6.
         if (FindFirstFactor(Mathf.RoundToInt(mcn.m_Value))==-1)
         {
             return false;
