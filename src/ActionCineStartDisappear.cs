@@ -31,7 +31,7 @@ public class ActionCineStartDisappear : ActionBase
 			return false;
 		}
 
-		if(((ScPlayHelp)ScPlayBase.m_CurrentScene).m_MthDecor.m_CineState == MthDecor.CinemaScreenState.Invisible)
+		if(ScPlayBase.m_CurrentScene.m_MthDecor.m_CineState == MthDecor.CinemaScreenState.Invisible)
 		{
 			m_DoAction = false;
 		}
