@@ -216,8 +216,8 @@ public class ScMenuProfile : ScBase
 
 			case MenuProfile.Edit:
 
-				// The name is only checked again when the avatar selection changes, not when the
-				// text is edited.
+				// The name is checked when the avatar selection changes, and again by Play, since
+				// the text may be edited after.
 				if(IsAValidName(ref m_NewName))
 				{
 					m_Play.color = Color.grey;					
@@ -284,7 +284,7 @@ public class ScMenuProfile : ScBase
 
 		if(m_Play.color == Color.grey)
 		{		
-			if(MouseFinger.TestButtonDown(m_Play))
+			if(MouseFinger.TestButtonDown(m_Play) && IsAValidName(ref m_NewName))
 			{	
 				// The avatar number is 1-based: the picture shown in the chosen slot of this page.
 				PlPlayerMgr.CreatePlayer(m_NewName,(m_AvatarPage * 8 + m_Selected) % m_NbAvatarImage + 1);

@@ -45,6 +45,20 @@ public class ProfileTests
 	}
 
 	[Fact]
+	public void TheOlderEditScreenPlaysOnlyWithANameLeftInTheField()
+	{
+		string data;
+		// A picture chosen, the name field emptied: Play stays; a name typed: Play creates the player.
+		string output = PlayerRun.Run("frames 10; click 416 184; frames 5; click 400 520; frames 2; key Backspace; key Backspace; "
+			+ "key Backspace; frames 5; click 512 700; frames 30; show; click 400 520; frames 2; type Bo; frames 2; click 512 700; frames 30",
+			out data, _Scene: "ScProfileEdit");
+
+		Assert.Contains("scene ScProfileEdit\n", output);
+		Assert.EndsWith("[scene] ScMenuChap\n", output);
+		Assert.Contains("S\tPlayers\tJoe_1.txt\\nBo_2.txt\n", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+	}
+
+	[Fact]
 	public void TheNameAllOpenOpensEveryChapterAndPractice()
 	{
 		string data;
