@@ -109,11 +109,10 @@ public class RuleTests
 			// Checked twice, as each drag start does: the manager holds the one slot (before the 1) once.
 			Assert.True(rule.CanExecute(evt, term));
 			Assert.True(rule.CanExecute(evt, term));
-			Assert.Single(RlSnapMgr.m_LSnapTarget.FindAll(delegate(RlSnapTarget _T) { return _T.m_Rule == rule; }));
+			RlSnapTarget before1 = Assert.Single(RlSnapMgr.m_LSnapTarget.FindAll(delegate(RlSnapTarget _T) { return _T.m_Rule == rule; }));
 
 			rule.ExecuteDragStart(evt, term);
 			_Inst.m_RuleMgr.m_CardDrag = term.Clone();
-			RlSnapTarget before1 = RlSnapMgr.m_LSnapTarget.Find(delegate(RlSnapTarget _T) { return _T.m_Rule == rule; });
 			typeof(RlRuleSnapTargetBase).GetField("m_RSTFound", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(rule, before1);
 			Assert.True(rule.ExecuteSnappingDragEnd(evt, term));
 			Assert.IsType<MthCardGroupMult>(sum.m_LEqtGroupElt[0].m_Value);
